@@ -1,0 +1,9 @@
+using UnityEngine;
+ 
+public static class GameObjectExtensions
+{
+    public static bool GetActive(this GameObject target)
+    {
+        return target.activeInHierarchy;
+    }
+}

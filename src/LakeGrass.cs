@@ -1,0 +1,18 @@
+/*
+ * Sways two grass sprites in opposite directions forever, each ping-ponging between its start x
+ * and a shift of Offset every 0.75 seconds.
+ */
+using UnityEngine;
+
+public class LakeGrass : MonoBehaviour
+{
+    public SpriteRenderer GrassBack;
+    public SpriteRenderer GrassFront;
+    public float Offset = 0.05f;
+
+    private void Start()
+    {
+        LeanTween.moveLocalX(GrassBack.gameObject, GrassBack.transform.localPosition.x - Offset, 0.75f).setLoopPingPong();
+        LeanTween.moveLocalX(GrassFront.gameObject, GrassFront.transform.localPosition.x + Offset, 0.75f).setLoopPingPong();
+    }
+}
