@@ -179,7 +179,7 @@ public abstract class AtomManager : MonoBehaviour {
         CurrentPlayerHands[playerIndex].Add( Atoms[atomID] );
     }
 
-    public abstract void OnTurnEnd( int playerIndex, bool pass );
+    public abstract void OnTurnEnd( int playerIndex, bool pass = false );
 
     public abstract void OnAtomChosen( Atom chosenAtom, int playerIndex );
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Exceptions;
-using Assets.Scripts.Utils;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
@@ -254,7 +252,7 @@ public abstract class GameBaseController : GameController
 
         if (GetType() != typeof (TutorialGameController))
         {
-            if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER_STORY)
+            if (GameSettings.Instance.IsTournament())
             {
                 GameState.Instance.Data.SingleFinishedDuelsCount++;
             }

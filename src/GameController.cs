@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public abstract class GameController : MonoBehaviour {
+    public enum EScene { OPPONENT_SELECTION = 1, GAME = 2 } // build indexes: the classic start screen's selection and duel scenes
     public CameraController CameraController;
 
     public static GameController GCInstance;
@@ -112,7 +113,7 @@ public abstract class GameController : MonoBehaviour {
                     ++GameSettings.Instance.MultiOpponentAbandonedCount;
                 } else if (AbandonedInGame) {
                     ++GameSettings.Instance.MultiOpponentWinsCount;
-                } else if (GameSettings.Instance.WinLoseType == WinLoseController.WinLose.SINGLE_WIN) {
+                } else if (GameSettings.Instance.WinLoseType == WinLoseController.WinLose.MULTIPLAYER_WIN) {
                     ++GameSettings.Instance.MultiOpponentLosesCount;
                 } else if (GameSettings.Instance.WinLoseType == WinLoseController.WinLose.MULTIPLAYER_LOSE) {
                     ++GameSettings.Instance.MultiOpponentWinsCount;

@@ -422,7 +422,7 @@ public class GameSettings : MonoBehaviour
         }
     }
 
-    public void LoadScene( string name, bool showLoadingScreenAfterLevel )
+    public void LoadScene( string name, bool showLoadingScreenAfterLevel = true )
     {
         LoadingScreen.Instance.ShowLoadingScreenAfterLevel = showLoadingScreenAfterLevel;
         SceneManager.LoadScene( name );
@@ -497,7 +497,7 @@ public class NextTurnTypingListener : ITypingListener
     private System.Action OnTypingFinishedBonusTurn;
     private bool CurrentPlayerBonusTurn;
 
-    public NextTurnTypingListener(bool currentPlayerBonusTurn)
+    public NextTurnTypingListener(bool currentPlayerBonusTurn = false)
     {
         CurrentPlayerBonusTurn = currentPlayerBonusTurn;
     }

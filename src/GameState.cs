@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using I2.Loc;
 using Trollpants.CloudOnce;
-using Trollpants.CloudOnce.Leaderboards;
+using static Trollpants.CloudOnce.Leaderboards;
 using Trollpants.CloudOnce.QuickStart;
 using UnityEngine;
 using UnityEngine.Events;
@@ -93,13 +93,13 @@ public class GameState : MonoBehaviour
 			InitializeCloudOnce initializeCloudOnce = GameState.Instance.GetComponent<InitializeCloudOnce>();
 			if (initializeCloudOnce && initializeCloudOnce.enabled)
 			{
-				Cloud.OnNewCloudValues -= new UnityAction<string[]>(this.OnNewCloudValues);
-				Cloud.OnNewCloudValues += new UnityAction<string[]>(this.OnNewCloudValues);
-				Cloud.OnCloudLoadComplete -= new UnityAction<bool>(this.OnCloudLoadComplete);
-				Cloud.OnCloudLoadComplete += new UnityAction<bool>(this.OnCloudLoadComplete);
-				Cloud.OnSignedInChanged -= new UnityAction<bool>(this.OnSignedInChanged);
-				Cloud.OnSignedInChanged += new UnityAction<bool>(this.OnSignedInChanged);
-				Cloud.OnSignInFailed += delegate()
+				Trollpants.CloudOnce.Cloud.OnNewCloudValues -= new UnityAction<string[]>(this.OnNewCloudValues);
+				Trollpants.CloudOnce.Cloud.OnNewCloudValues += new UnityAction<string[]>(this.OnNewCloudValues);
+				Trollpants.CloudOnce.Cloud.OnCloudLoadComplete -= new UnityAction<bool>(this.OnCloudLoadComplete);
+				Trollpants.CloudOnce.Cloud.OnCloudLoadComplete += new UnityAction<bool>(this.OnCloudLoadComplete);
+				Trollpants.CloudOnce.Cloud.OnSignedInChanged -= new UnityAction<bool>(this.OnSignedInChanged);
+				Trollpants.CloudOnce.Cloud.OnSignedInChanged += new UnityAction<bool>(this.OnSignedInChanged);
+				Trollpants.CloudOnce.Cloud.OnSignInFailed += delegate()
 				{
 					UnityEngine.Debug.LogError("!!! Trollpants.CloudOnce.Cloud.OnSignInFailed");
 				};
@@ -144,7 +144,7 @@ public class GameState : MonoBehaviour
 		{
 			OSSteamController.LoadScores();
 		}
-		if (Cloud.IsSignedIn && this.WasFirstSuccessfullCloudLoad)
+		if (Trollpants.CloudOnce.Cloud.IsSignedIn && this.WasFirstSuccessfullCloudLoad)
 		{
 			MultiplayerScores.LoadScores(delegate(IScore[] scores)
 			{
@@ -155,11 +155,11 @@ public class GameState : MonoBehaviour
 						"Got ",
 						scores.Length,
 						" scores. Search my by PlayerID: ",
-						Cloud.PlayerID
+						Trollpants.CloudOnce.Cloud.PlayerID
 					}));
 					foreach (IScore score in scores)
 					{
-						if (score.userID == Cloud.PlayerID)
+						if (score.userID == Trollpants.CloudOnce.Cloud.PlayerID)
 						{
 							if (score.rank <= 100)
 							{
@@ -361,14 +361,14 @@ public class GameState : MonoBehaviour
 			this.Data.AutoSignToCloud = isSignedIn;
 			this.NotifySaveState(0.5f);
 		}
-		if (this.CloudSignedPlayerID != Cloud.PlayerID)
+		if (this.CloudSignedPlayerID != Trollpants.CloudOnce.Cloud.PlayerID)
 		{
 			if (this.ShowCloudDebug)
 			{
 				UnityEngine.Debug.Log("CloudSignedPlayerID != Trollpants.CloudOnce.Cloud.PlayerID");
 				UnityEngine.Debug.Log("Set WasFirstSuccessfullCloudLoad to false from " + this.WasFirstSuccessfullCloudLoad);
 			}
-			this.CloudSignedPlayerID = Cloud.PlayerID;
+			this.CloudSignedPlayerID = Trollpants.CloudOnce.Cloud.PlayerID;
 			this.WasFirstSuccessfullCloudLoad = false;
 			this.ForceSaveInCloud = false;
 			this.WasSendAchievementStates = false;
@@ -378,17 +378,17 @@ public class GameState : MonoBehaviour
 				{
 					UnityEngine.Debug.Log("Try Trollpants.CloudOnce.Cloud.Storage.Load()");
 				}
-				Cloud.Storage.Load();
+				Trollpants.CloudOnce.Cloud.Storage.Load();
 			}
 		}
-		if (this.Data.MultiNickName == string.Empty && Cloud.PlayerDisplayName != string.Empty)
+		if (this.Data.MultiNickName == string.Empty && Trollpants.CloudOnce.Cloud.PlayerDisplayName != string.Empty)
 		{
-			this.SetPlayerName(Cloud.PlayerDisplayName);
+			this.SetPlayerName(Trollpants.CloudOnce.Cloud.PlayerDisplayName);
 		}
 		this.CloudSignedUserID = string.Empty;
 		if (isSignedIn && this.CloudSignedPlayerID.Length > 0)
 		{
-			Cloud.LoadUsers(new string[]
+			Trollpants.CloudOnce.Cloud.LoadUsers(new string[]
 			{
 				this.CloudSignedPlayerID
 			}, delegate(IUserProfile[] users)
@@ -666,7 +666,7 @@ public class GameState : MonoBehaviour
 				OSSteamController.UpdateScore(this.Data.CurrentMultiHighScore);
 				flag = true;
 			}
-			if (Cloud.IsSignedIn && (this.WasFirstSuccessfullCloudLoad || this.ForceSaveInCloud))
+			if (Trollpants.CloudOnce.Cloud.IsSignedIn && (this.WasFirstSuccessfullCloudLoad || this.ForceSaveInCloud))
 			{
 				if (this.ShowCloudDebug)
 				{
@@ -686,14 +686,14 @@ public class GameState : MonoBehaviour
 			UnityEngine.Debug.Log(string.Concat(new object[]
 			{
 				"Cloud.IsSignedIn: ",
-				Cloud.IsSignedIn,
+				Trollpants.CloudOnce.Cloud.IsSignedIn,
 				", WasFirstSuccessfullCloudLoad: ",
 				this.WasFirstSuccessfullCloudLoad,
 				", ForceSaveInCloud: ",
 				this.ForceSaveInCloud
 			}));
 		}
-		if (Cloud.IsSignedIn && (this.WasFirstSuccessfullCloudLoad || this.ForceSaveInCloud))
+		if (Trollpants.CloudOnce.Cloud.IsSignedIn && (this.WasFirstSuccessfullCloudLoad || this.ForceSaveInCloud))
 		{
 			RuntimePlatform platform = Application.platform;
 			if (platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android)
@@ -706,7 +706,7 @@ public class GameState : MonoBehaviour
 					UnityEngine.Debug.Log("SERIALIZE: " + text.Length);
 				}
 				CloudVariables.progress = text;
-				Cloud.Storage.Save();
+				Trollpants.CloudOnce.Cloud.Storage.Save();
 				if (this.ShowCloudDebug)
 				{
 					UnityEngine.Debug.Log("End Cloud.Storage.Save()");
@@ -715,7 +715,7 @@ public class GameState : MonoBehaviour
 		}
 		if (!this.WasSendAchievementStates && this.SteamEnabled)
 		{
-			if (SteamManager.Initialized && AchieveThat.GetInstance())
+			if (SteamManager.Initialized && AchieveThat.Get())
 			{
 				UnityEngine.Debug.Log("Send Steam Achievement States");
 				this.WasSendAchievementStates = true;

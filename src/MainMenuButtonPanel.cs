@@ -278,13 +278,13 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 			InitializeCloudOnce cloudOnce = GameState.Instance.GetComponent<InitializeCloudOnce>();
 			if(cloudOnce && cloudOnce.enabled)
 				{
-				if(!Cloud.IsSignedIn)
+				if(!Trollpants.CloudOnce.Cloud.IsSignedIn)
 					{
-					Cloud.SignIn(true, null);
+					Trollpants.CloudOnce.Cloud.SignIn(true, null);
 					}
-				if(Cloud.IsSignedIn)
+				if(Trollpants.CloudOnce.Cloud.IsSignedIn)
 					{
-					Cloud.Leaderboards.ShowOverlay(CloudIDs.LeaderboardIDs.MultiplayerScores);
+					Trollpants.CloudOnce.Cloud.Leaderboards.ShowOverlay(CloudIDs.LeaderboardIDs.MultiplayerScores);
 					}
 				}
 			if(GameState.Instance.SteamEnabled && SteamManager.Initialized)

@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using SUPER.Sentence;
-using SUPER;
 using System.Runtime.CompilerServices;
-using SUPERCORE;
 using I2.Loc;
 
 public class MultiMasterGameController : GameBaseController

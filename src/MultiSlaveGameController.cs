@@ -3,10 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
-using SUPER.Sentence;
-using SUPER;
 using System.Runtime.CompilerServices;
-using SUPERCORE;
 using I2.Loc;
 
 public class MultiSlaveGameController : GameBaseController

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityStandardAssets.ImageEffects;
 using UnityEngine.SceneManagement;
 
 public class NGAtomManager  : AtomManager 
@@ -879,7 +878,7 @@ public class NGAtomManager  : AtomManager
 			{
 				roundScore = 0;
 			}
-			else if (lastAtomType == Atom.AtomType.VERBPHRASE || lastAtomType == Atom.AtomType.UNSET || lastAtomType == Atom.AtomType.FINISHER)
+			else if (lastAtomType == Atom.AtomType.VERBPHRASE || lastAtomType == Atom.AtomType.OBJECT || lastAtomType == Atom.AtomType.FINISHER)
 			{
 				List<Atom> objects = new List<Atom> ();
 				List<Atom> predicates = new List<Atom> ();

@@ -154,7 +154,7 @@ public class NewStartController : GameController
 
     public void PrepareTutorial(bool advanced)
     {
-        GameSettings.Instance.SinglePlayerGameType = advanced ? GameSettings.ESinglePlayerGameType.SINGLEMIND : GameSettings.ESinglePlayerGameType.FREESTYLE;
+        GameSettings.Instance.SinglePlayerGameType = advanced ? GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED : GameSettings.ESinglePlayerGameType.TUTORIAL_BASIC;
         GameSettings.Instance.GentelmanOneId = "Oldtimer";
         GameSettings.Instance.GentelmanTwoId = "John2";
         GameSettings.Instance.StartWithFadeIn = true;

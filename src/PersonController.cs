@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using SimpleJSON;
 using I2.Loc;
 
 public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioClipListener
@@ -406,7 +405,7 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
         {
             local = true;
         }
-        else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER)
+        else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
         {
             if (GameBaseController.Instance.GetType() == typeof(SinglePlayerGameController))
             {

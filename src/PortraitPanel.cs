@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SUPER.Sentence;
-using SUPERCORE;
 
-using SUPER;
 using I2.Loc;
 
 public class PortraitPanel : MonoBehaviour

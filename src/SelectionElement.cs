@@ -116,7 +116,7 @@ public class SelectionElement : MonoBehaviour, IAudioClipListener
         GentelmanImage.sprite = scenePortait;
         Locked = (sceneDesc._Locked && !GameState.Instance.IsSceneUnlocked(ID));
         
-        if(GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
+        if(GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
         {
             Locked = false;
         }

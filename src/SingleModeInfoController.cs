@@ -1,5 +1,4 @@
 using I2.Loc;
-using Photon.Pun;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;

@@ -287,7 +287,7 @@ public class SinglePlayerGameController : GameBaseController
             }
             else
             {
-                if (GameSettings.Instance.GameType == GameSettings.GAME_TYPE.QUICK_MATCH)
+                if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
                 {
                     if (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
                     {

@@ -1,4 +1,3 @@
-using ArabicSupport;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;

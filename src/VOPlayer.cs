@@ -85,7 +85,7 @@ public class VOPlayer : MonoBehaviour
         Play(clip, clipListener, MonoVoices[playerIndex], length);
     }
 
-    public void PlayStereo(AudioClip clip, IAudioClipListener clipListener, float length = 0)
+    public void PlayStereo(AudioClip clip, IAudioClipListener clipListener = null, float length = 0)
     {
         Play(clip, clipListener, StereoVoice, length);
     }

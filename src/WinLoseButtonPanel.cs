@@ -133,7 +133,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 	}
 	void OnFallDownFinished()
 	{
-		if (WinLoseController.Instance.State != WinLoseController.WinLoseState.INIT && WinLoseController.Instance.State != WinLoseController.WinLoseState.START)
+		if (WinLoseController.Instance.State != WinLoseController.WinLoseState.MAINMENU && WinLoseController.Instance.State != WinLoseController.WinLoseState.START)
 		{
 			RiseUp();
 		}

@@ -161,7 +161,7 @@ public class ATMobileMethods : ATMethods
         if (ach != null){
             // CloudOnce receives absolute current and total steps rather than a delta, so the same
             // call also serves SetStepsAchievement.
-            Cloud.Achievements.IncrementAchievement(val.ID, (double)ach.CurrentSteps, (double)ach.TotalSteps);
+            Trollpants.CloudOnce.Cloud.Achievements.IncrementAchievement(val.ID, (double)ach.CurrentSteps, (double)ach.TotalSteps);
         }
     }
 
@@ -177,7 +177,7 @@ public class ATMobileMethods : ATMethods
         
         // The service is told before the local state changes; the local reveal still only moves
         // HIDDEN to REVEALED.
-        Cloud.Achievements.RevealAchievement(val.ID);
+        Trollpants.CloudOnce.Cloud.Achievements.RevealAchievement(val.ID);
         
 		FakeServer.RevealAchievement(id);
     }
@@ -198,7 +198,7 @@ public class ATMobileMethods : ATMethods
         {
             // Same absolute report as in IncrementAchievement, so a lowered local step count is
             // sent as the lower value.
-            Cloud.Achievements.IncrementAchievement(val.ID, (double)ach.CurrentSteps, (double)ach.TotalSteps);
+            Trollpants.CloudOnce.Cloud.Achievements.IncrementAchievement(val.ID, (double)ach.CurrentSteps, (double)ach.TotalSteps);
         }
     }
 
@@ -214,7 +214,7 @@ public class ATMobileMethods : ATMethods
 
         // Reported to CloudOnce before the local unlock; this call does not depend on the local
         // type check.
-        Cloud.Achievements.UnlockAchievement(val.ID);
+        Trollpants.CloudOnce.Cloud.Achievements.UnlockAchievement(val.ID);
         FakeServer.UnlockAchievement(id);
     }
 
@@ -222,13 +222,13 @@ public class ATMobileMethods : ATMethods
         base.DisplayAchievements();
 
         //----login to cloud once
-        if (!Cloud.IsSignedIn){
+        if (!Trollpants.CloudOnce.Cloud.IsSignedIn){
             // Sign-in is started only when no player is signed in.
-            Cloud.SignIn();
+            Trollpants.CloudOnce.Cloud.SignIn();
         }
 
         //---show achievement overlay
-        Cloud.Achievements.ShowOverlay();
+        Trollpants.CloudOnce.Cloud.Achievements.ShowOverlay();
     }
 
    

@@ -1,0 +1,6 @@
+public interface ITypingListener
+{
+    void OnTypingFinished();
+    bool IsCurrentPlayerBonusTurn();
+    void SetOnTypingFinishedBonusTurn(System.Action method);
+}

@@ -1,0 +1,15 @@
+// Stand-in for ExitGames.Client.Photon.Hashtable (Photon's property table), written from the game's
+// calls: new, Add, Count and an indexer that gives null for a missing key.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+	public class Hashtable : Dictionary<object, object>
+	{
+		public new object this[object key]
+		{
+			get { object value; return TryGetValue(key, out value) ? value : null; }
+			set { base[key] = value; }
+		}
+	}
+}
