@@ -28,7 +28,7 @@ public static class PhotonNetwork
 	static RoomInfo[] roomList = new RoomInfo[0];
 	static Room currentRoom;
 	static int localId = -1;
-	internal static int MasterId;
+	static int masterId;
 	static readonly Dictionary<int, PhotonPlayer> players = new Dictionary<int, PhotonPlayer>();
 	static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
 	static int lastViewNumber;
@@ -39,7 +39,7 @@ public static class PhotonNetwork
 	}
 
 	public static bool connected { get { return state >= State.OnMaster; } }
-	public static bool isMasterClient { get { return currentRoom != null && MasterId == localId; } }
+	public static bool isMasterClient { get { return currentRoom != null && masterId == localId; } }
 	public static Room room { get { return currentRoom; } }
 	public static TypedLobby lobby { get { return insideLobby ? TypedLobby.Default : null; } }
 	public static int ServerTimestamp { get { return unchecked(Environment.TickCount + serverTimeOffset); } }
@@ -335,7 +335,7 @@ public static class PhotonNetwork
 				insideLobby = false;
 				roomList = new RoomInfo[0];
 				localId = (int)msg["actor"];
-				MasterId = (int)msg["master"];
+				masterId = (int)msg["master"];
 				lastViewNumber = 0;
 				currentRoom = new Room((string)joinedRoom["name"], (bool)joinedRoom["open"], (bool)joinedRoom["visible"], (byte)(int)joinedRoom["max"], (Hashtable)PhotonLink.Decode(joinedRoom["props"]));
 				players.Clear();
@@ -382,8 +382,8 @@ public static class PhotonNetwork
 				SendMonoMessage("OnPhotonPlayerDisconnected", player);
 				break;
 			case "master":
-				MasterId = (int)msg["id"];
-				players.TryGetValue(MasterId, out player);
+				masterId = (int)msg["id"];
+				players.TryGetValue(masterId, out player);
 				SendMonoMessage("OnMasterClientSwitched", player);
 				break;
 			case "roomState":
@@ -465,7 +465,7 @@ public static class PhotonNetwork
 		currentRoom = null;
 		players.Clear();
 		localId = -1;
-		MasterId = 0;
+		masterId = 0;
 		foreach (int viewID in new List<int>(views.Keys))
 		{
 			DestroyView(viewID);

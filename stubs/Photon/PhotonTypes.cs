@@ -24,7 +24,7 @@ public class PhotonPlayer
 
 	public override string ToString()
 	{
-		return "#" + ID.ToString("00") + (PhotonNetwork.room != null && PhotonNetwork.MasterId == ID ? " (master)" : "");
+		return "#" + ID.ToString("00");
 	}
 }
 

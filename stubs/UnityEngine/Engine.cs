@@ -58,7 +58,7 @@ namespace UnityEngine
 		/// <summary>Called once each frame before Update (the stand-in plug-ins pump their queues here).</summary>
 		public static event Action onFrame;
 		/// <summary>Set by Application.Quit.</summary>
-		public static bool QuitRequested { get; internal set; }
+		public static bool QuitRequested { get; set; }
 		public static IList<string> SceneNames { get { return sceneOrder; } }
 
 		public static void RegisterScene(string name, Action build) { if (!scenes.ContainsKey(name)) sceneOrder.Add(name); scenes[name] = build; }
