@@ -252,7 +252,7 @@ public abstract class GameBaseController : GameController
 
         if (GetType() != typeof (TutorialGameController))
         {
-            if (GameSettings.Instance.IsTournament())
+            if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
             {
                 GameState.Instance.Data.SingleFinishedDuelsCount++;
             }

@@ -105,7 +105,11 @@ public static class LeanTween
 			if (done)
 			{
 				tweens.Remove(d);
-				if (d.onComplete != null) d.onComplete();
+				if (d.onComplete != null)
+				{
+					try { d.onComplete(); }
+					catch (Exception e) { Debug.LogException(e); }
+				}
 			}
 		}
 	}

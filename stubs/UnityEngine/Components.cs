@@ -50,14 +50,21 @@ namespace UnityEngine.Events
 		public string method;
 		public object[] arguments;
 		public PersistentCall() { }
+		static MethodInfo FindMethod(Object target, string method, int count)
+		{
+			MethodInfo m = null;
+			for (Type t = target.GetType(); t != null && m == null; t = t.BaseType)
+				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == count);
+			return m;
+		}
 		internal void Invoke(object[] dynamicArgs)
 		{
 			if (target == null) return;
 			object[] args = arguments != null && arguments.Length > 0 ? arguments : dynamicArgs;
-			MethodInfo m = null;
-			for (Type t = target.GetType(); t != null && m == null; t = t.BaseType)
-				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (args == null ? 0 : args.Length));
+			MethodInfo m = FindMethod(target, method, args == null ? 0 : args.Length);
+			// a method that takes nothing can hang on an event that passes a value, as in the editor
+			if (m == null && args != null && args.Length > 0 && args == dynamicArgs) { args = null; m = FindMethod(target, method, 0); }
 			if (m == null) { Debug.LogError("No method " + method + " on " + target); return; }
 			try { m.Invoke(target, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }

@@ -71,8 +71,8 @@ namespace UnityEngine
 			if (prefabs.TryGetValue(path, out p)) return p;
 			Func<GameObject> build;
 			if (!prefabBuilders.TryGetValue(path, out build)) return null;
-			List<GameObject> made = Build(() => { p = build(); });
-			foreach (GameObject g in made) { g.asset = true; objects.Remove(g); }
+			// built inside an outer Build, so that they are marked as assets before anything wakes
+			Build(() => { foreach (GameObject g in Build(() => { p = build(); })) { g.asset = true; objects.Remove(g); } });
 			prefabs[path] = p;
 			return p;
 		}

@@ -211,9 +211,10 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		/// <summary>The object itself is always searched, as in Unity; its children when active or includeInactive.</summary>
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
-			return Descendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+			return GetComponents<T>().Concat(tr.children.ToArray().SelectMany(c => c.go.Descendants(includeInactive)).SelectMany(g => g.GetComponents<T>())).ToArray();
 		}
 		public T GetComponentInParent<T>() { return GetComponentsInParent<T>().FirstOrDefault(); }
 		public T[] GetComponentsInParent<T>()
