@@ -21,14 +21,30 @@ static class Prefabs
 	{
 		GameSettings s = Kit.Add<GameSettings>("/GameSettings");
 		s.ShakeCurve = Kit.Curve();
+		s.EnableVO = true;
 		return s.gameObject;
 	}
 
 	[Prefab("GameState")]
 	static GameObject GameState()
 	{
-		GameObject g = Kit.Obj("/GameState", typeof(SteamManager), typeof(Trollpants.CloudOnce.QuickStart.InitializeCloudOnce), typeof(GameState));
+		GameObject g = Kit.Obj("/GameState", typeof(SteamManager), typeof(Trollpants.CloudOnce.QuickStart.InitializeCloudOnce), typeof(GameState), typeof(OSSteamController));
 		return g;
+	}
+
+	/// <summary>AchieveThat's FakeSarverPrefab: the achievements that CloudOnce's Achievements names,
+	/// two of them counted in steps (insults naming the devil, finished duels).</summary>
+	[Prefab("AchieveThat/FakeSarver")]
+	static GameObject FakeSarver()
+	{
+		ATFakeSarver s = Kit.Add<ATFakeSarver>("/FakeSarver");
+		foreach (System.Reflection.PropertyInfo p in typeof(Trollpants.CloudOnce.Achievements).GetProperties())
+		{
+			int steps = p.Name == "THE_NUMBER_OF_THE_BEAST" ? 6 : p.Name == "IT_GETS_BORING_AFTER_AN_HOUR" ? 20 : 0;
+			s.Achievements.Add(new ATAchievements.Achievement { ID = p.Name, Name = p.Name, TotalSteps = steps,
+				Type = steps > 0 ? ATAchievements.Achievement.TYPE.INCREMENTAL : ATAchievements.Achievement.TYPE.STANDARD });
+		}
+		return s.gameObject;
 	}
 
 	[Prefab("SoundManager")]

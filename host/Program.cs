@@ -1,6 +1,6 @@
 // The host: plays the engine's part. It registers the prefabs and scenes built in code, loads the
 // first scene ("menu", or the one named by the first argument), runs the frame loop and turns
-// console lines into input: show, click PATH, type PATH TEXT, key KEYCODE, wait SECONDS,
+// console lines into input: show, click PATH, type PATH TEXT (a slider's value too), key KEYCODE, wait SECONDS,
 // chat USER TEXT, quit. Logs go to standard error, the console's answers to standard output.
 using System;
 using System.Collections.Generic;
@@ -86,7 +86,9 @@ public static class Program
 					string[] pt = rest.Split(new[] { ' ' }, 2);
 					GameObject g = GameObject.Find(pt[0]);
 					InputField f = g == null ? null : g.GetComponent<InputField>();
-					if (f == null) output.WriteLine("no input field at " + pt[0]);
+					Slider slider = g == null ? null : g.GetComponent<Slider>();
+					if (slider != null) slider.value = float.Parse(pt.Length > 1 ? pt[1] : "0", CultureInfo.InvariantCulture);
+					else if (f == null) output.WriteLine("no input field at " + pt[0]);
 					else f.TypeText(pt.Length > 1 ? pt[1] : "");
 					Frames(1);
 					break;
@@ -128,6 +130,8 @@ public static class Program
 				if (t.enabled && t.text.Trim().Length > 0) output.WriteLine("text " + Engine.PathOf(g) + " \"" + t.text.Replace("\n", "\\n") + "\"");
 			foreach (Selectable s in g.GetComponents<Selectable>())
 				if (s.enabled && s.IsInteractable()) output.WriteLine("button " + Engine.PathOf(g));
+			foreach (Slider s in g.GetComponents<Slider>())
+				if (s.enabled) output.WriteLine("slider " + Engine.PathOf(g) + " " + s.value.ToString("0.##", CultureInfo.InvariantCulture));
 		}
 		output.Flush();
 	}

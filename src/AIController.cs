@@ -36,6 +36,7 @@ public class AIController : MonoBehaviour
             Strategies.Add("fast", new AIStrategyFast());
             Strategies.Add("long", new AIStrategyLong());
             Strategies.Add("disturb", new AIStrategyDisturb());
+            RandomStrategies = new List<AIStrategy>(Strategies.Values);
         }
         else
         {

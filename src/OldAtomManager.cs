@@ -291,6 +291,7 @@ public class OldAtomManager : AtomManager
         float score = 0;
 
         int atomCount = CurrentSentences[playerIndex].Atoms.Count;
+        CurrentSentences[playerIndex].CheatSubjects();
         if (atomCount > 0)
         {
             Atom.AtomType lastAtom = CurrentSentences[playerIndex].Atoms[atomCount - 1].GetAtomType();
@@ -357,6 +358,7 @@ public class OldAtomManager : AtomManager
     {
         if (pass)
         {
+            int shown = CurrentSentences[playerIndex].String.Length;
             int index = CurrentSentences[playerIndex].Atoms.Count;
             if (index == 0)
             {
@@ -379,7 +381,7 @@ public class OldAtomManager : AtomManager
                 CurrentSentences[playerIndex].String += "!";
             }
 
-            GameBaseController.Instance.Players[playerIndex].SetActiveSentenceText(CurrentSentences[playerIndex].String);
+            GameBaseController.Instance.Players[playerIndex].AddToActiveSentence(CurrentSentences[playerIndex].String.Substring(shown), new NextTurnTypingListener());
         }
 
         CurrentPlayerIndex = -1;

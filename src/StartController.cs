@@ -79,6 +79,7 @@ public class StartController : GameController
         if (!FadingOut)
         {
             GameSettings.Instance.GameType = GameSettings.EGameType.SINGLEPLAYER;
+            GameSettings.Instance.SinglePlayerGameType = GameSettings.ESinglePlayerGameType.INSTANT;
             FadingOut = true;
             this.CameraController.FadeOut();
         }

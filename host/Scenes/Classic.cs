@@ -45,7 +45,7 @@ static class ClassicScenes
 
 	// ---- the classic start screen -------------------------------------------------------------
 	/// <summary>The event system, the camera that fades for the given controller, and the canvas.</summary>
-	static void Screen(GameController controller)
+	static void Stage(GameController controller)
 	{
 		Kit.Add<EventSystem>("/EventSystem");
 		GameObject camera = Kit.Obj("/Main Camera", typeof(Camera));
@@ -58,7 +58,7 @@ static class ClassicScenes
 	static void Start()
 	{
 		StartController start = Kit.Add<StartController>("/StartController");
-		Screen(start);
+		Stage(start);
 		start.MainPanel = Kit.Obj("/Canvas/MainPanel");
 		start.PlaySingleplayer = Kit.Button("/Canvas/MainPanel/SinglePlayer", start, "OnPlaySinglePlayer");
 		Kit.Label("/Canvas/MainPanel/SinglePlayer/Text", "Single Player");
@@ -73,7 +73,7 @@ static class ClassicScenes
 	static void Selection()
 	{
 		SelectionController selection = Kit.Add<SelectionController>("/SelectionController");
-		Screen(selection);
+		Stage(selection);
 		Kit.Obj("/LeftGentelmanPosition");
 		Kit.Obj("/RightGentelmanPosition");
 		Kit.With(selection, "PortraitsLayout", Kit.Add<VerticalLayoutGroup>("/Canvas/Portraits"),
@@ -86,7 +86,8 @@ static class ClassicScenes
 	[Prefab("Classic/GentelmanToSelect")]
 	static GameObject GentelmanToSelect() { return Kit.Obj("/GentelmanToSelect", typeof(SpriteRenderer), typeof(OSGentelmanAnimator), typeof(GentelmanToSelect)); }
 
-	/// <summary>The classic duel: the pet store's duel scene.</summary>
+	/// <summary>The classic duel: the pet store's duel scene, built by DuelScenes (reached by name
+	/// while its builder is private).</summary>
 	[Scene("game")]
 	static void Game()
 	{

@@ -166,7 +166,7 @@ static class DuelScenes
 		Outro outro = introOutro ? Kit.Hidden("/Outro", typeof(Outro)).GetComponent<Outro>() : null;
 
 		SceneController scene = Kit.Obj("/SceneController", typeof(AudioSource)).AddComponent<SceneController>();
-		Kit.With(scene, "SceneName", sceneName, "Fail", fail, "Intro", intro, "Outro", outro, "InGameMusic", music, "TestClips", new[] { AudioClip.Create("TestClip", 44100, 1, 44100, false) },
+		Kit.With(scene, "SceneName", sceneName, "Fail", fail, "Intro", intro, "Outro", outro, "InGameMusic", music, "TestClips", new[] { AudioClip.Create("TestClip", 3 * 44100, 1, 44100, false) },
 			"Indicators", indicators, "FullCup", Kit.Blank("FullCup"), "EmptyCup", Kit.Blank("EmptyCup"), "MainCamera", cameraObject,
 			"Players", new PersonController[2],
 			"SinglePlayerGameControllerPrefab", Resources.Load<SinglePlayerGameController>("Duel/SinglePlayerGameController"),

@@ -1,6 +1,6 @@
 // The "menu" scene, built in code: the camera and canvas, the start controller, the main menu's
 // vertical button panel with its hands and the two small horizontal buttons, the sound, Twitch
-// and credits panels, the quit confirm box, the tutorial prompt and the splash.
+// and credits panels, the quit confirm box, the tutorial prompt, the splash and AchieveThat.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -85,6 +85,9 @@ static class MenuScene
 		credits.BeforeTextObject = Kit.Obj("/Canvas/Credits/Scroll/Viewport/Content/Before", typeof(LayoutElement));
 		credits.TextObject = Kit.Label("/Canvas/Credits/Scroll/Viewport/Content/Text", "Credits");
 		credits.AfterTextObject = Kit.Obj("/Canvas/Credits/Scroll/Viewport/Content/After", typeof(LayoutElement));
+
+		// The achievements, kept across scenes; DebugMode lists them in the log when Stats shows them.
+		Kit.With(Kit.Add<AchieveThat>("/AchieveThat"), "FakeSarverPrefab", Resources.Load<GameObject>("AchieveThat/FakeSarver"), "DebugMode", true);
 
 		start.ConfirmBox = Box("/Canvas/ConfirmBox", "Are you sure?", start, "OnConfirm", "OnNonConfirm");
 		start.TutorialPromptBox = Box("/Canvas/TutorialPrompt", "Learn to insult in the tutorial first?", start, "OnTutorial", "OnNonTutorial");

@@ -54,6 +54,7 @@ static class NewSelectionScene
 		vo.MonoVoices = new[] { Kit.Add<AudioSource>("/VOPlayer/Left"), Kit.Add<AudioSource>("/VOPlayer/Right") };
 		vo.StereoVoice = Kit.Add<AudioSource>("/VOPlayer/Stereo");
 
+		// The controller last: its Awake reaches the frame (SelectionFrame.Instance) and the bottom buttons.
 		Text label = Kit.Label("/Canvas/Label");
 		Kit.Add<Localize>("/Canvas/Label");
 		NewSelectionController c = Kit.Add<NewSelectionController>("/NewSelectionController");
@@ -75,8 +76,7 @@ static class NewSelectionScene
 		Kit.Add<SelectionButton>(p + "/Picture").targetGraphic = Kit.Picture(p + "/Picture");
 		Kit.Label(p + "/Name");
 		Kit.With(e, "GentelmanImage", Kit.Get<Image>(p + "/Picture"), "InfoButton", Kit.Picture(p + "/Info"), "InfoLogo", Kit.Picture(p + "/Info/Logo"),
-			"UnlockedFrame", Rect(p + "/Unlocked"), "Frame", Kit.Picture(p + "/Frame"), "GreenFrameSprite", Kit.Blank("GreenFrame"),
-			"BlueFrameSprite", Kit.Blank("BlueFrame"), "TournamentFinishedIcon", Kit.Picture(p + "/Finished"));
+			"UnlockedFrame", Rect(p + "/Unlocked"), "TournamentFinishedIcon", Kit.Picture(p + "/Finished"));
 		return e.gameObject;
 	}
 }

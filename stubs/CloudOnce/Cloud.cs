@@ -3,9 +3,10 @@
 // local: signing in succeeds on a phone platform (Application.platform IPhonePlayer or Android)
 // and fails elsewhere; the player is named by the setting CLOUDONCE_PLAYER_NAME (default
 // "Player"). Under Application.persistentDataPath, cloudonce_<PlayerID>.json holds the player's
-// cloud save and cloudonce_leaderboards.json the leaderboards (best score per player, highest
-// first). Achievements are kept in memory. Sign-in, cloud load, score and user lookups answer a
-// frame later (from a hidden "CloudOnce" object's Update), as the services answer after the call.
+// cloud save, cloudonce_achievements_<PlayerID>.json the player's achievements and
+// cloudonce_leaderboards.json the leaderboards (best score per player, highest first). Sign-in,
+// cloud load, score and user lookups answer a frame later (from a hidden "CloudOnce" object's
+// Update), as the services answer after the call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -158,50 +159,49 @@ namespace Trollpants.CloudOnce
 		{
 			private sealed class State
 			{
-				public bool Revealed;
-				public bool Unlocked;
-				public double Percent;
+				public bool Revealed { get; set; }
+				public bool Unlocked { get; set; }
+				public double Percent { get; set; }
 			}
 
-			private static readonly Dictionary<string, State> s_states = new Dictionary<string, State>();
+			private static string FileName { get { return "cloudonce_achievements_" + PlayerID + ".json"; } }
 
-			private static State Get(string id)
+			/// <summary>Reads the player's achievements, changes one and writes them back.</summary>
+			private static void Change(string id, Action<State> change)
 			{
 				if (!s_signedIn)
 				{
 					Debug.Log("CloudOnce stand-in: achievement " + id + " not sent, not signed in");
-					return null;
+					return;
 				}
+				var states = ReadFile<Dictionary<string, State>>(FileName);
 				State state;
-				if (!s_states.TryGetValue(id, out state))
-					s_states[id] = state = new State();
-				return state;
+				if (!states.TryGetValue(id, out state))
+					states[id] = state = new State();
+				change(state);
+				WriteFile(FileName, states);
 			}
 
 			public static void IncrementAchievement(string id, double currentProgress, double goal)
 			{
-				State state = Get(id);
-				if (state == null)
-					return;
-				state.Revealed = true;
-				state.Percent = Math.Max(state.Percent, Math.Min(100.0, currentProgress / goal * 100.0));
-				state.Unlocked |= currentProgress >= goal;
+				Change(id, state => {
+					state.Revealed = true;
+					state.Percent = Math.Max(state.Percent, Math.Min(100.0, currentProgress / goal * 100.0));
+					state.Unlocked |= currentProgress >= goal;
+				});
 			}
 
 			public static void RevealAchievement(string id)
 			{
-				State state = Get(id);
-				if (state != null)
-					state.Revealed = true;
+				Change(id, state => state.Revealed = true);
 			}
 
 			public static void UnlockAchievement(string id)
 			{
-				State state = Get(id);
-				if (state == null)
-					return;
-				state.Revealed = state.Unlocked = true;
-				state.Percent = 100.0;
+				Change(id, state => {
+					state.Revealed = state.Unlocked = true;
+					state.Percent = 100.0;
+				});
 			}
 
 			/// <summary>The overlay is the log: one line per achievement the service holds.</summary>
@@ -209,7 +209,7 @@ namespace Trollpants.CloudOnce
 			{
 				if (!s_signedIn)
 					return;
-				foreach (var pair in s_states)
+				foreach (var pair in ReadFile<Dictionary<string, State>>(FileName))
 					Debug.Log("CloudOnce achievement " + pair.Key + ": " + (pair.Value.Unlocked ? "unlocked" : pair.Value.Revealed ? "revealed" : "hidden") + " " + pair.Value.Percent + "%");
 			}
 		}

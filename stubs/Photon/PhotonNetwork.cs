@@ -265,6 +265,7 @@ public static class PhotonNetwork
 	/// <summary>The pump: handles what the relay sent, on the main thread. Registered with Engine.onFrame.</summary>
 	public static void DispatchIncomingCommands()
 	{
+		KeepToWallClock();
 		for (int count = inbox.Count; count > 0; count--)
 		{
 			Action item;
@@ -438,6 +439,30 @@ public static class PhotonNetwork
 					DestroyView((int)id);
 				}
 				break;
+		}
+	}
+
+	// While a connection to the relay is open, game time keeps to the wall clock, as on a player's
+	// machine, so that two games and the relay meet in the same time; offline, frames run freely.
+	static System.Diagnostics.Stopwatch wallClock;
+	static float wallClockStart;
+
+	static void KeepToWallClock()
+	{
+		if (link == null)
+		{
+			wallClock = null;
+			return;
+		}
+		if (wallClock == null)
+		{
+			wallClock = System.Diagnostics.Stopwatch.StartNew();
+			wallClockStart = Time.unscaledTime;
+		}
+		double ahead = Time.unscaledTime - wallClockStart - wallClock.Elapsed.TotalSeconds;
+		if (ahead > 0)
+		{
+			System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
 		}
 	}
 

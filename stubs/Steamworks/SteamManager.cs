@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET's SteamManager component, written from the game's calls
 // (SteamManager.Initialized, the component's enabled flag on the GameState prefab).
-// Steam counts as running once the component has woken; each frame it pumps the Steam client:
+// Steam counts as running once the component has woken on a desktop platform (on a phone there is
+// no Steam client, so SteamAPI.Init would fail); each frame it pumps the Steam client:
 // replies to the calls made so far arrive and their CallResult handlers run on the main thread.
 using Steamworks;
 using UnityEngine;
@@ -16,7 +17,7 @@ public class SteamManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if (s_instance == null)
+		if (s_instance == null && !Application.isMobilePlatform)
 			s_instance = this;
 	}
 

@@ -76,8 +76,8 @@ namespace UnityEngine.EventSystems
 			alreadySelecting = true;
 			GameObject old = selected;
 			selected = g;
-			if (old != null) foreach (IDeselectHandler h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(data);
-			if (g != null) foreach (ISelectHandler h in g.GetComponents<ISelectHandler>()) h.OnSelect(data);
+			ExecuteEvents.Execute(old, data, ExecuteEvents.deselectHandler);
+			ExecuteEvents.Execute(g, data, ExecuteEvents.selectHandler);
 			alreadySelecting = false;
 		}
 	}
@@ -91,7 +91,10 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
 		public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
 		public static EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
-		/// <summary>Calls the handler on each enabled component of the object that has it.</summary>
+		public static EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
+		public static EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
+		/// <summary>Calls the handler on each enabled component of the object that has it; a handler's
+		/// exception is logged, as Unity does, and the others still run.</summary>
 		public static bool Execute<T>(GameObject target, BaseEventData data, EventFunction<T> f) where T : IEventSystemHandler
 		{
 			bool any = false;
@@ -100,7 +103,8 @@ namespace UnityEngine.EventSystems
 			{
 				Behaviour b = h as Behaviour;
 				if (b != null && !b.isActiveAndEnabled) continue;
-				f(h, data);
+				try { f(h, data); }
+				catch (Exception e) { Debug.LogException(e); }
 				any = true;
 			}
 			return any;
