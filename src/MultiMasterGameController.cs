@@ -399,7 +399,7 @@ public class MultiMasterGameController : GameBaseController
             var atom = AtomManager.Instance.CurrentCloud[i];
             ids[i] = atom.ID;
         }
-        SceneController.Instance.NetControllerPhotonView.RPC("OnMasterSetCloud", PhotonTargets.Others, ids);
+        SceneController.Instance.NetControllerPhotonView.RPC("OnMasterSetCloud", PhotonTargets.Others, (object) ids);
     }
 
     private void NetSendHand(int index)

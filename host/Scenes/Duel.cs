@@ -68,9 +68,7 @@ static class DuelScenes
 	{
 		Indicator light = Light();
 		Kit.Button("/InGameUI/TutorialPrompt/PanelBackground/Buttons/Yes", null, null);
-		Kit.Label("/InGameUI/TutorialPrompt/PanelBackground/Buttons/Yes/Text", "Tutorial/YES");
 		Kit.Button("/InGameUI/TutorialPrompt/PanelBackground/Buttons/No", null, null);
-		Kit.Label("/InGameUI/TutorialPrompt/PanelBackground/Buttons/No/Text", "Tutorial/NO");
 		Duel("Gym", false, light);
 	}
 
@@ -131,13 +129,9 @@ static class DuelScenes
 			"Menu", Kit.Hidden("/InGameUI/Menu").GetComponent<RectTransform>(),
 			"ConfirmBox", Kit.Hidden("/InGameUI/ConfirmBox").GetComponent<RectTransform>());
 		Kit.Button("/InGameUI/Menu/Resume", canvas, "OnResume");
-		Kit.Label("/InGameUI/Menu/Resume/Text", "Pause/RESUME");
 		Kit.Button("/InGameUI/Menu/MainMenu", canvas, "OnMainMenu");
-		Kit.Label("/InGameUI/Menu/MainMenu/Text", "Pause/MAIN_MENU");
 		Kit.Button("/InGameUI/ConfirmBox/Yes", canvas, "OnConfirm");
-		Kit.Label("/InGameUI/ConfirmBox/Yes/Text", "Pause/YES");
 		Kit.Button("/InGameUI/ConfirmBox/No", canvas, "OnNonConfirm");
-		Kit.Label("/InGameUI/ConfirmBox/No/Text", "Pause/NO");
 		Kit.Add<FocusButton>("/InGameUI/FocusButton");
 		Kit.Add<HintsController>("/InGameUI/Hints");
 		Kit.Obj("/InGameUI/Timer", typeof(Text), typeof(AudioSource), typeof(Timer));
@@ -166,7 +160,7 @@ static class DuelScenes
 		Outro outro = introOutro ? Kit.Hidden("/Outro", typeof(Outro)).GetComponent<Outro>() : null;
 
 		SceneController scene = Kit.Obj("/SceneController", typeof(AudioSource)).AddComponent<SceneController>();
-		Kit.With(scene, "SceneName", sceneName, "Fail", fail, "Intro", intro, "Outro", outro, "InGameMusic", music, "TestClips", new[] { AudioClip.Create("TestClip", 3 * 44100, 1, 44100, false) },
+		Kit.With(scene, "SceneName", sceneName, "Fail", fail, "Intro", intro, "Outro", outro, "InGameMusic", music, "TestClips", new[] { AudioClip.Create("TestClip", 44100, 1, 44100, false) },
 			"Indicators", indicators, "FullCup", Kit.Blank("FullCup"), "EmptyCup", Kit.Blank("EmptyCup"), "MainCamera", cameraObject,
 			"Players", new PersonController[2],
 			"SinglePlayerGameControllerPrefab", Resources.Load<SinglePlayerGameController>("Duel/SinglePlayerGameController"),
@@ -195,7 +189,6 @@ static class DuelScenes
 	{
 		string cards = "/InGameUI/" + side + "Cards";
 		CardButton(cards + "/Pass");
-		Kit.Label(cards + "/Pass/Text", "Gameplay/FINISH");
 		CardButton(cards + "/HandAndTea/Tea");
 		CardButton(cards + "/HandAndTea/Hand");
 		Kit.With(Kit.Add<CardsUI>(cards), "Pass", Rect(cards + "/Pass"), "Tea", Rect(cards + "/HandAndTea/Tea"),

@@ -4,6 +4,7 @@
 // network instantiation. What arrives is handled on the main thread, once a frame, before Update
 // (Engine.onFrame); callbacks are message methods found by name on all active MonoBehaviours,
 // as PUN does (OnJoinedLobby, OnJoinedRoom, OnPhotonPlayerConnected(PhotonPlayer), ...).
+// While connected, frames keep to the wall clock (PHOTON_CLOCK_RATE times faster, default 1).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -444,8 +445,10 @@ public static class PhotonNetwork
 
 	// While a connection to the relay is open, game time keeps to the wall clock, as on a player's
 	// machine, so that two games and the relay meet in the same time; offline, frames run freely.
+	// PHOTON_CLOCK_RATE (default 1) runs it that many times faster; games that meet need the same.
 	static System.Diagnostics.Stopwatch wallClock;
 	static float wallClockStart;
+	static double clockRate;
 
 	static void KeepToWallClock()
 	{
@@ -458,8 +461,12 @@ public static class PhotonNetwork
 		{
 			wallClock = System.Diagnostics.Stopwatch.StartNew();
 			wallClockStart = Time.unscaledTime;
+			if (!double.TryParse(Environment.GetEnvironmentVariable("PHOTON_CLOCK_RATE"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out clockRate) || clockRate <= 0)
+			{
+				clockRate = 1;
+			}
 		}
-		double ahead = Time.unscaledTime - wallClockStart - wallClock.Elapsed.TotalSeconds;
+		double ahead = (Time.unscaledTime - wallClockStart) / clockRate - wallClock.Elapsed.TotalSeconds;
 		if (ahead > 0)
 		{
 			System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));

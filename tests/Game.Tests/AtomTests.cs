@@ -2,6 +2,7 @@ using Google2u;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class AtomTests
 {
 	static Atom Make(string id)

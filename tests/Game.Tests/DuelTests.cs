@@ -22,7 +22,7 @@ public class DuelTests
 		public Console()
 		{
 			ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
-			info.ArgumentList.Add("/tmp/duel/hbin/harness.dll"); info.ArgumentList.Add("petstore"); info.Environment["UNITY_RESOURCES"] = "/work/main/Resources";
+			info.ArgumentList.Add(typeof(Program).Assembly.Location);
 			info.Environment["XDG_DATA_HOME"] = SaveDir;
 			info.Environment["HOME"] = SaveDir;
 			info.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(SaveDir, "persistent");
@@ -77,7 +77,7 @@ public class DuelTests
 		{
 			saveDir = c.SaveDir;
 			foreach (string line in new[] { "wait 3", "click /Canvas/Menu/Button0", "wait 2", "click /Canvas/Menu/Button1", "wait 2",
-				"click /Canvas/TutorialPrompt/No", "wait 3", "click /Canvas/Select/Button", "wait 3", "click /Canvas/Select/Button", "wait 3" })
+				"click /Canvas/TutorialPrompt/No", "wait 3" })
 				c.Do(line);
 			List<string> sentence = new List<string>();
 			bool passed = false, wasInDuel = false;
@@ -88,7 +88,14 @@ public class DuelTests
 				if (show.Scene == "menu" && wasInDuel) break;
 				wasInDuel |= show.Texts.ContainsKey("/InGameUI/HPBarLeft/Name");
 				string close = show.Buttons.FirstOrDefault(b => b.StartsWith("/LoadingScreenCanvas"));
-				if (close != null) { c.Do("click " + close); continue; }
+				if (close != null) { c.Do("click " + close); c.Do("wait 1"); continue; }
+				if (show.Scene == "newselection")
+				{
+					// The gentleman, then the scene: turn the wheel to one that is not locked.
+					c.Do(show.Buttons.Contains("/Canvas/Select/Button") ? "click /Canvas/Select/Button" : "click /Canvas/Wheeler/Frame/LeftHand");
+					c.Do("wait 3");
+					continue;
+				}
 				if (!show.Buttons.Contains(Cards + "/Pass")) { c.Do("wait 0.5"); continue; }
 
 				// The player's turn: an object, then a verbphrase or a predicate and an object, then the finish.
@@ -122,7 +129,6 @@ public class DuelTests
 			c.Do("wait 2");
 		}
 
-		System.IO.File.WriteAllLines("/tmp/duel/seen.txt", done.Concat(seen));
 		Assert.Contains("wrong", done);
 		Assert.Contains("timeout", done);
 		Assert.Contains("tea", done);
@@ -133,7 +139,9 @@ public class DuelTests
 		Assert.Contains("/InGameUI/Timer 0", seen);
 		Assert.Contains(seen, t => Regex.IsMatch(t, "^/InGameUI/SpeechBubbles/(Left|Right)/Notifier [0-9]+$"));
 		Assert.Contains("/InGameUI/SpeechBubbles/Middle GAMEPLAY/THE_END", seen);
-		Assert.Contains(seen, t => t.Contains("我说对了"));
+		string[] outros = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "JSON", "Scenes"), "Outro*.json", SearchOption.AllDirectories)
+			.SelectMany(f => Regex.Matches(File.ReadAllText(f), "\"Text\": \"([^\"]+)\"").Select(m => m.Groups[1].Value)).ToArray();
+		Assert.Contains(seen, t => Regex.IsMatch(t, "^/InGameUI/SpeechBubbles/(Left|Right)/Clipper/Text .{4}") && outros.Any(o => o.StartsWith(t.Substring(t.IndexOf(' ') + 1))));
 		GameState.GameData data = JsonUtility.FromJson<GameState.GameData>(Encoding.UTF8.GetString(Convert.FromBase64String(
 			File.ReadAllText(Path.Combine(saveDir, "OhSir", "progress.json")))));
 		Assert.Equal(1, data.SingleFinishedDuelsCount);

@@ -37,6 +37,9 @@ public class ExtrasTests
 	const string ToStats = "wait 3\nclick /Canvas/Menu/Horizontal/Right\nwait 2\n";
 	const string ShowAchievements = "click /Canvas/Menu/Button1\nwait 2\n";
 	const string ShowLeaderboard = "click /Canvas/Menu/Button2\nwait 2\n";
+	/// <summary>From the main menu: Multi, Online, no tutorial, the first gentleman, the next scene on the wheel; the online lobby shown.</summary>
+	const string ToOnlineLobby = "click /Canvas/Menu/Button1\nwait 2\nclick /Canvas/Menu/Button2\nwait 2\nclick /Canvas/TutorialPrompt/No\nwait 3\n"
+		+ "click /Canvas/Select/Button\nwait 6\nclick /Canvas/Wheeler/Frame/RightHand\nwait 2\nclick /Canvas/Select/Button\nwait 6\nshow\n";
 	/// <summary>Single, Practice, Basic: the tutorial in the gym; then pause, main menu, yes, and the loading screen closed.</summary>
 	const string TutorialAndBack = "wait 3\nclick /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button1\nwait 5\nshow\n"
 		+ "click /InGameUI/Pause\nwait 2\nclick /InGameUI/Menu/MainMenu\nwait 2\nclick /InGameUI/ConfirmBox/Yes\nwait 5\n"
@@ -79,15 +82,19 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void StatsListTheAchievementsAndTheSteamLeaderboardRanksThePlayersByWins()
+	public void StatsListTheAchievementsAndTheSteamLeaderboardRanksThePlayersByWinsShownInTheOnlineLobby()
 	{
 		string steam = HostRun.NewSaveDir();
 		string alice = HostRun.NewSaveDir(), bob = HostRun.NewSaveDir();
 		WriteSave(alice, data => data.MultiWinsCount = 5);
 		WriteSave(bob, data => data.MultiWinsCount = 3);
 		HostRun.Run("wait 2\n", alice, null, new Dictionary<string, string> { { "STEAM_PERSONA_NAME", "Alice" }, { "UNITY_PERSISTENT_DATA_PATH", steam } });
-		HostRun run = HostRun.Run(ToStats + ShowAchievements + ShowLeaderboard, bob, null,
+		HostRun run = HostRun.Run(ToStats + ShowAchievements + ShowLeaderboard + "click /Canvas/Menu/Button3\nwait 2\n" + ToOnlineLobby, bob, null,
 			new Dictionary<string, string> { { "STEAM_PERSONA_NAME", "Bob" }, { "UNITY_PERSISTENT_DATA_PATH", steam } });
+		string lobby = Shows(run)[0];
+		Assert.StartsWith("multijoining", lobby);
+		Assert.Contains("text /Canvas/Left/Panel/Stats/Place \"2# OnlineMulti/PLACE\"", lobby);
+		Assert.Contains("text /Canvas/Left/Panel/Name \"Bob (v1.00)\"", lobby);
 
 		string[] listed = run.Log.Split('\n').Where(l => l.StartsWith("[Log] ID: ")).ToArray();
 		Assert.Equal(18, listed.Length);
@@ -100,14 +107,28 @@ public class ExtrasTests
 		Assert.Matches("\"MultiplayerScores\":\\[\\{[^}]*\"Name\":\"Alice\",\"Score\":5\\},\\{[^}]*\"Name\":\"Bob\",\"Score\":3\\}\\]", board);
 	}
 
+	/// <summary>From the main menu: Single, Story, the first gentleman, Fight; the duel with every turn passed
+	/// (loading screens closed) until it is lost; then back to the main menu.</summary>
+	static readonly string StoryDuelLost = "click /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button2\nwait 2\nclick /Canvas/TutorialPrompt/No\nwait 3\n"
+		+ "click /Canvas/Select/Button\nwait 4\nclick /Canvas/Fight/Button\nwait 5\n"
+		+ string.Concat(Enumerable.Repeat("click /LoadingScreenCanvas/Content/CloseButton\nclick /InGameUI/LeftCards/Pass\nwait 1\n", 200))
+		+ "show\nclick /Canvas/Buttons/Button2\nwait 5\nclick /LoadingScreenCanvas/Content/CloseButton\nwait 3\nclick /Canvas/Menu/Button3\nwait 2\n";
+
 	[Fact]
-	public void AnAchievementUnlockedInPlayIsKeptAndShownInStats()
+	public void AchievementsUnlockedAndIncrementedInPlayAreKeptAndShownInStats()
 	{
-		HostRun run = HostRun.Run(TutorialAndBack + ToStats + ShowAchievements);
-		Assert.StartsWith("gym", Shows(run)[0]);
-		Assert.Contains("[Log] ID: I_KNOW_INSULTS I_KNOW_INSULTS UNLOCKED", run.Log);
-		Assert.Contains("[Log] ID: MIC_DROP MIC_DROP HIDDEN", run.Log);
-		Assert.Equal(ATAchievements.Achievement.STATE.UNLOCKED, Achievement(ReadSave(run.SaveDir), "I_KNOW_INSULTS").State);
+		HostRun tutorial = HostRun.Run(TutorialAndBack + ToStats + ShowAchievements);
+		Assert.StartsWith("gym", Shows(tutorial)[0]);
+		Assert.Contains("[Log] ID: I_KNOW_INSULTS I_KNOW_INSULTS UNLOCKED", tutorial.Log);
+		Assert.Contains("[Log] ID: MIC_DROP MIC_DROP HIDDEN", tutorial.Log);
+
+		HostRun duel = HostRun.Run("wait 3\n" + StoryDuelLost + ToStats + ShowAchievements, tutorial.SaveDir);
+		Assert.Contains("text /Canvas/Labels/Sub \"StageMenu/LOSE\"", Shows(duel)[0]);
+		Assert.Contains("[Log] ID: I_KNOW_INSULTS I_KNOW_INSULTS UNLOCKED", duel.Log);
+		Assert.Contains("[Log] ID: MIC_DROP MIC_DROP HIDDEN", duel.Log);
+		GameState.GameData saved = ReadSave(tutorial.SaveDir);
+		Assert.Equal(ATAchievements.Achievement.STATE.UNLOCKED, Achievement(saved, "I_KNOW_INSULTS").State);
+		Assert.Equal(1, Achievement(saved, "IT_GETS_BORING_AFTER_AN_HOUR").CurrentSteps);
 	}
 
 	[Fact]
@@ -125,7 +146,8 @@ public class ExtrasTests
 			data.MultiWinsCount = 1;
 			data.Achievements.Add(new ATAchievements.Achievement { ID = "THE_NUMBER_OF_THE_BEAST", Type = ATAchievements.Achievement.TYPE.INCREMENTAL, CurrentSteps = 2, TotalSteps = 6 });
 		});
-		HostRun second = HostRun.Run(ToStats + ShowAchievements + ShowLeaderboard, saveDir, null, phone);
+		HostRun second = HostRun.Run(ToStats + ShowAchievements + ShowLeaderboard + "click /Canvas/Menu/Button3\nwait 2\n" + ToOnlineLobby, saveDir, null, phone);
+		Assert.Contains("text /Canvas/Left/Panel/Stats/Place \"1# OnlineMulti/PLACE\"", Shows(second)[0]);
 		Assert.Contains("OnNewCloudValues", second.Log);
 		Assert.Contains("[Log] CloudOnce achievement I_KNOW_INSULTS: unlocked 100%", second.Log);
 		Assert.Contains("[Log] CloudOnce leaderboard MultiplayerScores: 1# Bob 2", second.Log);
