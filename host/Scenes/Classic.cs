@@ -2,7 +2,6 @@
 // test bench: TestGrammarController with its atom buttons), and the classic start screen "start"
 // (StartController) with the two scenes it loads by the build indexes GameController.EScene names:
 // "selection" (SelectionController, gentlemen chosen by keys) and "game" (the classic duel).
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -86,11 +85,10 @@ static class ClassicScenes
 	[Prefab("Classic/GentelmanToSelect")]
 	static GameObject GentelmanToSelect() { return Kit.Obj("/GentelmanToSelect", typeof(SpriteRenderer), typeof(OSGentelmanAnimator), typeof(GentelmanToSelect)); }
 
-	/// <summary>The classic duel: the pet store's duel scene, built by DuelScenes (reached by name
-	/// while its builder is private).</summary>
+	/// <summary>The classic duel: the pet store's duel scene, built by DuelScenes.</summary>
 	[Scene("game")]
 	static void Game()
 	{
-		typeof(DuelScenes).GetMethod("Petstore", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		DuelScenes.Petstore();
 	}
 }

@@ -11,7 +11,7 @@ static class DuelScenes
 {
 	// ---- the scenes ---------------------------------------------------------------------------
 	[Scene("petstore")]
-	static void Petstore()
+	internal static void Petstore()
 	{
 		DeadParrot parrot = Kit.Add<DeadParrot>("/Scenery/Parrot");
 		Kit.With(parrot, "PointingLeft", Kit.Blank("ParrotLeft"), "PointingRight", Kit.Blank("ParrotRight"), "Dead", Kit.Blank("ParrotDead"));
