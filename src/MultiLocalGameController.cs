@@ -14,6 +14,7 @@ public class MultiLocalGameController : GameBaseController
 
     private void Awake()
     {
+        base.Awake();
         // Set in Awake, which runs before any Start, so the shared Instance points at this
         // controller from the start.
         Instance = this;

@@ -392,6 +392,7 @@ public class NewSelectionController : GameController
             if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
             {
                 GameSettings.Instance.StartWithFadeIn = false;
+                GameSettings.Instance.ResetMultiplayerData();
                 GameState.Instance.ResetNewUnlocks();
                 GameState.Instance.Save();
                 GameSettings.Instance.LoadScene("singlemodeinfo", true);

@@ -13,7 +13,7 @@ using Xunit;
 public class DuelTests
 {
 	/// <summary>The host in its own process, answering one console line at a time.</summary>
-	sealed class Console : IDisposable
+	internal sealed class Console : IDisposable
 	{
 		readonly Process process;
 		public readonly StringBuilder Log = new StringBuilder();
@@ -61,10 +61,10 @@ public class DuelTests
 
 	const string Cards = "/InGameUI/LeftCards";
 	static readonly string[] Hand = { Cards + "/HandAndTea/Hand/Button", Cards + "/HandAndTea/Hand/Button2" };
-	static readonly string[] Cloud = Enumerable.Range(0, 9).Select(i => "/InGameUI/Cloud/Atom" + i).ToArray();
+	internal static readonly string[] Cloud = Enumerable.Range(0, 9).Select(i => "/InGameUI/Cloud/Atom" + i).ToArray();
 
 	/// <summary>An atom's type by the text its button shows.</summary>
-	static readonly Dictionary<string, string> TypeOf = Google2u.AtomsList.Instance.Rows
+	internal static readonly Dictionary<string, string> TypeOf = Google2u.AtomsList.Instance.Rows
 		.SelectMany(r => new[] { r._Text, r._TextPlural, r._FinisherAlternative }.Where(t => t.Length > 0).Select(t => (t, r._Type)))
 		.GroupBy(p => p.t).ToDictionary(g => g.Key, g => g.First()._Type);
 
