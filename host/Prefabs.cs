@@ -22,6 +22,10 @@ static class Prefabs
 		GameSettings s = Kit.Add<GameSettings>("/GameSettings");
 		s.ShakeCurve = Kit.Curve();
 		s.EnableVO = true;
+		// the match version's gentlemen and scenes: all of the sheets' at 1.00
+		s.MatchVerDiffDesc.Add(new GameSettings.MatchVerDesc { ForMatchVer = "1.00",
+			NewCharacters = new System.Collections.Generic.List<string>(Google2u.GentelmenList.Instance.rowNames),
+			NewScenes = new System.Collections.Generic.List<string>(Google2u.SceneList.Instance.rowNames) });
 		return s.gameObject;
 	}
 

@@ -243,7 +243,14 @@ static class DuelScenes
 
 	[Prefab("Duel/SinglePlayerGameController")] static GameObject SinglePlayer() { return Controller<SinglePlayerGameController>(); }
 	[Prefab("Duel/MultiLocalGameController")] static GameObject MultiLocal() { return Controller<MultiLocalGameController>(); }
-	[Prefab("Duel/MultiMasterGameController")] static GameObject MultiMaster() { return Controller<MultiMasterGameController>(); }
+	/// <summary>Active: SceneController.OnHandshake wires it after instantiating and never wakes it.</summary>
+	[Prefab("Duel/MultiMasterGameController")]
+	static GameObject MultiMaster()
+	{
+		GameObject g = Controller<MultiMasterGameController>();
+		g.SetActive(true);
+		return g;
+	}
 	[Prefab("Duel/MultiSlaveGameController")] static GameObject MultiSlave() { return Controller<MultiSlaveGameController>(); }
 
 	[Prefab("Duel/TutorialGameController")]

@@ -91,10 +91,9 @@ static class StoryScenes
 		Kit.Label("/Canvas/Waiting/Text");
 		WinLoseButtonPanel panel = Kit.Add<WinLoseButtonPanel>("/Canvas/Buttons");
 		MainMenuButton[] buttons = new MainMenuButton[3];
-		string[] names = { "Button0", "Button1", "Button2" };
 		for (int i = 0; i < 3; i++)
 		{
-			string path = "/Canvas/Buttons/" + names[i];
+			string path = "/Canvas/Buttons/Button" + i;
 			buttons[i] = Kit.Add<MainMenuButton>(path);
 			buttons[i].onClick.AddPersistentCall(buttons[i], "OnClick");
 			Kit.Picture(path);
