@@ -9,29 +9,6 @@ using Xunit;
 /// <summary>Settings, credits, stats and achievements; the cloud save on a phone.</summary>
 public class ExtrasTests
 {
-	static string[] Shows(HostRun run) { return run.Output.Split("scene ").Skip(1).ToArray(); }
-
-	static string SaveFile(string saveDir) { return Path.Combine(saveDir, "OhSir", "progress.json"); }
-
-	/// <summary>Writes progress.json as GameState writes it: its GameData as JSON, in Base64.</summary>
-	static void WriteSave(string saveDir, Action<GameState.GameData> edit)
-	{
-		GameState.GameData data = new GameState.GameData();
-		foreach (string id in Google2u.GentelmenList.Instance.rowNames)
-		{
-			data.Gentelman2Stage.Add(id, 0);
-			data.UsedGentelman.Add(id, new StringList());
-		}
-		edit(data);
-		Directory.CreateDirectory(Path.GetDirectoryName(SaveFile(saveDir)));
-		File.WriteAllText(SaveFile(saveDir), Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonUtility.ToJson(data))));
-	}
-
-	static GameState.GameData ReadSave(string saveDir)
-	{
-		return JsonUtility.FromJson<GameState.GameData>(Encoding.UTF8.GetString(Convert.FromBase64String(File.ReadAllText(SaveFile(saveDir)))));
-	}
-
 	static ATAchievements.Achievement Achievement(GameState.GameData data, string id) { return data.Achievements.FirstOrDefault(a => a.ID == id); }
 
 	const string ToStats = "wait 3\nclick /Canvas/Menu/Horizontal/Right\nwait 2\n";
@@ -52,16 +29,16 @@ public class ExtrasTests
 			"wait 3", "click /Canvas/Menu/Horizontal/Left", "wait 2", "click /Canvas/Menu/Button1", "wait 2",
 			"type /Canvas/SoundOptions/MasterVolume/Slider 0.5", "click /Canvas/SoundOptions/MusicVolume/Button", "wait 1",
 			"click /Canvas/SoundOptions/FullScreen/Button", "wait 1", "show", "click /Canvas/Menu/Button3", "wait 2", ""));
-		string shown = Shows(first)[0];
+		string shown = HostRun.Shows(first)[0];
 		Assert.Contains("slider /Canvas/SoundOptions/MasterVolume/Slider 0.5", shown);
 		Assert.Contains("slider /Canvas/SoundOptions/MusicVolume/Slider 0\n", shown);
 		Assert.Contains("text /Canvas/SoundOptions/MusicVolume/Button/Text \"OFF\"", shown);
 		Assert.Contains("text /Canvas/SoundOptions/FullScreen/Button/Text \"ON\"", shown);
-		GameState.GameData saved = ReadSave(first.SaveDir);
+		GameState.GameData saved = HostRun.ReadSave(first.SaveDir);
 		Assert.Equal(0.5f, saved.AudioSettings["MasterVolume"]);
 		Assert.Equal(0f, saved.AudioSettings["MusicVolume"]);
 
-		string again = Shows(HostRun.Run("wait 3\nshow\n", first.SaveDir))[0];
+		string again = HostRun.Shows(HostRun.Run("wait 3\nshow\n", first.SaveDir))[0];
 		Assert.Contains("slider /Canvas/SoundOptions/MasterVolume/Slider 0.5", again);
 		Assert.Contains("text /Canvas/SoundOptions/MusicVolume/Button/Text \"OFF\"", again);
 		Assert.Contains("text /Canvas/SoundOptions/VOVolume/Button/Text \"ON\"", again);
@@ -73,7 +50,7 @@ public class ExtrasTests
 		HostRun run = HostRun.Run(string.Join("\n",
 			"wait 3", "click /Canvas/Menu/Horizontal/Left", "wait 2", "click /Canvas/Menu/Button2", "wait 5", "show",
 			"click /Canvas/Menu/Button3", "wait 3", "show", ""));
-		string[] shows = Shows(run);
+		string[] shows = HostRun.Shows(run);
 		Assert.Contains("text /Canvas/Credits/Scroll/Viewport/Content/Text \"Credits\"", shows[0]);
 		Assert.Contains("text /Canvas/Menu/Button3/Text \"MainMenu/BACK\"", shows[0]);
 		Assert.DoesNotContain("/Canvas/Menu/Button0", shows[0]);
@@ -86,12 +63,12 @@ public class ExtrasTests
 	{
 		string steam = HostRun.NewSaveDir();
 		string alice = HostRun.NewSaveDir(), bob = HostRun.NewSaveDir();
-		WriteSave(alice, data => data.MultiWinsCount = 5);
-		WriteSave(bob, data => data.MultiWinsCount = 3);
+		HostRun.WriteSave(alice, data => data.MultiWinsCount = 5);
+		HostRun.WriteSave(bob, data => data.MultiWinsCount = 3);
 		HostRun.Run("wait 2\n", alice, null, new Dictionary<string, string> { { "STEAM_PERSONA_NAME", "Alice" }, { "UNITY_PERSISTENT_DATA_PATH", steam } });
 		HostRun run = HostRun.Run(ToStats + ShowAchievements + ShowLeaderboard + "click /Canvas/Menu/Button3\nwait 2\n" + ToOnlineLobby, bob, null,
 			new Dictionary<string, string> { { "STEAM_PERSONA_NAME", "Bob" }, { "UNITY_PERSISTENT_DATA_PATH", steam } });
-		string lobby = Shows(run)[0];
+		string lobby = HostRun.Shows(run)[0];
 		Assert.StartsWith("multijoining", lobby);
 		Assert.Contains("text /Canvas/Left/Panel/Stats/Place \"2# OnlineMulti/PLACE\"", lobby);
 		Assert.Contains("text /Canvas/Left/Panel/Name \"Bob (v1.00)\"", lobby);
@@ -100,7 +77,7 @@ public class ExtrasTests
 		Assert.Equal(18, listed.Length);
 		Assert.Contains("[Log] ID: MIC_DROP MIC_DROP HIDDEN", listed);
 		Assert.Contains("OpenURL http://steamcommunity.com/stats/", run.Log);
-		GameState.GameData saved = ReadSave(bob);
+		GameState.GameData saved = HostRun.ReadSave(bob);
 		Assert.Equal("Bob", saved.MultiNickName);
 		Assert.Equal(3, saved.LastMultiHighScore);
 		string board = File.ReadAllText(Path.Combine(steam, "steam_leaderboards.json"));
@@ -118,15 +95,15 @@ public class ExtrasTests
 	public void AchievementsUnlockedAndIncrementedInPlayAreKeptAndShownInStats()
 	{
 		HostRun tutorial = HostRun.Run(TutorialAndBack + ToStats + ShowAchievements);
-		Assert.StartsWith("gym", Shows(tutorial)[0]);
+		Assert.StartsWith("gym", HostRun.Shows(tutorial)[0]);
 		Assert.Contains("[Log] ID: I_KNOW_INSULTS I_KNOW_INSULTS UNLOCKED", tutorial.Log);
 		Assert.Contains("[Log] ID: MIC_DROP MIC_DROP HIDDEN", tutorial.Log);
 
 		HostRun duel = HostRun.Run("wait 3\n" + StoryDuelLost + ToStats + ShowAchievements, tutorial.SaveDir);
-		Assert.Contains("text /Canvas/Labels/Sub \"StageMenu/LOSE\"", Shows(duel)[0]);
+		Assert.Contains("text /Canvas/Labels/Sub \"StageMenu/LOSE\"", HostRun.Shows(duel)[0]);
 		Assert.Contains("[Log] ID: I_KNOW_INSULTS I_KNOW_INSULTS UNLOCKED", duel.Log);
 		Assert.Contains("[Log] ID: MIC_DROP MIC_DROP HIDDEN", duel.Log);
-		GameState.GameData saved = ReadSave(tutorial.SaveDir);
+		GameState.GameData saved = HostRun.ReadSave(tutorial.SaveDir);
 		Assert.Equal(ATAchievements.Achievement.STATE.UNLOCKED, Achievement(saved, "I_KNOW_INSULTS").State);
 		Assert.Equal(1, Achievement(saved, "IT_GETS_BORING_AFTER_AN_HOUR").CurrentSteps);
 	}
@@ -136,22 +113,22 @@ public class ExtrasTests
 	{
 		Dictionary<string, string> phone = new Dictionary<string, string> { { "UNITY_PLATFORM", "Android" }, { "CLOUDONCE_PLAYER_NAME", "Bob" } };
 		string saveDir = HostRun.NewSaveDir();
-		WriteSave(saveDir, data => data.MultiWinsCount = 2);
+		HostRun.WriteSave(saveDir, data => data.MultiWinsCount = 2);
 		HostRun first = HostRun.Run(TutorialAndBack, saveDir, null, phone);
-		Assert.StartsWith("gym", Shows(first)[0]);
+		Assert.StartsWith("gym", HostRun.Shows(first)[0]);
 
 		// The same player on another phone, with its own progress: the cloud copy merges into it.
-		WriteSave(saveDir, data =>
+		HostRun.WriteSave(saveDir, data =>
 		{
 			data.MultiWinsCount = 1;
 			data.Achievements.Add(new ATAchievements.Achievement { ID = "THE_NUMBER_OF_THE_BEAST", Type = ATAchievements.Achievement.TYPE.INCREMENTAL, CurrentSteps = 2, TotalSteps = 6 });
 		});
 		HostRun second = HostRun.Run(ToStats + ShowAchievements + ShowLeaderboard + "click /Canvas/Menu/Button3\nwait 2\n" + ToOnlineLobby, saveDir, null, phone);
-		Assert.Contains("text /Canvas/Left/Panel/Stats/Place \"1# OnlineMulti/PLACE\"", Shows(second)[0]);
+		Assert.Contains("text /Canvas/Left/Panel/Stats/Place \"1# OnlineMulti/PLACE\"", HostRun.Shows(second)[0]);
 		Assert.Contains("OnNewCloudValues", second.Log);
 		Assert.Contains("[Log] CloudOnce achievement I_KNOW_INSULTS: unlocked 100%", second.Log);
 		Assert.Contains("[Log] CloudOnce leaderboard MultiplayerScores: 1# Bob 2", second.Log);
-		GameState.GameData merged = ReadSave(saveDir);
+		GameState.GameData merged = HostRun.ReadSave(saveDir);
 		Assert.Equal(2, merged.MultiWinsCount);
 		Assert.Equal(ATAchievements.Achievement.STATE.UNLOCKED, Achievement(merged, "I_KNOW_INSULTS").State);
 		Assert.Equal(2, Achievement(merged, "THE_NUMBER_OF_THE_BEAST").CurrentSteps);

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
 
 /// <summary>Runs the host program in its own process, fed console lines, and gives what it printed.</summary>
 public sealed class HostRun
@@ -47,4 +50,28 @@ public sealed class HostRun
 	}
 
 	public override string ToString() { return Output; }
+
+	/// <summary>What each `show` printed, one string a show.</summary>
+	public static string[] Shows(HostRun run) { return run.Output.Split("scene ").Skip(1).ToArray(); }
+
+	public static string SaveFile(string saveDir) { return Path.Combine(saveDir, "OhSir", "progress.json"); }
+
+	/// <summary>Writes progress.json as GameState writes it: its GameData as JSON, in Base64.</summary>
+	public static void WriteSave(string saveDir, Action<GameState.GameData> edit)
+	{
+		GameState.GameData data = new GameState.GameData();
+		foreach (string id in Google2u.GentelmenList.Instance.rowNames)
+		{
+			data.Gentelman2Stage.Add(id, 0);
+			data.UsedGentelman.Add(id, new StringList());
+		}
+		edit(data);
+		Directory.CreateDirectory(Path.GetDirectoryName(SaveFile(saveDir)));
+		File.WriteAllText(SaveFile(saveDir), Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonUtility.ToJson(data))));
+	}
+
+	public static GameState.GameData ReadSave(string saveDir)
+	{
+		return JsonUtility.FromJson<GameState.GameData>(Encoding.UTF8.GetString(Convert.FromBase64String(File.ReadAllText(SaveFile(saveDir)))));
+	}
 }
