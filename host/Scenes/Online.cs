@@ -76,7 +76,7 @@ static class OnlineScenes
 	static RectTransform Rect(string path) { return Kit.Obj(path).GetComponent<RectTransform>(); }
 
 	/// <summary>A portrait panel: picture, name and the online stats box.</summary>
-	static PortraitPanel Portrait(string path)
+	internal static PortraitPanel Portrait(string path)
 	{
 		PortraitPanel p = Kit.Add<PortraitPanel>(path);
 		Kit.Label(path + "/Stats/WinLoseCaption", "OnlineMulti/WIN_LOSE");

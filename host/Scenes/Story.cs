@@ -71,18 +71,6 @@ static class StoryScenes
 			"SelectionBottomButtonRight", BottomButton("/Canvas/PlayAgain", "StageMenu/PLAY_AGAIN"));
 	}
 
-	/// <summary>A portrait panel: picture, name and the online stats box.</summary>
-	static PortraitPanel Portrait(string path)
-	{
-		PortraitPanel p = Kit.Add<PortraitPanel>(path);
-		Kit.Label(path + "/Stats/WinLoseCaption", "OnlineMulti/WIN_LOSE");
-		Kit.Label(path + "/Stats/AbandonedCaption", "OnlineMulti/ABANDONED");
-		return Kit.With(p, "PortraitImage", Kit.Picture(path + "/Portrait"), "PortraitName", Kit.Label(path + "/Name"),
-			"PortraitMultiStat", Kit.Obj(path + "/Stats"), "PortraitWinLoseText", Kit.Label(path + "/Stats/WinLose"),
-			"PortraitAbandonedText", Kit.Label(path + "/Stats/Abandoned"), "PortraitPlaceText", Kit.Label(path + "/Stats/Place"),
-			"PortraitPlaceImage", Kit.Picture(path + "/Stats/PlaceIcon"));
-	}
-
 	[Scene("winlose")]
 	static void WinLose()
 	{
@@ -108,7 +96,7 @@ static class StoryScenes
 		Kit.Picture("/Canvas/Unlocked");
 		Kit.With(c, "WinLoseButtonPanel", panel,
 			"LeftPortrait", Rect("/Canvas/Left"), "RightPortrait", Rect("/Canvas/Right"),
-			"LeftPortraitPanel", Portrait("/Canvas/Left/Panel"), "RightPortraitPanel", Portrait("/Canvas/Right/Panel"),
+			"LeftPortraitPanel", OnlineScenes.Portrait("/Canvas/Left/Panel"), "RightPortraitPanel", OnlineScenes.Portrait("/Canvas/Right/Panel"),
 			"ContentUnlockedHand", Rect("/Canvas/Unlocked"), "ContentUnlockedHandText", Rect("/Canvas/Unlocked/Text"),
 			"Labels", Rect("/Canvas/Labels"), "MainLabel", Kit.Label("/Canvas/Labels/Main"), "SubLabel", Kit.Label("/Canvas/Labels/Sub"),
 			"WinLoseImage", Kit.Picture("/Canvas/Parrot"), "ParrotLose", Kit.Blank("ParrotLose"), "ParrotWin", Kit.Blank("ParrotWin"));
