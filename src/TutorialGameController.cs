@@ -112,6 +112,7 @@ public class TutorialGameController : GameBaseController, IAudioClipListener
     public override void OnGameFinished()
     {
         Debug.Log("Tutorial - OnGameFinished");
+        Looped = false;
         LessonPhase = GetTutorialLessonIndex("finish");
         SetNewPhase();
     }
