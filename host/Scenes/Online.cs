@@ -99,7 +99,7 @@ static class OnlineScenes
 	}
 
 	/// <summary>A bottom button (the hand that punches it, its label) under a sliding holder.</summary>
-	static RectTransform BottomButton(string holder, string text)
+	internal static RectTransform BottomButton(string holder, string text)
 	{
 		SelectionBottomButton b = Kit.Add<SelectionBottomButton>(holder + "/Button");
 		Kit.Picture(holder + "/Button");

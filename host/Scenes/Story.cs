@@ -20,17 +20,6 @@ static class StoryScenes
 		return controller;
 	}
 
-	/// <summary>A bottom button (the hand that punches it, its label) under a sliding holder.</summary>
-	static RectTransform BottomButton(string holder, string text)
-	{
-		SelectionBottomButton b = Kit.Add<SelectionBottomButton>(holder + "/Button");
-		Kit.Picture(holder + "/Button");
-		Kit.Label(holder + "/Button/Label", text);
-		Kit.With(b, "Hand", Kit.Picture(holder + "/Button/Hand"), "HandPointing", Kit.Blank("HandPointing"), "HandFist", Kit.Blank("HandFist"),
-			"HitCurve", Kit.Curve(), "ShakeCurve", Kit.Curve(), "ShrinkCurve", Kit.Curve());
-		return Kit.Obj(holder).GetComponent<RectTransform>();
-	}
-
 	static RectTransform Rect(string path) { return Kit.Obj(path).GetComponent<RectTransform>(); }
 
 	[Scene("singlemodeinfo")]
@@ -47,8 +36,8 @@ static class StoryScenes
 			"Label", Kit.Label("/Canvas/Label"),
 			"LeftPortrait", Rect("/Canvas/Left"), "LeftPortraitImage", Kit.Picture("/Canvas/Left/Portrait"), "LeftPortraitName", Kit.Label("/Canvas/Left/Name"),
 			"RightPortrait", Rect("/Canvas/Right"), "RightPortraitImage", Kit.Picture("/Canvas/Right/Portrait"), "RightPortraitName", Kit.Label("/Canvas/Right/Name"),
-			"SelectionBottomButtonLeft", BottomButton("/Canvas/Back", "StageMenu/BACK"),
-			"SelectionBottomButtonRight", BottomButton("/Canvas/Fight", "StageMenu/FIGHT"));
+			"SelectionBottomButtonLeft", OnlineScenes.BottomButton("/Canvas/Back", "StageMenu/BACK"),
+			"SelectionBottomButtonRight", OnlineScenes.BottomButton("/Canvas/Fight", "StageMenu/FIGHT"));
 	}
 
 	[Scene("singlemodefinished")]
@@ -67,8 +56,8 @@ static class StoryScenes
 			"TimeValueText", Kit.Label("/Canvas/Summary/Time/Value", "00:00"),
 			"BestInsultValueText", Kit.Label("/Canvas/Summary/BestInsult/Value", "0"),
 			"ContentUnlockedHand", Rect("/Canvas/Unlocked"), "ContentUnlockedHandText", Rect("/Canvas/Unlocked/Text"),
-			"SelectionBottomButtonLeft", BottomButton("/Canvas/MainMenu", "MainMenu/BACK"),
-			"SelectionBottomButtonRight", BottomButton("/Canvas/PlayAgain", "StageMenu/PLAY_AGAIN"));
+			"SelectionBottomButtonLeft", OnlineScenes.BottomButton("/Canvas/MainMenu", "MainMenu/BACK"),
+			"SelectionBottomButtonRight", OnlineScenes.BottomButton("/Canvas/PlayAgain", "StageMenu/PLAY_AGAIN"));
 	}
 
 	[Scene("winlose")]
