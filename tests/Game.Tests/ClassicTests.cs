@@ -6,8 +6,6 @@ using Xunit;
 public class ClassicTests
 {
 	/// <summary>The lines of each `show`, one block per show.</summary>
-	static string[] Shows(HostRun run) { return run.Output.Split("scene ").Skip(1).ToArray(); }
-
 	[Fact]
 	public void GrammarBenchBuildsASentenceAndResets()
 	{
@@ -15,7 +13,7 @@ public class ClassicTests
 			"click /Canvas/Objects/YOUR_MOTHER\nclick /Canvas/Objects/SPAM\nshow\n" +
 			"click /Canvas/Predicates/SMELLS_OF\nclick /Canvas/Objects/SPAM\nclick /Canvas/CalculatePoints\nshow\n" +
 			"click /Canvas/Reset\nclick /Canvas/Verbphrases/IS_OLD\nshow\n", firstScene: "testgrammar");
-		string[] shows = Shows(run);
+		string[] shows = HostRun.Shows(run);
 		Assert.Equal(3, shows.Length);
 		Assert.StartsWith("testgrammar", shows[0]);
 		Assert.Contains("text /Canvas/Sentence \"你妈\"", shows[0]);
@@ -45,7 +43,7 @@ public class ClassicTests
 		foreach (bool newGrammar in new[] { false, true })
 		{
 			HostRun run = ClassicDuel(newGrammar);
-			string[] shows = Shows(run);
+			string[] shows = HostRun.Shows(run);
 			Assert.Contains("text /Canvas/MainPanel/NewGrammar/Text \"New Grammar: " + (newGrammar ? "On" : "Off") + "\"", shows[0]);
 			Assert.StartsWith("game", shows[1]);
 			Assert.Contains("text /InGameUI/HPBarLeft/Name \"小碎臀先生\"", shows[1]);

@@ -4,12 +4,6 @@ using Xunit;
 
 public class MenuTests
 {
-	/// <summary>The `show` answers of a run, one block per show.</summary>
-	static string[] Shows(HostRun run)
-	{
-		return run.Output.Split("scene ").Skip(1).ToArray();
-	}
-
 	static void Menu(string show, params string[] texts)
 	{
 		string buttons = string.Join("\n", show.Split('\n').Where(l => l.StartsWith("text /Canvas/Menu/")));
@@ -31,7 +25,7 @@ public class MenuTests
 			"click /Canvas/ConfirmBox/No", "wait 2", "show",
 			"key Escape", "wait 2", "show",
 			"click /Canvas/ConfirmBox/Yes", "wait 1", "show", ""));
-		string[] shows = Shows(run);
+		string[] shows = HostRun.Shows(run);
 		Assert.Equal(8, shows.Length);
 		Menu(shows[0], mainTexts);
 		Assert.Contains("button /Canvas/Menu/Horizontal/Left", shows[0]);
@@ -46,7 +40,7 @@ public class MenuTests
 		Assert.True(File.Exists(Path.Combine(run.SaveDir, "OhSir", "progress.json")));
 
 		HostRun instant = HostRun.Run("wait 3\nclick /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button1\nwait 2\nshow\nclick /Canvas/TutorialPrompt/No\nwait 1\nshow\n");
-		Assert.Contains("button /Canvas/TutorialPrompt/No", Shows(instant)[0]);
-		Assert.StartsWith("newselection", Shows(instant)[1]);
+		Assert.Contains("button /Canvas/TutorialPrompt/No", HostRun.Shows(instant)[0]);
+		Assert.StartsWith("newselection", HostRun.Shows(instant)[1]);
 	}
 }

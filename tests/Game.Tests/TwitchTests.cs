@@ -8,8 +8,6 @@ using Xunit;
 
 public class TwitchTests
 {
-	static string[] Shows(HostRun run) { return run.Output.Split("scene ").Skip(1).ToArray(); }
-
 	static GameState.GameData ReadSave(string saveDir)
 	{
 		string file = Path.Combine(saveDir, "OhSir", "progress.json");
@@ -49,7 +47,7 @@ public class TwitchTests
 			script.AddRange(new[] { "chat viewer1 #1", "chat viewer2 well said #1 #2", "chat viewer3 #2", "chat viewer4 hello #3", "show" });
 		}
 		HostRun run = HostRun.Run(string.Join("\n", script) + "\n");
-		string[] shows = Shows(run);
+		string[] shows = HostRun.Shows(run);
 
 		Assert.Contains("text /Canvas/TwitchOptions/Message \"Improperly Formatted Credentials\"", shows[0]);
 		Assert.Contains("text /Canvas/TwitchOptions/Message \"Invalid OAuth Token\"", shows[1]);
