@@ -765,7 +765,7 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 			{
 			CreditsPanel.FadeOut();
 			}
-		LeanTween.delayedCall(0.75f, new Action(OnFallDownFinished));
+		LeanTween.delayedCall(gameObject, 0.75f, new Action(OnFallDownFinished));
 		}
 
 	public override void OnHitFinished()

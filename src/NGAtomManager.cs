@@ -1092,7 +1092,7 @@ public class NGAtomManager  : AtomManager
 		}
 		
 		// Save highscore
-		if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY) 
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY && GameBaseController.Instance.Players[playerIndex].IsLocalPlayer()) 
 		{
 			if(!GameState.Instance.GetData().GentelmanTournamentBestInsultScore.ContainsKey(GameSettings.Instance.GentelmanOneId))
 			{

@@ -262,7 +262,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		Buttons[2].FallDown(0.0f);
 		Buttons[1].FallDown(0.1f);
 		Buttons[0].FallDown(0.2f);
-		LeanTween.delayedCall(0.75f, OnFallDownFinished);
+		LeanTween.delayedCall(gameObject, 0.75f, OnFallDownFinished);
 	}
 	public override void OnHitFinished()
 	{
@@ -292,7 +292,7 @@ public class WinLoseButtonPanel : VerticalButtonPanel
 		Buttons[2].FallDown(0.0f);
 		Buttons[1].FallDown(0.1f);
 		Buttons[0].FallDown(0.2f);
-		LeanTween.delayedCall(0.75f, OnFallDownFinished);
+		LeanTween.delayedCall(gameObject, 0.75f, OnFallDownFinished);
 	}
 	public void OnFadeOut()
 	{
