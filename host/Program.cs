@@ -44,6 +44,8 @@ public static class Program
 	{
 		Debug.onLog += (type, text) => Console.Error.WriteLine("[" + type + "] " + text);
 		Register();
+		// A phone always has its Documents folder, where GameState keeps the save.
+		if (Application.platform == RuntimePlatform.IPhonePlayer) Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "", "Documents"));
 		Engine.LoadNow(args.Length > 0 ? args[0] : "menu");
 		Run(Console.In, Console.Out);
 		return 0;
@@ -124,7 +126,7 @@ public static class Program
 	static void Show(TextWriter output)
 	{
 		output.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		foreach (GameObject g in Engine.AllObjects().Where(o => o.activeInHierarchy))
+		foreach (GameObject g in Engine.AllObjects().Where(o => o.activeInHierarchy && OnScreen(o)))
 		{
 			foreach (Text t in g.GetComponents<Text>())
 				if (t.enabled && t.text.Trim().Length > 0) output.WriteLine("text " + Engine.PathOf(g) + " \"" + t.text.Replace("\n", "\\n") + "\"");
@@ -136,10 +138,27 @@ public static class Program
 		output.Flush();
 	}
 
+	/// <summary>Whether g lies inside its Canvas's visible area: the Canvas's rect, with the anchored
+	/// positions from g up to it added (the scenes lay everything out at the origin; the game moves
+	/// what it parks out of view). Under no Canvas nothing is on the screen.</summary>
+	static bool OnScreen(GameObject g)
+	{
+		Vector2 p = Vector2.zero;
+		for (Transform t = g.transform; t != null; t = t.parent)
+		{
+			if (t.GetComponent<Canvas>() != null) return ((RectTransform)t).rect.Contains(p);
+			RectTransform r = t as RectTransform;
+			if (r != null) p += r.anchoredPosition;
+		}
+		return false;
+	}
+
 	static void Click(string path, TextWriter output)
 	{
 		GameObject g = GameObject.Find(path);
 		if (g == null) { output.WriteLine("nothing active at " + path); return; }
+		if (!OnScreen(g)) { output.WriteLine(path + " is not on the screen"); return; }
+		Input.Press(KeyCode.Mouse0);
 		PointerEventData data = new PointerEventData(EventSystem.current) { pointerEnter = g, pointerPress = g };
 		ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
 		ExecuteEvents.Execute(g, data, ExecuteEvents.pointerDownHandler);

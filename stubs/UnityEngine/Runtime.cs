@@ -132,7 +132,13 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
-		public static bool fullScreen { get; set; }
+		/// <summary>The player keeps the screen mode from one run to the next: a file under persistentDataPath.</summary>
+		static string FullScreenFile { get { return Path.Combine(Application.persistentDataPath, "fullscreen"); } }
+		public static bool fullScreen
+		{
+			get { return File.Exists(FullScreenFile) && File.ReadAllText(FullScreenFile) == "1"; }
+			set { Directory.CreateDirectory(Application.persistentDataPath); File.WriteAllText(FullScreenFile, value ? "1" : "0"); }
+		}
 		public static int sleepTimeout { get; set; }
 		public static float dpi { get { return 96f; } }
 		public static ScreenOrientation orientation { get; set; }

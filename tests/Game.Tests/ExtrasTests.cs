@@ -38,7 +38,7 @@ public class ExtrasTests
 		Assert.Equal(0.5f, saved.AudioSettings["MasterVolume"]);
 		Assert.Equal(0f, saved.AudioSettings["MusicVolume"]);
 
-		string again = HostRun.Shows(HostRun.Run("wait 3\nshow\n", first.SaveDir))[0];
+		string again = HostRun.Shows(HostRun.Run("wait 3\nclick /Canvas/Menu/Horizontal/Left\nwait 2\nclick /Canvas/Menu/Button1\nwait 2\nshow\n", first.SaveDir))[0];
 		Assert.Contains("slider /Canvas/SoundOptions/MasterVolume/Slider 0.5", again);
 		Assert.Contains("text /Canvas/SoundOptions/MusicVolume/Button/Text \"OFF\"", again);
 		Assert.Contains("text /Canvas/SoundOptions/VOVolume/Button/Text \"ON\"", again);

@@ -139,9 +139,10 @@ public class LocalTests
 				c.Do(players.Turn(c, show) ? "wait 1" : "wait 0.5");
 			while (show.Texts.ContainsKey("/InGameUI/Timer")) show = Do("wait 0.5");
 			var speaking = Do("click /InGameUI/Pause");
-			Assert.Contains("/InGameUI/SpeechBubbles/Left/Clipper/Text", speaking.Texts.Keys);
+			Assert.Contains(speaking.Texts.Keys, k => k.StartsWith("/InGameUI/SpeechBubbles/") && k.EndsWith("/Clipper/Text"));
 			Assert.DoesNotContain(speaking.Texts.Keys, k => k.EndsWith("/Notifier"));
-			Assert.Equal(speaking.Texts, Do("wait 5").Texts);
+			Func<Dictionary<string, string>, string[]> speech = texts => texts.Where(t => t.Key.StartsWith("/InGameUI/SpeechBubbles/")).Select(t => t.Key + " " + t.Value).ToArray();
+			Assert.Equal(speech(speaking.Texts), speech(Do("wait 5").Texts));
 			Do("click /InGameUI/Menu/Resume");
 			Assert.Contains(Enumerable.Range(0, 10).Select(_ => Do("wait 1")), s => s.Texts.Keys.Any(k => k.EndsWith("/Notifier")));
 

@@ -33,7 +33,7 @@ public class MenuTests
 		Menu(shows[2], "Button1/Text \"MainMenu/LOCAL_MULTI\"", "Button2/Text \"MainMenu/ONLINE_MULTI\"", "Button3/Text \"MainMenu/BACK\"");
 		Menu(shows[3], "Button0/Text \"MainMenu/TWITCH_SETTINGS\"", "Button1/Text \"MainMenu/SETTINGS\"", "Button2/Text \"MainMenu/CREDITS\"", "Button3/Text \"MainMenu/BACK\"");
 		Menu(shows[4], "Button1/Text \"MainMenu/ACHIEVEMENTS\"", "Button2/Text \"MainMenu/LEADERBOARD\"", "Button3/Text \"MainMenu/BACK\"");
-		Menu(shows[5], mainTexts);
+		Menu(shows[5]);
 		Assert.Contains("button /Canvas/ConfirmBox/Yes", shows[5]);
 		Assert.DoesNotContain("/Canvas/ConfirmBox", shows[6]);
 		Assert.Contains("button /Canvas/ConfirmBox/No", shows[7]);

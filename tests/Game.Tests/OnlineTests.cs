@@ -108,15 +108,19 @@ public class OnlineTests
 		g.Do("wait 2", "click /Canvas/Menu/Button2", "wait 3", "type /Canvas/Menu/Password " + password, "wait 1", "click /Canvas/Menu/Button2");
 	}
 
-	/// <summary>Into the duel past the loading screen (its close button takes effect once the duel is
-	/// ready behind it, so it is pressed until it goes); then, to the end, an atom from the cloud each
-	/// second in turn and a pass every third (ignored when it is not one's turn). Gives the last screen.</summary>
+	/// <summary>Into the duel past the loading screen, till the cloud is dealt; then, to the end, an
+	/// atom from the cloud each second in turn and a pass every third (ignored when it is not one's
+	/// turn). Gives the last screen. The loading screen's close button is clicked once it is on the
+	/// screen in the duel and the duel waits behind it for the click: at once on the room's master
+	/// (the Left side), on the other side once the master's roles have dealt the hands (a click
+	/// before that hides the loading screen under the fade-in that then comes, and no duel starts).</summary>
 	static string Duel(Game g, string side, bool toTheEnd = true)
 	{
+		const string close = "/LoadingScreenCanvas/Content/CloseButton";
 		int n = 0;
-		string shown = g.Until(s => InDuel(s) && !s.Contains("button /LoadingScreenCanvas/Content/CloseButton"), 120, s =>
+		string shown = g.Until(s => InDuel(s) && s.Contains("text /InGameUI/Cloud/Atom0") && !s.Contains("button " + close), 120, s =>
 		{
-			if (InDuel(s) && n++ % 4 == 3) g.Do("click /LoadingScreenCanvas/Content/CloseButton");
+			if (InDuel(s) && s.Contains("button " + close) && (side == "Left" || s.Contains("Cards/HandAndTea/Hand/Button "))) g.Do("click " + close);
 		});
 		if (!toTheEnd) return shown;
 		return g.Until(s => In(s, "winlose") && s.Contains("button /Canvas/Buttons/Button0") && s.Contains("\"StageMenu/REMATCH\""), 400, s =>

@@ -12,13 +12,16 @@ public class StoryTests
 	const string ToStoryStage = "wait 3\nclick /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button2\nwait 2\nclick /Canvas/TutorialPrompt/No\nwait 3\nshow\n"
 		+ "click /Canvas/Select/Button\nwait 4\nshow\n";
 
-	/// <summary>Oldtimer's story from stage 4 of 5 as once played on the seeded game, in short: a
+	/// <summary>Oldtimer's story from stage 4 of 5 as once played on the game seeded with 5, in short: a
 	/// number waits that many seconds, aN clicks cloud atom N, h1/h2 the hand's atoms. Stage 4 is lost
-	/// by letting the clock run and replayed, the replay and stage 5 are won.</summary>
-	const string Played = "3 menu0 2 menu2 2 notutorial 3 select 5 show "
-		+ "fight 1 fight 1 close 90 show replay 1 replay 1 close "
-		+ "8 h2 5 a5 6 a8 7 h1 2 tea 1 h1 2 h2 2 pass 13 a2 6 h2 5 a3 5 a5 5 h1 32 show "
-		+ "fight 1 fight 1 close 8 a6 5 h2 6 h1 20 a2 5 a3 5 a7 5 h1 8 a0 2 tea 1 h1 2 h2 2 pass 20 show mainmenu 4";
+	/// by passing every turn, so that only the computer's insults hit (13 and 15), then replayed and
+	/// won by the player's insults of 9.5 and 4.5 against the computer's 7.5 and 12; the game is left
+	/// at stage 5.</summary>
+	const string ToStageFive = "3 menu0 2 menu2 2 notutorial 3 select 2 show fight 3 close 5 pass 45 pass 52 show replay 1 replay 2 close "
+		+ "5 h2 5 a7 5.5 tea 1 h2 42.5 a5 5.5 a0 5 pass 37.5 a1 5.5 a0 5.5 tea 1 h1 4.5 a4 5.5 pass 14.5 show 2";
+
+	/// <summary>The next start, seeded with 12: stage 5 won with insults of 9, 9 and 4.5, the summary.</summary>
+	const string Finish = "3 menu0 2 menu2 2 notutorial 3 select 2 show fight 3 close 8 a3 5 a4 5.5 pass 16.5 a3 4.5 h2 5 a7 5.5 a5 5 pass 23 a8 5 a4 5.5 pass 24.5 show 2";
 
 	static string Script(string moves)
 	{
@@ -26,7 +29,7 @@ public class StoryTests
 		{
 			{ "menu0", "/Canvas/Menu/Button0" }, { "menu2", "/Canvas/Menu/Button2" }, { "notutorial", "/Canvas/TutorialPrompt/No" },
 			{ "select", "/Canvas/Select/Button" }, { "fight", "/Canvas/Fight/Button" }, { "close", "/LoadingScreenCanvas/Content/CloseButton" },
-			{ "replay", "/Canvas/Buttons/Button1" }, { "mainmenu", "/Canvas/MainMenu/Button" }, { "tea", "/InGameUI/LeftCards/HandAndTea/Tea" },
+			{ "replay", "/Canvas/Buttons/Button1" }, { "tea", "/InGameUI/LeftCards/HandAndTea/Tea" },
 			{ "pass", "/InGameUI/LeftCards/Pass" }, { "h1", "/InGameUI/LeftCards/HandAndTea/Hand/Button" }, { "h2", "/InGameUI/LeftCards/HandAndTea/Hand/Button2" },
 		};
 		return string.Concat(moves.Split(' ').Select(m => (m == "show" ? "show" : char.IsDigit(m[0]) ? "wait " + m
@@ -38,16 +41,21 @@ public class StoryTests
 	{
 		string saveDir = HostRun.NewSaveDir();
 		HostRun.WriteSave(saveDir, data => data.Gentelman2Stage["Oldtimer"] = 3);
-		string[] shows = HostRun.Shows(HostRun.Run(Script(Played), saveDir));
-		Assert.Equal(new[] { "singlemodeinfo", "winlose", "singlemodeinfo", "singlemodefinished" }, shows.Select(s => s.Split('\n')[0]));
+		string[] shows = HostRun.Shows(HostRun.Run(Script(ToStageFive), saveDir, null, Seed(5)));
+		Assert.Equal(new[] { "singlemodeinfo", "winlose", "singlemodeinfo" }, shows.Select(s => s.Split('\n')[0]));
 		Assert.Contains("text /Canvas/Label \"StageMenu/STAGE 4/5\"", shows[0]);
 		Assert.Contains("text /Canvas/Labels/Sub \"StageMenu/LOSE\"", shows[1]);
 		Assert.Contains("text /Canvas/Buttons/Button1/Text \"StageMenu/REPLAY\"", shows[1]);
 		Assert.Contains("text /Canvas/Label \"StageMenu/STAGE 5/5\"", shows[2]);
 		Assert.Contains("text /Canvas/Right/Name \"上帝\"", shows[2]);
-		Assert.Contains("text /Canvas/Summary/Replays/Value \"1\"", shows[3]);
-		Assert.Matches("text /Canvas/Summary/Time/Value \"0[1-9]:\\d\\d\"", shows[3]);
-		Assert.Matches("text /Canvas/Summary/BestInsult/Value \"[1-9]\\d*\"", shows[3]);
+		// the best insult is the player's own (9.5), not the computer's harder hits
+		Assert.Equal(10, HostRun.ReadSave(saveDir).GentelmanTournamentBestInsultScore["Oldtimer"]);
+
+		string summary = HostRun.Shows(HostRun.Run(Script(Finish), saveDir, null, Seed(12))).Last();
+		Assert.StartsWith("singlemodefinished", summary);
+		Assert.Contains("text /Canvas/Summary/Replays/Value \"1\"", summary);
+		Assert.Matches("text /Canvas/Summary/Time/Value \"0[1-9]:\\d\\d\"", summary);
+		Assert.Contains("text /Canvas/Summary/BestInsult/Value \"10\"", summary);
 
 		GameState.GameData saved = HostRun.ReadSave(saveDir);
 		Assert.Equal(0, saved.Gentelman2Stage["Oldtimer"]);
@@ -59,6 +67,8 @@ public class StoryTests
 		Assert.StartsWith("newselection", selection);
 		Assert.Contains("/Name \"奈杰尔·H.\"", selection);
 	}
+
+	static Dictionary<string, string> Seed(int seed) { return new Dictionary<string, string> { { "UNITY_RANDOM_SEED", seed.ToString() } }; }
 
 	[Fact]
 	public void OnAPhoneTheCloudCopyMergesIntoAFreshSave()
