@@ -48,7 +48,7 @@ public class StoryTests
 		Assert.Contains("text /Canvas/Buttons/Button1/Text \"StageMenu/REPLAY\"", shows[1]);
 		Assert.Contains("text /Canvas/Label \"StageMenu/STAGE 5/5\"", shows[2]);
 		Assert.Contains("text /Canvas/Right/Name \"上帝\"", shows[2]);
-		// the best insult is the player's own (9.5), not the computer's harder hits
+		// the best insult is the player's own 9.5, rounded up, not the computer's harder 13 and 15
 		Assert.Equal(10, HostRun.ReadSave(saveDir).GentelmanTournamentBestInsultScore["Oldtimer"]);
 
 		string summary = HostRun.Shows(HostRun.Run(Script(Finish), saveDir, null, Seed(12))).Last();
