@@ -12,16 +12,19 @@ public class StoryTests
 	const string ToStoryStage = "wait 3\nclick /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button2\nwait 2\nclick /Canvas/TutorialPrompt/No\nwait 3\nshow\n"
 		+ "click /Canvas/Select/Button\nwait 4\nshow\n";
 
+	/// <summary>From the main menu to the story's next stage (shown) and into its duel.</summary>
+	const string ToDuel = "3 menu0 2 menu2 2 notutorial 3 select 2 show fight 3 close ";
+
 	/// <summary>Oldtimer's story from stage 4 of 5 as once played on the game seeded with 5, in short: a
 	/// number waits that many seconds, aN clicks cloud atom N, h1/h2 the hand's atoms. Stage 4 is lost
 	/// by passing every turn, so that only the computer's insults hit (13 and 15), then replayed and
 	/// won by the player's insults of 9.5 and 4.5 against the computer's 7.5 and 12; the game is left
 	/// at stage 5.</summary>
-	const string ToStageFive = "3 menu0 2 menu2 2 notutorial 3 select 2 show fight 3 close 5 pass 45 pass 52 show replay 1 replay 2 close "
+	const string ToStageFive = ToDuel + "5 pass 45 pass 52 show replay 1 replay 2 close "
 		+ "5 h2 5 a7 5.5 tea 1 h2 42.5 a5 5.5 a0 5 pass 37.5 a1 5.5 a0 5.5 tea 1 h1 4.5 a4 5.5 pass 14.5 show 2";
 
 	/// <summary>The next start, seeded with 12: stage 5 won with insults of 9, 9 and 4.5, the summary.</summary>
-	const string Finish = "3 menu0 2 menu2 2 notutorial 3 select 2 show fight 3 close 8 a3 5 a4 5.5 pass 16.5 a3 4.5 h2 5 a7 5.5 a5 5 pass 23 a8 5 a4 5.5 pass 24.5 show 2";
+	const string Finish = ToDuel + "8 a3 5 a4 5.5 pass 16.5 a3 4.5 h2 5 a7 5.5 a5 5 pass 23 a8 5 a4 5.5 pass 24.5 show 2";
 
 	static string Script(string moves)
 	{
