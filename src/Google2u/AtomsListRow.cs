@@ -126,7 +126,7 @@ namespace Google2u
 				_Result = _ComboDesc.ToString();
 				break;
 			case 5: 
-				_Result = _Tags.ToString();
+				_Result = string.Join("|", _Tags);
 				break;
 			case 6: 
 				_Result = _FinisherValue.ToString();
@@ -170,7 +170,7 @@ namespace Google2u
 				_Result = _ComboDesc.ToString();
 				break;
 			case "Tags":
-				_Result = _Tags.ToString();
+				_Result = string.Join("|", _Tags);
 				break;
 			case "FinisherValue":
 				_Result = _FinisherValue.ToString();
@@ -201,7 +201,7 @@ namespace Google2u
 			_Result = _Result + "{Type : "+_Type.ToString()+"} ";
 			_Result = _Result + "{Group : "+_Group.ToString()+"} ";
 			_Result = _Result + "{ComboDesc : "+_ComboDesc.ToString()+"} ";
-			_Result = _Result + "{Tags : "+_Tags.ToString()+"} ";
+			_Result = _Result + "{Tags : "+string.Join("|", _Tags)+"} ";
 			_Result = _Result + "{FinisherValue : "+_FinisherValue.ToString()+"} ";
 			_Result = _Result + "{FinisherAlternative : "+_FinisherAlternative.ToString()+"} ";
 			_Result = _Result + "{SceneRestricted : "+_SceneRestricted.ToString()+"} ";

@@ -32,4 +32,12 @@ public class AtomTests
 		Assert.True(Make("AND").IsConnector());
 		Assert.Null(AtomsList.Instance.GetRow("NO_SUCH_ROW"));
 	}
+
+	[Fact]
+	public void TagsReadBackAsTheSheetWroteThemByIndexAndByName()
+	{
+		AtomsListRow row = AtomsList.Instance.GetRow("IS_DECEASED");
+		Assert.Equal("AGE|SERIOUS", row[5]);
+		Assert.Equal("AGE|SERIOUS", row.GetStringData("Tags"));
+	}
 }
