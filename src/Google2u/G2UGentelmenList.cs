@@ -152,7 +152,7 @@ namespace Google2u {
                     retValue = _Male.ToString();
                     break;
                 case 9:
-                    retValue = _Vulnerability.ToString();
+                    retValue = string.Join("|", _Vulnerability);
                     break;
                 case 10:
                     retValue = _VulnerabilityDesc.ToString();
@@ -210,7 +210,7 @@ namespace Google2u {
 					retValue = _Male.ToString ();
 					break;
 				case "Vulnerability":
-					retValue = _Vulnerability.ToString ();
+					retValue = string.Join ("|", _Vulnerability);
 					break;
 				case "VulnerabilityDesc":
 					retValue = _VulnerabilityDesc.ToString ();
@@ -248,7 +248,7 @@ namespace Google2u {
             retValue += "{PortaitOffsetX : " + _PortaitOffsetX.ToString () + "} ";
             retValue += "{PortaitOffsetY : " + _PortaitOffsetY.ToString () + "} ";
             retValue += "{Male : " + _Male.ToString () + "} ";
-            retValue += "{Vulnerability : " + _Vulnerability.ToString () + "} ";
+            retValue += "{Vulnerability : " + string.Join ("|", _Vulnerability) + "} ";
             retValue += "{VulnerabilityDesc : " + _VulnerabilityDesc.ToString () + "} ";
             retValue += "{VulnerabilityDescShort : " + _VulnerabilityDescShort.ToString () + "} ";
             retValue += "{Bio : " + _Bio.ToString () + "} ";

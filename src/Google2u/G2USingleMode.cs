@@ -63,13 +63,13 @@ namespace Google2u {
                     retValue = _Scene.ToString();
                     break;
                 case 2:
-                    retValue = _Gentelmen.ToString();
+                    retValue = string.Join("|", _Gentelmen);
                     break;
                 case 3:
                     retValue = _PlayerRole.ToString();
                     break;
                 case 4:
-                    retValue = _AI.ToString();
+                    retValue = string.Join("|", _AI);
                     break;
             }
             return retValue;
@@ -85,13 +85,13 @@ namespace Google2u {
 					retValue = _Scene.ToString ();
 					break;
 				case "Gentelmen":
-					retValue = _Gentelmen.ToString ();
+					retValue = string.Join ("|", _Gentelmen);
 					break;
 				case "PlayerRole":
 					retValue = _PlayerRole.ToString ();
 					break;
 				case "AI":
-					retValue = _AI.ToString ();
+					retValue = string.Join ("|", _AI);
 					break;
 			}
 			return retValue;
@@ -101,9 +101,9 @@ namespace Google2u {
             string retValue = string.Empty;
             retValue += "{Seq : " + _Seq.ToString () + "} ";
             retValue += "{Scene : " + _Scene.ToString () + "} ";
-            retValue += "{Gentelmen : " + _Gentelmen.ToString () + "} ";
+            retValue += "{Gentelmen : " + string.Join ("|", _Gentelmen) + "} ";
             retValue += "{PlayerRole : " + _PlayerRole.ToString () + "} ";
-            retValue += "{AI : " + _AI.ToString () + "} ";
+            retValue += "{AI : " + string.Join ("|", _AI) + "} ";
             return retValue;
         }
     }

@@ -48,22 +48,22 @@ namespace Google2u
 				stringData = _Commentary.ToString();
 				break;
 			case 2:
-				stringData = _Commentary_VO_ID.ToString();
+				stringData = string.Join("|", _Commentary_VO_ID);
 				break;
 			case 3:
 				stringData = _Choice.ToString();
 				break;
 			case 4:
-				stringData = _Atom.ToString();
+				stringData = string.Join("|", _Atom);
 				break;
 			case 5:
-				stringData = _Cloud.ToString();
+				stringData = string.Join("|", _Cloud);
 				break;
 			case 6:
-				stringData = _HandLeft.ToString();
+				stringData = string.Join("|", _HandLeft);
 				break;
 			case 7:
-				stringData = _HandRight.ToString();
+				stringData = string.Join("|", _HandRight);
 				break;
 			case 8:
 				stringData = _EnableHand.ToString();
@@ -96,22 +96,22 @@ namespace Google2u
 				stringData = _Commentary.ToString();
 				break;
 			case "Commentary_VO_ID":
-				stringData = _Commentary_VO_ID.ToString();
+				stringData = string.Join("|", _Commentary_VO_ID);
 				break;
 			case "选择":
 				stringData = _Choice.ToString();
 				break;
 			case "原子":
-				stringData = _Atom.ToString();
+				stringData = string.Join("|", _Atom);
 				break;
 			case "云":
-				stringData = _Cloud.ToString();
+				stringData = string.Join("|", _Cloud);
 				break;
 			case "HandLeft":
-				stringData = _HandLeft.ToString();
+				stringData = string.Join("|", _HandLeft);
 				break;
 			case "HandRight":
-				stringData = _HandRight.ToString();
+				stringData = string.Join("|", _HandRight);
 				break;
 			case "EnableHand":
 				stringData = _EnableHand.ToString();
@@ -137,12 +137,12 @@ namespace Google2u
 			string tos = string.Empty;
 			tos += "{Type : " + _Type.ToString() + "} ";
 			tos += "{Commentary : " + _Commentary.ToString() + "} ";
-			tos += "{Commentary_VO_ID : " + _Commentary_VO_ID.ToString() + "} ";
+			tos += "{Commentary_VO_ID : " + string.Join("|", _Commentary_VO_ID) + "} ";
 			tos += "{Choice : " + _Choice.ToString() + "} ";
-			tos += "{Atom : " + _Atom.ToString() + "} ";
-			tos += "{Cloud : " + _Cloud.ToString() + "} ";
-			tos += "{HandLeft : " + _HandLeft.ToString() + "} ";
-			tos += "{HandRight : " + _HandRight.ToString() + "} ";
+			tos += "{Atom : " + string.Join("|", _Atom) + "} ";
+			tos += "{Cloud : " + string.Join("|", _Cloud) + "} ";
+			tos += "{HandLeft : " + string.Join("|", _HandLeft) + "} ";
+			tos += "{HandRight : " + string.Join("|", _HandRight) + "} ";
 			tos += "{EnableHand : " + _EnableHand.ToString() + "} ";
 			tos += "{EnableTea : " + _EnableTea.ToString() + "} ";
 			tos += "{EnableFinish : " + _EnableFinish.ToString() + "} ";
