@@ -241,8 +241,8 @@ public abstract class GameBaseController : GameController
         }
         else if (SuddenDeathScore[0] == SuddenDeathScore[1] && SuddenDeathScore[0] != 0)
         {
-            SuddenDeathScore[0] = PlayerHP[0];
-            SuddenDeathScore[1] = PlayerHP[1];
+            SuddenDeathScore[0] = PlayerHP[1];
+            SuddenDeathScore[1] = PlayerHP[0];
         }
     }
 

@@ -166,7 +166,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void SuddenDeathWhenBothFallWhereTheBetterSentenceTakesAll()
+	public void SuddenDeathWhenBothFallWhereTheBetterSentenceTakesAllAndATieFellsBoth()
 	{
 		Duel();
 		Deal(Cloud9);
@@ -191,6 +191,20 @@ public class RulesTests
 		Players[1].InflictPoints(5, new Listener());
 		Assert.True(Players[0].IsDead());
 		Assert.False(Players[1].IsDead());
+
+		// Equal sentences with 15 and 12 HP: each takes all the other's HP, so neither survives the tie.
+		GameBaseController.Instance.PlayerHP[1] = 12;
+		GameBaseController.Instance.PlaySuddenDeath();
+		Deal(Cloud9);
+		Sentence(0, "A_HAMSTER IS_SILLY");
+		Sentence(1, "A_HAMSTER IS_RUDE");
+		Assert.Equal(Score(0), Score(1));
+		GameBaseController.Instance.NextTurn();
+		Assert.Equal(15, GameBaseController.Instance.SuddenDeathPointsInflicted(0));
+		Assert.Equal(12, GameBaseController.Instance.SuddenDeathPointsInflicted(1));
+		Players[0].InflictPoints(3, new Listener());
+		Players[1].InflictPoints(3, new Listener());
+		Assert.True(Players[0].IsDead() && Players[1].IsDead());
 	}
 
 	[Fact]
