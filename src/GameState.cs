@@ -442,6 +442,10 @@ public class GameState : MonoBehaviour
 				{
 					this.FixAchievementsInState();
 				}
+				else
+				{
+					this.Initialize();
+				}
 			}
 			else
 			{
@@ -761,32 +765,39 @@ public class GameState : MonoBehaviour
 			UnityEngine.Debug.Log("GetGameStateFromString()");
 		}
 		GameState.GameData gameData = null;
-		if (progressString.Contains("keys") && progressString.Contains("Gentelman2Stage"))
+		try
 		{
-			gameData = JsonUtility.FromJson<GameState.GameData>(progressString);
-			if (gameData == null)
+			if (progressString.Contains("keys") && progressString.Contains("Gentelman2Stage"))
 			{
-				UnityEngine.Debug.LogError("No stream or reader !");
-			}
-		}
-		else
-		{
-			progressString = progressString.Replace(" ", "+");
-			byte[] bytes = Convert.FromBase64String(progressString);
-			string text = Encoding.Default.GetString(bytes);
-			if (this.StateLoadAndSaveLog)
-			{
-				UnityEngine.Debug.Log("jsonFromByteString.Length: " + text.Length);
-			}
-			if (text.Contains("keys") && text.Contains("Gentelman2Stage"))
-			{
-				gameData = JsonUtility.FromJson<GameState.GameData>(text);
+				gameData = JsonUtility.FromJson<GameState.GameData>(progressString);
+				if (gameData == null)
+				{
+					UnityEngine.Debug.LogError("No stream or reader !");
+				}
 			}
 			else
 			{
-				UnityEngine.Debug.LogError("Create New GameState because of read Byte file fail");
-				gameData = new GameState.GameData();
+				progressString = progressString.Replace(" ", "+");
+				byte[] bytes = Convert.FromBase64String(progressString);
+				string text = Encoding.Default.GetString(bytes);
+				if (this.StateLoadAndSaveLog)
+				{
+					UnityEngine.Debug.Log("jsonFromByteString.Length: " + text.Length);
+				}
+				if (text.Contains("keys") && text.Contains("Gentelman2Stage"))
+				{
+					gameData = JsonUtility.FromJson<GameState.GameData>(text);
+				}
+				else
+				{
+					UnityEngine.Debug.LogError("Create New GameState because of read Byte file fail");
+					gameData = new GameState.GameData();
+				}
 			}
+		}
+		catch (Exception)
+		{
+			gameData = null;
 		}
 		if (this.StateLoadAndSaveLog)
 		{

@@ -74,6 +74,25 @@ public class StoryTests
 	static Dictionary<string, string> Seed(int seed) { return new Dictionary<string, string> { { "UNITY_RANDOM_SEED", seed.ToString() } }; }
 
 	[Fact]
+	public void ATruncatedSaveGivesAFreshStartWhichIsSavedAgain()
+	{
+		foreach (bool halfway in new[] { false, true })
+		{
+			string saveDir = HostRun.NewSaveDir();
+			HostRun.WriteSave(saveDir, data => data.SingleFinishedDuelsCount = 7);
+			string save = File.ReadAllText(HostRun.SaveFile(saveDir));
+			// cut by one character it is no Base64; cut halfway (at a multiple of 4) it decodes to half a JSON
+			File.WriteAllText(HostRun.SaveFile(saveDir), save.Substring(0, halfway ? save.Length / 8 * 4 : save.Length - 1));
+			HostRun run = HostRun.Run("wait 3\nshow\n", saveDir);
+			Assert.StartsWith("menu", HostRun.Shows(run)[0]);
+			Assert.DoesNotContain("Exception", run.Log);
+			GameState.GameData saved = HostRun.ReadSave(saveDir);
+			Assert.Equal(0, saved.SingleFinishedDuelsCount);
+			Assert.Equal(0, saved.Gentelman2Stage["Oldtimer"]);
+		}
+	}
+
+	[Fact]
 	public void OnAPhoneTheCloudCopyMergesIntoAFreshSave()
 	{
 		Dictionary<string, string> phone = new Dictionary<string, string> { { "UNITY_PLATFORM", "Android" } };
