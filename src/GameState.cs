@@ -704,7 +704,7 @@ public class GameState : MonoBehaviour
 			{
 				UnityEngine.Debug.Log("=== 保存至云端 ===");
 				string text = JsonUtility.ToJson(this.Data);
-				text = text.Replace('"', '|');
+				text = text.Replace("|", "\\u007c").Replace('"', '|');
 				if (this.ShowCloudDebug)
 				{
 					UnityEngine.Debug.Log("SERIALIZE: " + text.Length);
