@@ -20,7 +20,7 @@ public class Sentence
         }
         else
         {
-            Debug.Log("SET INTRO SENTENCE clip[" + clipID+"] gentleman["+ SceneController.Instance.Players[RoleIndex].VoiceOverID + "]");
+            Debug.Log("SET INTRO SENTENCE clip[" + clipID+"] gentleman["+ SceneController.Instance.Players[SceneController.Instance.RoleIndexToPlayerIndex[RoleIndex]].VoiceOverID + "]");
             if (VOManager.Instance.VO4Gentelmen[SceneController.Instance.Players[SceneController.Instance.RoleIndexToPlayerIndex[RoleIndex]].VoiceOverID].IntrosOutros.ContainsKey(clipID))
             {
                 this.Clip = VOManager.Instance.VO4Gentelmen[SceneController.Instance.Players[SceneController.Instance.RoleIndexToPlayerIndex[RoleIndex]].VoiceOverID].IntrosOutros[clipID];
