@@ -70,9 +70,10 @@ public class TutorialGameController : GameBaseController, IAudioClipListener
             if (Input.GetMouseButtonDown(0))
             {
                 Debug.Log("GetMouseButtonDown");
+                int phase = LessonPhase;
                 LeanTween.delayedCall(0.25f, () =>
                 {
-                    if (WaitingForClick && !Paused)
+                    if (WaitingForClick && !Paused && LessonPhase == phase)
                     {
                         Debug.Log("SetNewPhase form click");
                         WaitingForClick = false;
