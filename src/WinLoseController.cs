@@ -682,6 +682,7 @@ public class WinLoseController : GameController
 	{
 		if (RematchSent || RandomRematchSent)
 		{
+			State = WinLoseState.START;
 			HideAndFadeOut();
 		}
 		else
