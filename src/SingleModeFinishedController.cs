@@ -98,8 +98,8 @@ public class SingleModeFinishedController : GameController {
             }
 
             if (GameState.Instance.GetData().GentelmanTournamentTime.ContainsKey(GameSettings.Instance.GentelmanOneId)) {
-                int minutes = Mathf.FloorToInt(GameState.Instance.GetData().GentelmanTournamentTime[GameSettings.Instance.GentelmanOneId] / 60f);
-                int seconds = Mathf.RoundToInt(GameState.Instance.GetData().GentelmanTournamentTime[GameSettings.Instance.GentelmanOneId] - (minutes * 60));
+                int minutes = Mathf.FloorToInt(Mathf.RoundToInt(GameState.Instance.GetData().GentelmanTournamentTime[GameSettings.Instance.GentelmanOneId]) / 60f);
+                int seconds = Mathf.RoundToInt(GameState.Instance.GetData().GentelmanTournamentTime[GameSettings.Instance.GentelmanOneId]) - (minutes * 60);
 
                 TimeValueText.text = String.Format("{0:00}:{1:00}", minutes, seconds);
 
