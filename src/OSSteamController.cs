@@ -1,8 +1,9 @@
 /*
  * Connects the game to Steam leaderboards. Start checks that GameState and Steam are ready, stores
  * the Steam persona name as the player's nickname and calls Init. Init starts an asynchronous
- * leaderboard lookup and a timer that pumps Steam callbacks. When the lookup's handler runs, it
- * saves the leaderboard handle and sets s_initialized. UpdateScore and LoadScores then start calls
+ * leaderboard lookup and a timer that marks a pump of Steam callbacks due, which Update runs on the
+ * main thread. When the lookup's handler runs and the board was found, it saves the leaderboard
+ * handle and sets s_initialized. UpdateScore and LoadScores then start calls
  * whose results come back through the matching CallResult handlers. The Show methods open Steam
  * community pages in the browser.
  */
@@ -29,6 +30,7 @@ public class OSSteamController : MonoBehaviour {
 	/// </summary>
 	private static SteamLeaderboard_t s_currentLeaderboard;
 	private static System.Threading.Timer timer1;
+	private static volatile bool s_callbacksDue = false;
 	private static CallResult<LeaderboardFindResult_t> m_findResult = new CallResult<LeaderboardFindResult_t>();
 	private static CallResult<LeaderboardScoreUploaded_t> m_uploadResult = new CallResult<LeaderboardScoreUploaded_t>();
 	private static CallResult<LeaderboardScoresDownloaded_t> m_downloadResult = new CallResult<LeaderboardScoresDownloaded_t>();
@@ -53,7 +55,10 @@ public class OSSteamController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	
+		if (s_callbacksDue) {
+			s_callbacksDue = false;
+			SteamAPI.RunCallbacks();
+		}
 	}
 
 
@@ -141,8 +146,10 @@ public class OSSteamController : MonoBehaviour {
 	{
 		if (GameSettings.Instance.ShowMultiplayerLogs)
 			Debug.Log("STEAM LEADERBOARDS: Found - " + pCallback.m_bLeaderboardFound + " leaderboardID - " + pCallback.m_hSteamLeaderboard.m_SteamLeaderboard);
-		// Stores the returned handle and sets s_initialized, so the guarded public methods start
-		// working after this callback runs.
+		// Stores the returned handle and sets s_initialized only when the board was found, so the
+		// guarded public methods start working after this callback runs.
+		if (failure || pCallback.m_bLeaderboardFound == 0)
+			return;
 		s_currentLeaderboard = pCallback.m_hSteamLeaderboard;
 		s_initialized = true;
 	}
@@ -194,13 +201,16 @@ public class OSSteamController : MonoBehaviour {
 	public static void InitTimer()
 	{
 		// A due time of 0 and a period of 1000 ms make the first tick fire at once and then once
-		// per second, on a thread-pool thread.
+		// per second, on a thread-pool thread; a timer from an earlier Init is disposed first.
+		if (timer1 != null)
+			timer1.Dispose();
 		timer1 = new System.Threading.Timer(timer1_Tick, null, 0, 1000);
 	}
 	private static void timer1_Tick(object state)
 	{
-		// Dispatches pending Steam results to the CallResult handlers registered above.
-		SteamAPI.RunCallbacks();
+		// Marks the pending Steam results due; Update hands them to the CallResult handlers
+		// registered above on the main thread.
+		s_callbacksDue = true;
 	}
 	#endregion
 }
