@@ -11,7 +11,7 @@ public class MainMenuHorizontalButtonPanel : MonoBehaviour
 	private void Awake()
 	{
 		this.Rect = this.GetComponent<RectTransform>();
-		this.DefaultY = this.transform.localPosition.y;
+		this.DefaultY = this.Rect.anchoredPosition.y;
 	}
 
 	public void SetupUnderCamera()

@@ -1,7 +1,9 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class MenuTests
 {
 	static void Menu(string show, params string[] texts)
@@ -42,5 +44,29 @@ public class MenuTests
 		HostRun instant = HostRun.Run("wait 3\nclick /Canvas/Menu/Button0\nwait 2\nclick /Canvas/Menu/Button1\nwait 2\nshow\nclick /Canvas/TutorialPrompt/No\nwait 1\nshow\n");
 		Assert.Contains("button /Canvas/TutorialPrompt/No", HostRun.Shows(instant)[0]);
 		Assert.StartsWith("newselection", HostRun.Shows(instant)[1]);
+	}
+
+	/// <summary>The horizontal buttons' panel anchored at the foot of the screen (its anchored
+	/// position is not its local one): after falling down it gets up to where it stood.</summary>
+	[Fact]
+	public void HorizontalButtonsGetUpToWhereTheyStood()
+	{
+		Program.Register();
+		Engine.LoadNow("menu");
+		MainMenuHorizontalButtonPanel shown = ((MainMenuButtonPanel)VerticalButtonPanel.Instance).HorizontalButtonsPanel;
+		GameObject g = new GameObject("Horizontal", typeof(RectTransform));
+		RectTransform rect = (RectTransform)g.transform;
+		rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 0f);
+		rect.anchoredPosition = new Vector2(0f, 60f);
+		MainMenuHorizontalButtonPanel panel = g.AddComponent<MainMenuHorizontalButtonPanel>();
+		panel.Left = shown.Left;
+		panel.Right = shown.Right;
+		panel.FallDown(0f);
+		for (int i = 0; i < 30; i++) Engine.Frame(Program.FrameSeconds);
+		Assert.Equal(-200f, rect.anchoredPosition.y);
+		panel.GetUp(0f);
+		for (int i = 0; i < 30; i++) Engine.Frame(Program.FrameSeconds);
+		Assert.Equal(60f, rect.anchoredPosition.y);
+		Assert.True(panel.Left.CanOnClick);
 	}
 }
