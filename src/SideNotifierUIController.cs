@@ -91,7 +91,7 @@ public class SideNotifierUIController : MonoBehaviour
 
     public void NotifierReady(SideNotifierUI notifier, int index)
     {
-        Notifiers.Insert(index, notifier);
+        Notifiers.Insert(Mathf.Min(index, Notifiers.Count), notifier);
     }
 
     public void NotifyVulnerability(string text)

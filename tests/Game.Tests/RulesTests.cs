@@ -214,6 +214,24 @@ public class RulesTests
 		Assert.Equal(new[] { "3", "12", "24", "3", "3" }, points);
 	}
 
+	/// <summary>Three combos shown on one side; the middle one ends first, then the others: each
+	/// notifier goes back to the side's pool.</summary>
+	[Fact]
+	public void ComboNotifiersGoBackToTheirSideInAnyOrder()
+	{
+		Duel();
+		SideNotifierUIController side = Players[0].SideNotifierUI;
+		Atom atom = M.Atoms["A_HAMSTER"];
+		SideNotifierUI[] combos = Enumerable.Range(2, 3).Select(n => side.NotifyCombo(atom, n)).ToArray();
+		Assert.Empty(side.Notifiers);
+		foreach (int i in new[] { 1, 0, 2 })
+		{
+			combos[i].FadeOut();
+			for (int f = 0; f < 20; f++) Engine.Frame(Program.FrameSeconds);
+		}
+		Assert.Equal(3, side.Notifiers.Count);
+	}
+
 	static AIController.AIChoice Choice(string strategy)
 	{
 		return AIController.Instance.Strategies[strategy].MakeChoice(1);
