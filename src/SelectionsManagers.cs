@@ -221,6 +221,7 @@ public class SelectionController : GameController
             if (SelectedGentelman != null)
             {
                 SelectedGentelman.OnDeselection();
+                Instance.Portraits[SelectedIndex].color = Color.white;
             }
             for (int i = 0; i < Instance.GentelmenNo; i++)
             {
