@@ -11,6 +11,9 @@ public class UIImage : Image
     bool WasFirstRebuild = false;
     Sprite LastSprite;
     Vector2 LastSize = Vector2.zero;
+    Color LastColor;
+    float LastFillAmount;
+    Material LastMaterial;
     protected override void Awake()
     {
         WasFirstRebuild = false;
@@ -35,12 +38,15 @@ public class UIImage : Image
     {
         if (Application.isPlaying)
         {
-            if (!WasFirstRebuild || LastSprite != sprite || LastSize != rectTransform.rect.size)
+            if (!WasFirstRebuild || LastSprite != sprite || LastSize != rectTransform.rect.size || LastColor != color || LastFillAmount != fillAmount || LastMaterial != material)
             {
                 base.Rebuild(update);
                 WasFirstRebuild = true;
                 LastSprite = sprite;
                 LastSize = rectTransform.rect.size;
+                LastColor = color;
+                LastFillAmount = fillAmount;
+                LastMaterial = material;
             }
         }
         else
