@@ -186,7 +186,7 @@ public class CreditsScreen : MonoBehaviour
 					((RectTransform)this.MyScrollRect.transform).anchorMax = Vector2.Lerp(((RectTransform)this.MyScrollRect.transform).anchorMax, new Vector2(1f, 2.5f), Time.unscaledDeltaTime * 2.5f);
 				}
 
-				if (this.Background.color.a <= 0.005f)
+				if (!this.Background || this.Background.color.a <= 0.005f)
 				{
 					this.gameObject.SetActive(false);
 					return;
@@ -225,7 +225,7 @@ public class CreditsScreen : MonoBehaviour
 		}
 		else
 		{
-			this.MyScrollRect.velocity = new Vector2(0f, Mathf.Lerp(this.MyScrollRect.velocity.y, this.ScrollSpeed, Time.unscaledTime * 0.1f));
+			this.MyScrollRect.velocity = new Vector2(0f, Mathf.Lerp(this.MyScrollRect.velocity.y, this.ScrollSpeed, Time.unscaledDeltaTime * 0.1f));
 		}
 
 		if (this.SwitchToObjectOnEnd)

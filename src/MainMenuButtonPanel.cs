@@ -280,7 +280,7 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 				{
 				if(!Trollpants.CloudOnce.Cloud.IsSignedIn)
 					{
-					Trollpants.CloudOnce.Cloud.SignIn(true, null);
+					Trollpants.CloudOnce.Cloud.SignIn(true, delegate(bool signedIn) { if(signedIn) Trollpants.CloudOnce.Cloud.Leaderboards.ShowOverlay(CloudIDs.LeaderboardIDs.MultiplayerScores); });
 					}
 				if(Trollpants.CloudOnce.Cloud.IsSignedIn)
 					{

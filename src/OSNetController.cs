@@ -457,7 +457,7 @@ public class OSNetController: MonoBehaviour {
 				}
 
 				OnPhotonJoinRoomFailedPrivateLeanTweenID = LeanTween.delayedCall(3.0f, delegate {
-					if (MultiJoiningButtonPanel.Get().GetState() == MultiJoiningButtonPanel.MenuState.JOINONLINE &&
+					if (MultiJoiningButtonPanel.Get() && MultiJoiningButtonPanel.Get().GetState() == MultiJoiningButtonPanel.MenuState.JOINONLINE &&
 						GameSettings.Instance.OnlineMultiPlayerGameType == GameSettings.EOnlineMultiPlayerGameType.PRIVATE) {
 						if (CurrentMode == NETMODE.CREATE_PRIVATE_ROOM || CurrentMode == NETMODE.JOIN_OR_CREATE_PRIVATE_ROOM) {
 							LeanTween.moveLocalY(MultiJoiningButtonPanel.Get().Hands.gameObject, MultiJoiningButtonPanel.Get().Buttons[3].gameObject.transform.localPosition.y - 10.0f, MultiJoiningButtonPanel.Get().Hands.IsShowed ? 0.1f : 0.0f);

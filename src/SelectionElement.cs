@@ -220,6 +220,7 @@ public class SelectionElement : MonoBehaviour, IAudioClipListener
         CanvasRectTransform.localRotation = Quaternion.identity;
 
         LeanTween.cancel(this.gameObject);
+        Shaking = false;
         LeanTween.value(this.gameObject, OnUpdate, 0f, 1f, 0.25f);
         LeanTween.moveLocalX(this.gameObject, SelectionWheeler.Instance.Positions[SelectionWheeler.Instance.MiddleIndex + this.Index], 0.25f).setOnComplete(OnMovementComplete);
         if (!Locked)

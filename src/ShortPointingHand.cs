@@ -87,7 +87,7 @@ public class ShortPointingHand : MonoBehaviour
 
                 MyHandImage.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(Screen.width, MyHandImage.transform.GetComponent<RectTransform>().anchoredPosition.y);
 
-                LeanTween.moveX(MyHandImage.transform.GetComponent<RectTransform>(),
+                LeanTweanID = LeanTween.moveX(MyHandImage.transform.GetComponent<RectTransform>(),
                     0, BounceInterval)
                     .setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
                     {
@@ -95,7 +95,7 @@ public class ShortPointingHand : MonoBehaviour
                         LeanTweanID = LeanTween.moveX(MyHandImage.transform.GetComponent<RectTransform>(),
                                                         transform.GetComponent<RectTransform>().sizeDelta.x, BounceInterval)
                                                         .setEase(LeanTweenType.easeInOutSine).setLoopPingPong().id;
-                    });
+                    }).id;
             }
 
             if (FlipX)

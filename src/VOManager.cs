@@ -393,7 +393,13 @@ public class VOManager : MonoBehaviour
         if (!GameSettings.Instance.EnableVO)
             return ok;
 
-        VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out ok);
+        if (alternative)
+        {
+            if (!VO4Gentelmen[gentelmanId].ConjuctionsAlternative.TryGetValue(voId, out ok))
+                VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out ok);
+        }
+        else
+            VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out ok);
 
         return ok;
     }
