@@ -69,6 +69,10 @@ public class AINGStrategyLong : AIStrategy
                     {
                         atomIndex = connectorIndex;
                     }
+                    else
+                    {
+                        type2 = type1 = Atom.AtomType.FINISHER;
+                    }
 
                     break;
 

@@ -61,6 +61,10 @@ public class AINGStrategyPredicate : AIStrategy
                     {
                         atomIndex = connectorIndex;
                     }
+                    else
+                    {
+                        type2 = type1 = Atom.AtomType.FINISHER;
+                    }
 
                     break;
 

@@ -200,6 +200,7 @@ public abstract class AIStrategy
             else if (type == Atom.AtomType.PREDICATE)
             {
                 foundPredicate = true;
+                objectFoundSinceLastPredicate = 0;
             }
         }
 

@@ -57,6 +57,10 @@ public class AIStrategyLong : AIStrategy
                     {
                         index = index2;
                     }
+                    else
+                    {
+                        type = Atom.AtomType.FINISHER;
+                    }
                     break;
 
                 case Atom.AtomType.CONNECTOR:

@@ -262,6 +262,7 @@ public class NGAtomManager  : AtomManager
 	    }
 
 		AllAtomsMultiplied.Clear();
+		Connectors.Clear();
 		foreach(Atom atom in Atoms.Values)
 		{
 			if(atom.IsConnector())
@@ -383,6 +384,8 @@ public class NGAtomManager  : AtomManager
 		}
 
 		ThisRoundUnusedAtoms.Clear();
+		GentelmanThisRoundUnusedAtoms [0].Clear ();
+		GentelmanThisRoundUnusedAtoms [1].Clear ();
 	}
 
 	public override void OnCritical(int playerIndex)
@@ -456,12 +459,12 @@ public class NGAtomManager  : AtomManager
 				break;
 			}
 
-			Atom chosenAtom = atoms [Random.Range(0, atoms.Count - 1)];
-			if(chosenAtom.IsObject() && minCloseGroupAtoms != -1 && closeGroupCount < minCloseGroupAtoms)
+			Atom chosenAtom = atoms [Random.Range(0, atoms.Count)];
+			if(chosenAtom.IsObject() && minCloseGroupAtoms != -1 && closeGroupCount < minCloseGroupAtoms && atoms.Exists(x => x.Group.Equals("PERSON_CLOSE") || x.Group.Equals("PLACE_CLOSE") || x.Group.Equals("THING_CLOSE")))
 			{
 				while(!chosenAtom.Group.Equals("PERSON_CLOSE") && !chosenAtom.Group.Equals("PLACE_CLOSE") && !chosenAtom.Group.Equals("THING_CLOSE"))
 				{
-					chosenAtom = atoms [Random.Range(0, atoms.Count - 1)];
+					chosenAtom = atoms [Random.Range(0, atoms.Count)];
 				}
 				closeGroupCount++;
 			}
@@ -581,13 +584,14 @@ public class NGAtomManager  : AtomManager
 				break;
 			}
 
-			int random1 = Random.Range(0, ThisRoundUnusedAtoms.Count - 1);
+			int random1 = Random.Range(0, ThisRoundUnusedAtoms.Count);
 			CurrentCloud.Add(ThisRoundUnusedAtoms[random1]);
 
 			ValidateUnusedAtoms(ThisRoundUnusedAtoms[random1], ThisRoundUnusedAtoms);
 		}
 
 
+		totalCount = Mathf.Min(totalCount, CurrentCloud.Count);
 		List<int> randomIndices = new List<int> ();
 		List<int> randomSequence = new List<int> ();
 		for (int i = 0; i < totalCount; ++i) {
@@ -657,7 +661,7 @@ public class NGAtomManager  : AtomManager
 				break;
 			}
 
-			int random1 = Random.Range(0, ThisRoundUnusedAtoms.Count - 1 + GentelmanThisRoundUnusedAtoms[playerIndex].Count - 1);
+			int random1 = Random.Range(0, ThisRoundUnusedAtoms.Count + GentelmanThisRoundUnusedAtoms[playerIndex].Count);
 
 			Atom atom;
 			if (random1 >= ThisRoundUnusedAtoms.Count)

@@ -11,7 +11,7 @@ public class OldAtomManager : AtomManager
     {
         if (_Instance != null)
         {
-            Destroy(_Instance);
+            Destroy(_Instance.gameObject);
         }
 
         _Instance = (new GameObject { name = "AtomManager" }).AddComponent<OldAtomManager>();
@@ -165,11 +165,12 @@ public class OldAtomManager : AtomManager
                 break;
             }
 
-            int rnd = UnityEngine.Random.Range(0, starters.Count - 1);
+            int rnd = UnityEngine.Random.Range(0, starters.Count);
+            Atom starter = starters[rnd];
             CurrentCloud.Add(starters[rnd]);
             if (ValidateUnusedAtoms(starters[rnd]))
             {
-                starters.RemoveAll(x => x == starters[rnd]);
+                starters.RemoveAll(x => x == starter);
             }
 
             count--;
@@ -182,11 +183,12 @@ public class OldAtomManager : AtomManager
                 break;
             }
 
-            int rnd = UnityEngine.Random.Range(0, enders.Count - 1);
+            int rnd = UnityEngine.Random.Range(0, enders.Count);
+            Atom ender = enders[rnd];
             CurrentCloud.Add(enders[rnd]);
             if (ValidateUnusedAtoms(enders[rnd]))
             {
-                enders.RemoveAll(x => x == enders[rnd]);
+                enders.RemoveAll(x => x == ender);
             }
             count--;
         }
@@ -198,7 +200,7 @@ public class OldAtomManager : AtomManager
                 break;
             }
 
-            int rnd = UnityEngine.Random.Range(0, connectors.Count - 1);
+            int rnd = UnityEngine.Random.Range(0, connectors.Count);
             CurrentCloud.Add(connectors[rnd]);
             ThisRoundUnusedAtoms.Remove(connectors[rnd]);
             connectors.RemoveAt(rnd);
@@ -213,12 +215,13 @@ public class OldAtomManager : AtomManager
                 break;
             }
 
-            int rnd = UnityEngine.Random.Range(0, ThisRoundUnusedAtoms.Count - 1);
+            int rnd = UnityEngine.Random.Range(0, ThisRoundUnusedAtoms.Count);
             CurrentCloud.Add(ThisRoundUnusedAtoms[rnd]);
             ValidateUnusedAtoms(ThisRoundUnusedAtoms[rnd]);
         }
 
         // Shuffle atoms
+        initialCount = Mathf.Min(initialCount, CurrentCloud.Count);
         List<int> oldIndices = new List<int>();
         List<int> newIndices = new List<int>();
         for (int i = 0; i < initialCount; ++i)

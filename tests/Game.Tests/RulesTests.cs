@@ -159,6 +159,22 @@ public class RulesTests
 		Assert.Equal(3, Score(0));
 	}
 
+	[Fact]
+	public void EveryRoundDealsFromTheSamePools()
+	{
+		Duel();
+		Random.InitState(1);
+		// John's own atoms are a few dozen copies beside some thousand shared ones: as rare in the hands of the last rounds as in the first.
+		int[] own = new int[2];
+		for (int round = 0; round < 40; round++)
+		{
+			M.OnRoundEnd();
+			M.OnRoundBegin();
+			own[round / 20] += M.CurrentPlayerHands[0].Count(a => a.GentelmanRestricted == "John");
+		}
+		Assert.InRange(own[1], 0, own[0] + 4);
+	}
+
 	sealed class Listener : IPointsInflictedListener
 	{
 		public void OnInflicting(int points) { }
@@ -281,6 +297,16 @@ public class RulesTests
 		Chosen(CLOUD, 3, Choice("fast"));
 		Assert.Equal(AIController.AIChoice.Choice.PASS, Choice("fast_no_finisher").Chosen);
 		Chosen(CLOUD, 4, Choice("long"));
+
+		// Object and verbphrase with "and" at hand but no object or verbphrase left: the finisher, in either grammar.
+		Deal(Cloud9, right: "MATE MATE");
+		M.OnTurnBegin(1);
+		Take(0);
+		Take(2);
+		foreach (int i in new[] { 6, 8 }) global::Cloud.Instance.CloudButtons[i].OnUsed(true);
+		Chosen(CLOUD, 3, Choice("long"));
+		Chosen(CLOUD, 3, Choice("predicate"));
+		Chosen(CLOUD, 3, new AIStrategyLong().MakeChoice(1));
 
 		// Object and predicate, with no object left to take: tea first, then a pass, or the continuation if it wraps.
 		Deal(Cloud9);
