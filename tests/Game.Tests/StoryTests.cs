@@ -15,16 +15,18 @@ public class StoryTests
 	/// <summary>From the main menu to the story's next stage (shown) and into its duel.</summary>
 	const string ToDuel = "3 menu0 2 menu2 2 notutorial 3 select 2 show fight 3 close ";
 
-	/// <summary>Oldtimer's story from stage 4 of 5 as once played on the game seeded with 5, in short: a
+	/// <summary>Oldtimer's story from stage 4 of 5 as once played on the game seeded with 9, in short: a
 	/// number waits that many seconds, aN clicks cloud atom N, h1/h2 the hand's atoms. Stage 4 is lost
-	/// by passing every turn, so that only the computer's insults hit (13 and 15), then replayed and
-	/// won by the player's insults of 9.5 and 4.5 against the computer's 7.5 and 12; the game is left
-	/// at stage 5.</summary>
-	const string ToStageFive = ToDuel + "5 pass 45 pass 52 show replay 1 replay 2 close "
-		+ "5 h2 5 a7 5.5 tea 1 h2 42.5 a5 5.5 a0 5 pass 37.5 a1 5.5 a0 5.5 tea 1 h1 4.5 a4 5.5 pass 14.5 show 2";
+	/// by passing every turn, so that only the computer's insults hit (the hardest 15), then replayed
+	/// and won by the player's insults of 3, 11 and 6 against the computer's 8, 9 and 3; the game is
+	/// left at stage 5.</summary>
+	const string ToStageFive = ToDuel + "9 pass 20 pass 41 pass 32 pass 26 pass 48 show replay 1 replay 2 close "
+		+ "6 a3 5 h2 5 tea 1 pass 24.5 h1 5 a2 5 tea 1 h1 6.5 a6 2 h2 2 pass 17 a0 5 h1 5 tea 1 pass 23 a7 5 h1 5 pass "
+		+ "17 h2 5 a4 5 a3 6.5 a8 6.5 a5 2 tea 1 pass 19.5 show 2";
 
-	/// <summary>The next start, seeded with 12: stage 5 won with insults of 9, 9 and 4.5, the summary.</summary>
-	const string Finish = ToDuel + "8 a3 5 a4 5.5 pass 16.5 a3 4.5 h2 5 a7 5.5 a5 5 pass 23 a8 5 a4 5.5 pass 24.5 show 2";
+	/// <summary>The next start, seeded with 12: stage 5 won with insults of 8, 10 and 6, the summary.</summary>
+	const string Finish = ToDuel + "9 h2 5 h1 5 a1 8 a7 2 a4 2 pass 12.5 h1 5 a4 6.5 h2 51.5 h1 5 a5 6.5 tea 1 a6 5 a4 5 h1 6.5 pass "
+		+ "17 a0 5 a8 6.5 a3 5 h2 5 pass 20 show 2";
 
 	static string Script(string moves)
 	{
@@ -44,21 +46,21 @@ public class StoryTests
 	{
 		string saveDir = HostRun.NewSaveDir();
 		HostRun.WriteSave(saveDir, data => data.Gentelman2Stage["Oldtimer"] = 3);
-		string[] shows = HostRun.Shows(HostRun.Run(Script(ToStageFive), saveDir, null, Seed(5)));
+		string[] shows = HostRun.Shows(HostRun.Run(Script(ToStageFive), saveDir, null, Seed(9)));
 		Assert.Equal(new[] { "singlemodeinfo", "winlose", "singlemodeinfo" }, shows.Select(s => s.Split('\n')[0]));
 		Assert.Contains("text /Canvas/Label \"StageMenu/STAGE 4/5\"", shows[0]);
 		Assert.Contains("text /Canvas/Labels/Sub \"StageMenu/LOSE\"", shows[1]);
 		Assert.Contains("text /Canvas/Buttons/Button1/Text \"StageMenu/REPLAY\"", shows[1]);
 		Assert.Contains("text /Canvas/Label \"StageMenu/STAGE 5/5\"", shows[2]);
 		Assert.Contains("text /Canvas/Right/Name \"上帝\"", shows[2]);
-		// the best insult is the player's own 9.5, rounded up, not the computer's harder 13 and 15
-		Assert.Equal(10, HostRun.ReadSave(saveDir).GentelmanTournamentBestInsultScore["Oldtimer"]);
+		// the best insult is the player's own 11, not the computer's harder 15
+		Assert.Equal(11, HostRun.ReadSave(saveDir).GentelmanTournamentBestInsultScore["Oldtimer"]);
 
 		string summary = HostRun.Shows(HostRun.Run(Script(Finish), saveDir, null, Seed(12))).Last();
 		Assert.StartsWith("singlemodefinished", summary);
 		Assert.Contains("text /Canvas/Summary/Replays/Value \"1\"", summary);
 		Assert.Matches("text /Canvas/Summary/Time/Value \"0[1-9]:\\d\\d\"", summary);
-		Assert.Contains("text /Canvas/Summary/BestInsult/Value \"10\"", summary);
+		Assert.Contains("text /Canvas/Summary/BestInsult/Value \"11\"", summary);
 
 		GameState.GameData saved = HostRun.ReadSave(saveDir);
 		Assert.Equal(0, saved.Gentelman2Stage["Oldtimer"]);
