@@ -447,6 +447,11 @@ public class NGAtomManager  : AtomManager
 		return isUnique;
 	}
 
+	private static bool IsCloseGroup(Atom atom)
+	{
+		return atom.Group.Equals("PERSON_CLOSE") || atom.Group.Equals("PLACE_CLOSE") || atom.Group.Equals("THING_CLOSE");
+	}
+
 	private int AddToCurrentCloud(List<Atom> atoms, int minCount, int minCloseGroupAtoms = -1)
 	{
 		int addedCount = 0;
@@ -460,9 +465,9 @@ public class NGAtomManager  : AtomManager
 			}
 
 			Atom chosenAtom = atoms [Random.Range(0, atoms.Count)];
-			if(chosenAtom.IsObject() && minCloseGroupAtoms != -1 && closeGroupCount < minCloseGroupAtoms && atoms.Exists(x => x.Group.Equals("PERSON_CLOSE") || x.Group.Equals("PLACE_CLOSE") || x.Group.Equals("THING_CLOSE")))
+			if(chosenAtom.IsObject() && minCloseGroupAtoms != -1 && closeGroupCount < minCloseGroupAtoms && atoms.Exists(IsCloseGroup))
 			{
-				while(!chosenAtom.Group.Equals("PERSON_CLOSE") && !chosenAtom.Group.Equals("PLACE_CLOSE") && !chosenAtom.Group.Equals("THING_CLOSE"))
+				while(!IsCloseGroup(chosenAtom))
 				{
 					chosenAtom = atoms [Random.Range(0, atoms.Count)];
 				}
