@@ -619,7 +619,7 @@ public class GameState : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("EncodeSaveString()");
 		}
-		byte[] bytes = Encoding.Default.GetBytes(sourceString);
+		byte[] bytes = Encoding.UTF8.GetBytes(sourceString);
 		string result = Convert.ToBase64String(bytes).Replace(" ", "+");
 		if (this.StateLoadAndSaveLog)
 		{
@@ -779,7 +779,7 @@ public class GameState : MonoBehaviour
 			{
 				progressString = progressString.Replace(" ", "+");
 				byte[] bytes = Convert.FromBase64String(progressString);
-				string text = Encoding.Default.GetString(bytes);
+				string text = Encoding.UTF8.GetString(bytes);
 				if (this.StateLoadAndSaveLog)
 				{
 					UnityEngine.Debug.Log("jsonFromByteString.Length: " + text.Length);
