@@ -182,7 +182,7 @@ namespace Google2u {
         public string GetStringData (string colID) {
             string retValue = string.Empty;
 			switch (colID) {
-				case "名称":
+				case "Name":
 					retValue = _Name.ToString ();
 					break;
 				case "Spritesheet":
@@ -218,7 +218,7 @@ namespace Google2u {
 				case "VulnerabilityDescShort":
 					retValue = _VulnerabilityDescShort.ToString ();
 					break;
-				case "简介":
+				case "Bio":
 					retValue = _Bio.ToString ();
 					break;
 				case "Locked":
