@@ -105,7 +105,7 @@ namespace Google2u {
         public string GetStringData (string colID) {
             string retValue = string.Empty;
 			switch (colID) {
-				case "名称":
+				case "Name":
 					retValue = _Name.ToString ();
 					break;
 				case "UnitySceneName":
@@ -117,7 +117,7 @@ namespace Google2u {
 				case "GentelmanToStartIndex":
 					retValue = _GentelmanToStartIndex.ToString ();
 					break;
-				case "信息":
+				case "Info":
 					retValue = _Info.ToString ();
 					break;
 				case "Locked":
