@@ -92,19 +92,19 @@ namespace Google2u
 			case "Type":
 				stringData = _Type.ToString();
 				break;
-			case "评论":
+			case "Commentary":
 				stringData = _Commentary.ToString();
 				break;
 			case "Commentary_VO_ID":
 				stringData = string.Join("|", _Commentary_VO_ID);
 				break;
-			case "选择":
+			case "Choice":
 				stringData = _Choice.ToString();
 				break;
-			case "原子":
+			case "Atom":
 				stringData = string.Join("|", _Atom);
 				break;
-			case "云":
+			case "Cloud":
 				stringData = string.Join("|", _Cloud);
 				break;
 			case "HandLeft":
