@@ -153,7 +153,7 @@ namespace Google2u
 		static Dictionary<string,int> columLookup;
 		// IGoogle2uRow END
 		
-		public TutorialBasicLessonRow(string  __ou,
+		public TutorialBasicLessonRow(string __ID,
 									string __Type
 									, string __Commentary
 									, string __Commentary_VO_ID
