@@ -161,7 +161,7 @@ public class ATMobileMethods : ATMethods
         if (ach != null){
             // CloudOnce receives absolute current and total steps rather than a delta, so the same
             // call also serves SetStepsAchievement.
-            Trollpants.CloudOnce.Cloud.Achievements.IncrementAchievement(val.ID, (double)ach.CurrentSteps, (double)ach.TotalSteps);
+            Trollpants.CloudOnce.Cloud.Achievements.IncrementAchievement(val.ID, ach.CurrentSteps, ach.TotalSteps);
         }
     }
 
@@ -198,7 +198,7 @@ public class ATMobileMethods : ATMethods
         {
             // Same absolute report as in IncrementAchievement, so a lowered local step count is
             // sent as the lower value.
-            Trollpants.CloudOnce.Cloud.Achievements.IncrementAchievement(val.ID, (double)ach.CurrentSteps, (double)ach.TotalSteps);
+            Trollpants.CloudOnce.Cloud.Achievements.IncrementAchievement(val.ID, ach.CurrentSteps, ach.TotalSteps);
         }
     }
 
