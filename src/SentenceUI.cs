@@ -247,30 +247,30 @@ public class SentenceUI : MonoBehaviour
 			}
 		}
 		ImageUI.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
-		float num;
+		float factor;
 		if (width >= MaxWidth)
 		{
-			num = 1f;
+			factor = 1f;
 		}
 		else if (width <= MinWidth)
 		{
-			num = 0f;
+			factor = 0f;
 		}
 		else
 		{
-			num = (width - MinWidth) / (MaxWidth - MinWidth);
+			factor = (width - MinWidth) / (MaxWidth - MinWidth);
 		}
-		if (num == 0f)
+		if (factor == 0f)
 		{
 			TextUI.text = ((Text.Length != 0) ? ((!GentelmanController.HasContinued()) ? ((!GentelmanController.HasPassed()) ? "..." : "...!") : "(...)") : string.Empty);
 			FirstLetterIndex = 0;
 		}
 		else if (StartTextFromBeginning)
 		{
-			int num2 = (int)((float)Text.Length * num);
-			if (num2 > (int)((float)MaxCharsInLine * num))
+			int num2 = (int)((float)Text.Length * factor);
+			if (num2 > (int)((float)MaxCharsInLine * factor))
 			{
-				TextUI.text = Text.Substring(0, (int)((float)MaxCharsInLine * num)) + CalculateBackDots(0);
+				TextUI.text = Text.Substring(0, (int)((float)MaxCharsInLine * factor)) + CalculateBackDots(0);
 			}
 			else
 			{
@@ -280,11 +280,11 @@ public class SentenceUI : MonoBehaviour
 		}
 		else
 		{
-			int num3 = (int)((float)Text.Length * num);
-			if (num3 > (int)((float)MaxCharsInLine * num))
+			int num3 = (int)((float)Text.Length * factor);
+			if (num3 > (int)((float)MaxCharsInLine * factor))
 			{
-				FirstLetterIndex = num3 - (int)((float)MaxCharsInLine * num);
-				TextUI.text = CalculateDots(FirstLetterIndex) + Text.Substring(FirstLetterIndex, (int)((float)MaxCharsInLine * num));
+				FirstLetterIndex = num3 - (int)((float)MaxCharsInLine * factor);
+				TextUI.text = CalculateDots(FirstLetterIndex) + Text.Substring(FirstLetterIndex, (int)((float)MaxCharsInLine * factor));
 			}
 			else
 			{
@@ -292,7 +292,7 @@ public class SentenceUI : MonoBehaviour
 				TextUI.text = Text.Substring(0, num3);
 			}
 		}
-		ImageUI.color = Color.Lerp(Color.gray, Color.white, num);
+		ImageUI.color = Color.Lerp(Color.gray, Color.white, factor);
 	}
 	public void OnExpanded(bool expandAndSlide)
 	{
