@@ -267,29 +267,29 @@ public class SentenceUI : MonoBehaviour
 		}
 		else if (StartTextFromBeginning)
 		{
-			int num2 = (int)((float)Text.Length * factor);
-			if (num2 > (int)((float)MaxCharsInLine * factor))
+			int visibleLength = (int)((float)Text.Length * factor);
+			if (visibleLength > (int)((float)MaxCharsInLine * factor))
 			{
 				TextUI.text = Text.Substring(0, (int)((float)MaxCharsInLine * factor)) + CalculateBackDots(0);
 			}
 			else
 			{
-				TextUI.text = Text.Substring(0, num2);
+				TextUI.text = Text.Substring(0, visibleLength);
 			}
 			FirstLetterIndex = 0;
 		}
 		else
 		{
-			int num3 = (int)((float)Text.Length * factor);
-			if (num3 > (int)((float)MaxCharsInLine * factor))
+			int visibleLength = (int)((float)Text.Length * factor);
+			if (visibleLength > (int)((float)MaxCharsInLine * factor))
 			{
-				FirstLetterIndex = num3 - (int)((float)MaxCharsInLine * factor);
+				FirstLetterIndex = visibleLength - (int)((float)MaxCharsInLine * factor);
 				TextUI.text = CalculateDots(FirstLetterIndex) + Text.Substring(FirstLetterIndex, (int)((float)MaxCharsInLine * factor));
 			}
 			else
 			{
 				FirstLetterIndex = 0;
-				TextUI.text = Text.Substring(0, num3);
+				TextUI.text = Text.Substring(0, visibleLength);
 			}
 		}
 		ImageUI.color = Color.Lerp(Color.gray, Color.white, factor);
