@@ -101,9 +101,9 @@ public class SentenceUI : MonoBehaviour
 				if (FirstLetterIndex > SlideToIndex)
 				{
 					FirstLetterIndex--;
-					string text2 = CalculateDots(FirstLetterIndex);
-					string text3 = CalculateBackDots(FirstLetterIndex);
-					TextUI.text = text2 + Text.Substring(FirstLetterIndex, MaxCharsInLine - text2.Length - text3.Length) + text3;
+					string dots = CalculateDots(FirstLetterIndex);
+					string backDots = CalculateBackDots(FirstLetterIndex);
+					TextUI.text = dots + Text.Substring(FirstLetterIndex, MaxCharsInLine - dots.Length - backDots.Length) + backDots;
 				}
 				else
 				{
@@ -115,9 +115,9 @@ public class SentenceUI : MonoBehaviour
 					}
 					else
 					{
-						string text4 = CalculateDots(FirstLetterIndex);
-						string text5 = CalculateBackDots(FirstLetterIndex);
-						TextUI.text = text4 + Text.Substring(FirstLetterIndex, MaxCharsInLine - text4.Length - text5.Length) + text5;
+						string dots = CalculateDots(FirstLetterIndex);
+						string backDots = CalculateBackDots(FirstLetterIndex);
+						TextUI.text = dots + Text.Substring(FirstLetterIndex, MaxCharsInLine - dots.Length - backDots.Length) + backDots;
 					}
 				}
 				if (FirstLetterIndex == SlideToIndex)
