@@ -140,11 +140,11 @@ public class SentenceUI : MonoBehaviour
 			}
 			if (axis > 0f && FirstLetterIndex + MaxCharsInLine < Text.Length)
 			{
-				SlideTextTo(FirstLetterIndex + (int)((float)(Text.Length - FirstLetterIndex) * Mathf.Clamp(axis, -1f, 1f)));
+				SlideTextTo(FirstLetterIndex + (int)((Text.Length - FirstLetterIndex) * Mathf.Clamp(axis, -1f, 1f)));
 			}
 			else if (axis < 0f && FirstLetterIndex > 0)
 			{
-				SlideTextTo(FirstLetterIndex + (int)((float)FirstLetterIndex * Mathf.Clamp(axis, -1f, 1f)));
+				SlideTextTo(FirstLetterIndex + (int)(FirstLetterIndex * Mathf.Clamp(axis, -1f, 1f)));
 			}
 		}
 		else
@@ -267,10 +267,10 @@ public class SentenceUI : MonoBehaviour
 		}
 		else if (StartTextFromBeginning)
 		{
-			int visibleLength = (int)((float)Text.Length * factor);
-			if (visibleLength > (int)((float)MaxCharsInLine * factor))
+			int visibleLength = (int)(Text.Length * factor);
+			if (visibleLength > (int)(MaxCharsInLine * factor))
 			{
-				TextUI.text = Text.Substring(0, (int)((float)MaxCharsInLine * factor)) + CalculateBackDots(0);
+				TextUI.text = Text.Substring(0, (int)(MaxCharsInLine * factor)) + CalculateBackDots(0);
 			}
 			else
 			{
@@ -280,11 +280,11 @@ public class SentenceUI : MonoBehaviour
 		}
 		else
 		{
-			int visibleLength = (int)((float)Text.Length * factor);
-			if (visibleLength > (int)((float)MaxCharsInLine * factor))
+			int visibleLength = (int)(Text.Length * factor);
+			if (visibleLength > (int)(MaxCharsInLine * factor))
 			{
-				FirstLetterIndex = visibleLength - (int)((float)MaxCharsInLine * factor);
-				TextUI.text = CalculateDots(FirstLetterIndex) + Text.Substring(FirstLetterIndex, (int)((float)MaxCharsInLine * factor));
+				FirstLetterIndex = visibleLength - (int)(MaxCharsInLine * factor);
+				TextUI.text = CalculateDots(FirstLetterIndex) + Text.Substring(FirstLetterIndex, (int)(MaxCharsInLine * factor));
 			}
 			else
 			{
