@@ -65,8 +65,7 @@ public class SentenceUI : MonoBehaviour
 					if (CurrentIndex > MaxCharsInLine)
 					{
 						FirstLetterIndex = CurrentIndex - MaxCharsInLine;
-						string text = CalculateDots(CurrentIndex) + Text.Substring(CurrentIndex - MaxCharsInLine, MaxCharsInLine + 1);
-						TextUI.text = text;
+						TextUI.text = CalculateDots(CurrentIndex) + Text.Substring(CurrentIndex - MaxCharsInLine, MaxCharsInLine + 1);
 					}
 					else
 					{
