@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class SentenceUI : MonoBehaviour
 {
-	private float TypingTimeThreshold = 0.025f;
+	private float TypingTimeThreshold = StandardTypingTimeThreshold;
 	private const float StandardTypingTimeThreshold = 0.025f;
 	public static float MinWidth = 60f;
 	public static float MaxWidth = 395f;
