@@ -12,14 +12,14 @@ public class AINGStrategyContinuation : AIStrategy
         {
             int continuationIndex = FindAtomOnCloud(Atom.AtomType.CONTINUATION);
 
-            if (continuationIndex != -1)
+            if (continuationIndex != NOT_FOUND)
             {
                 return new AIController.AIChoice(AIController.AIChoice.Choice.CLOUD, continuationIndex);
             }
 
             continuationIndex = FindAtomOnHand(gentelmanIndex, Atom.AtomType.CONTINUATION);
 
-            if (continuationIndex != -1)
+            if (continuationIndex != NOT_FOUND)
             {
                 return new AIController.AIChoice(AIController.AIChoice.Choice.HAND, continuationIndex);
             }

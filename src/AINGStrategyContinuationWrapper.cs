@@ -21,14 +21,14 @@ public class AINGStrategyContinuationWrapper : AIStrategy
 
             int continuationIndex = FindAtomOnCloud(Atom.AtomType.CONTINUATION);
 
-            if (continuationIndex != -1)
+            if (continuationIndex != NOT_FOUND)
             {
                 return new AIController.AIChoice(AIController.AIChoice.Choice.CLOUD, continuationIndex);
             }
 
             continuationIndex = FindAtomOnHand(gentelmanIndex, Atom.AtomType.CONTINUATION);
 
-            if (continuationIndex != -1)
+            if (continuationIndex != NOT_FOUND)
             {
                 return new AIController.AIChoice(AIController.AIChoice.Choice.HAND, continuationIndex);
             }

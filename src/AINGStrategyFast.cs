@@ -17,7 +17,7 @@ public class AINGStrategyFast : AIStrategy
 
         Atom.AtomType type1 = Atom.AtomType.OBJECT;
         Atom.AtomType type2 = Atom.AtomType.OBJECT;
-        int atomIndex = -1;
+        int atomIndex = NOT_FOUND;
         AIController.AIChoice.Choice atomPlace;
 
         List<Atom> atoms = AtomManager.Instance.CurrentSentences[gentelmanIndex].Atoms;
@@ -87,25 +87,25 @@ public class AINGStrategyFast : AIStrategy
         atomPlace = AIController.AIChoice.Choice.CLOUD;
         atomIndex = ChooseFromCloud(type1);
 
-        if (atomIndex == -1)
+        if (atomIndex == NOT_FOUND)
         {
             atomPlace = AIController.AIChoice.Choice.HAND;
             atomIndex = ChooseFromHand(gentelmanIndex, type1);
         }
 
-        if (atomIndex == -1 && type1 != type2)
+        if (atomIndex == NOT_FOUND && type1 != type2)
         {
             atomPlace = AIController.AIChoice.Choice.CLOUD;
             atomIndex = ChooseFromCloud(type2);
 
-            if (atomIndex == -1)
+            if (atomIndex == NOT_FOUND)
             {
                 atomPlace = AIController.AIChoice.Choice.HAND;
                 atomIndex = ChooseFromHand(gentelmanIndex, type2);
             }
         }
 
-        if (atomIndex == -1)
+        if (atomIndex == NOT_FOUND)
         {
             if (!GameBaseController.Instance.Players[gentelmanIndex].HasDrunkTea())
             {

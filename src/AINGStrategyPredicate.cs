@@ -14,8 +14,8 @@ public class AINGStrategyPredicate : AIStrategy
 
         Atom.AtomType type1 = Atom.AtomType.OBJECT;
         Atom.AtomType type2 = Atom.AtomType.OBJECT;
-        int atomIndex = -1;
-        int connectorIndex = -1;
+        int atomIndex = NOT_FOUND;
+        int connectorIndex = NOT_FOUND;
         AIController.AIChoice.Choice atomPlace = AIController.AIChoice.Choice.PASS;
 
         List<Atom> atoms = AtomManager.Instance.CurrentSentences[gentelmanIndex].Atoms;
@@ -52,7 +52,7 @@ public class AINGStrategyPredicate : AIStrategy
                 case Atom.AtomType.VERBPHRASE:
                     connectorIndex = FindConnector(gentelmanIndex, out atomPlace);
 
-                    if (connectorIndex == -1)
+                    if (connectorIndex == NOT_FOUND)
                     {
                         type2 = type1 = Atom.AtomType.FINISHER;
                     }
@@ -116,30 +116,30 @@ public class AINGStrategyPredicate : AIStrategy
             }
         }
 
-        if (atomIndex == -1)
+        if (atomIndex == NOT_FOUND)
         {
             atomPlace = AIController.AIChoice.Choice.CLOUD;
             atomIndex = ChooseFromCloud(type1);
 
-            if (atomIndex == -1)
+            if (atomIndex == NOT_FOUND)
             {
                 atomPlace = AIController.AIChoice.Choice.HAND;
                 atomIndex = ChooseFromHand(gentelmanIndex, type1);
             }
 
-            if (atomIndex == -1 && type1 != type2)
+            if (atomIndex == NOT_FOUND && type1 != type2)
             {
                 atomPlace = AIController.AIChoice.Choice.CLOUD;
                 atomIndex = ChooseFromCloud(type2);
 
-                if (atomIndex == -1)
+                if (atomIndex == NOT_FOUND)
                 {
                     atomPlace = AIController.AIChoice.Choice.HAND;
                     atomIndex = ChooseFromHand(gentelmanIndex, type2);
                 }
             }
 
-            if (atomIndex == -1)
+            if (atomIndex == NOT_FOUND)
             {
                 if (!GameBaseController.Instance.Players[gentelmanIndex].HasDrunkTea())
                 {

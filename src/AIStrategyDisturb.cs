@@ -13,7 +13,7 @@ public class AIStrategyDisturb : AIStrategy
         Debug.Log("AIStrategyDisturb::MakeChoice");
 
         Atom.AtomType type1 = Atom.AtomType.OBJECT;
-        int atomIndex = -1;
+        int atomIndex = NOT_FOUND;
         AIController.AIChoice.Choice atomPlace;
 
         List<Atom> myAtoms = AtomManager.Instance.CurrentSentences[gentelmanIndex].Atoms;
@@ -71,7 +71,7 @@ public class AIStrategyDisturb : AIStrategy
         atomPlace = AIController.AIChoice.Choice.CLOUD;
         atomIndex = ChooseFromCloud(type1);
 
-        if (atomIndex == -1)
+        if (atomIndex == NOT_FOUND)
         {
             return AIController.Instance.Strategies["long"].MakeChoice(gentelmanIndex);
         }
