@@ -872,7 +872,7 @@ public class NGAtomManager  : AtomManager
 
 	public override float ComputeCurrentRoundScoreForPlayer (int playerIndex, Dictionary<string, int> combos)
 	{
-		List<float> secenseScores = new List<float> ();
+		List<float> sentenceScores = new List<float> ();
 		float stepScore = 0;
 		float maxScore = 0;
 		int maxScoreIndex = 0;
@@ -926,7 +926,7 @@ public class NGAtomManager  : AtomManager
 								else 
 								{
 									stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-									UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+									UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 
 									// Reset for the next "O AND O" or "O V-P" sentence
 									objects.Clear ();
@@ -944,7 +944,7 @@ public class NGAtomManager  : AtomManager
 							else if (subjectContext) 
 							{
 								stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-								UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+								UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 
 								// Reset for the next "O AND O" or "O P O" sentence
 								objects.Clear ();
@@ -964,7 +964,7 @@ public class NGAtomManager  : AtomManager
 							if (objectContext && oldObjects.Count > 0)
 							{
 								stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-								UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+								UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 
 								// Reset for the next "O AND O" sentence
 								objects.Clear ();
@@ -995,7 +995,7 @@ public class NGAtomManager  : AtomManager
 								if (oldObjects.Count > 0)
 								{
 									stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-									UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+									UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 
 									// Reset for the next "O AND O" sentence
 									objects.Clear ();
@@ -1012,7 +1012,7 @@ public class NGAtomManager  : AtomManager
 								else 
 								{
 									stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-									UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+									UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 
 									// Reset for the next "O P O" or "O V-P" sentence
 									predicates.Clear ();
@@ -1049,7 +1049,7 @@ public class NGAtomManager  : AtomManager
 								}
 
 								stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-								UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+								UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 
 								float finisherScore = atom.FinisherScore;
 								if (!TestGrammar)
@@ -1090,14 +1090,14 @@ public class NGAtomManager  : AtomManager
 				if (!finished) 
 				{
 					stepScore = ComputeScoreForAtoms(playerIndex, objects, predicates, subjects, verbphrases, combos);
-					UpdateScores(stepScore, secenseScores, ref maxScore, ref maxScoreIndex);
+					UpdateScores(stepScore, sentenceScores, ref maxScore, ref maxScoreIndex);
 				}
 			}
 		}
 
-		for (int i = 0; i < secenseScores.Count; ++i)
+		for (int i = 0; i < sentenceScores.Count; ++i)
 		{
-			roundScore += secenseScores[i];
+			roundScore += sentenceScores[i];
 		}
 		
 		// Save highscore
