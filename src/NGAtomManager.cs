@@ -1160,7 +1160,6 @@ public class NGAtomManager  : AtomManager
 
 	public override void OnAtomChosen(Atom chosenAtom, int playerIndex)
 	{
-		int atomToAddIndex = CurrentSentences[playerIndex].Atoms.Count;
 		UpdateNextAtomValidTypes (chosenAtom, playerIndex);
 		string stringToAppend = UpdateCurrentSentenceString (chosenAtom, playerIndex);
 		GameBaseController.Instance.AddToActiveSentence (playerIndex, stringToAppend, new NextTurnTypingListener (GameSettings.Instance.AndCarryOn ? chosenAtom.IsConnector () : false));
