@@ -754,7 +754,6 @@ public class NGAtomManager  : AtomManager
 
 	private float ComputeScoreForAtoms(int playerIndex, List<Atom> objects, List<Atom> predicates, List<Atom> subjects, List<Atom> verbphrases, Dictionary<string, int> combos)
 	{
-		float sentenceScore = 0;
 		float maxScore = 0;
 		int maxScoreIndex = 0;
 		
@@ -848,8 +847,7 @@ public class NGAtomManager  : AtomManager
 			}
 		}
 		
-		sentenceScore = CalculateSingleSentenceScore(scores, maxScoreIndex);
-		return sentenceScore;
+		return CalculateSingleSentenceScore(scores, maxScoreIndex);
 	}
 
 	private float CalculateSingleSentenceScore(List<float> scores, int maxScoreIndex)
