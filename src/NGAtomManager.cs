@@ -589,10 +589,10 @@ public class NGAtomManager  : AtomManager
 				break;
 			}
 
-			int random1 = Random.Range(0, ThisRoundUnusedAtoms.Count);
-			CurrentCloud.Add(ThisRoundUnusedAtoms[random1]);
+			int randomIndex = Random.Range(0, ThisRoundUnusedAtoms.Count);
+			CurrentCloud.Add(ThisRoundUnusedAtoms[randomIndex]);
 
-			ValidateUnusedAtoms(ThisRoundUnusedAtoms[random1], ThisRoundUnusedAtoms);
+			ValidateUnusedAtoms(ThisRoundUnusedAtoms[randomIndex], ThisRoundUnusedAtoms);
 		}
 
 
@@ -666,18 +666,18 @@ public class NGAtomManager  : AtomManager
 				break;
 			}
 
-			int random1 = Random.Range(0, ThisRoundUnusedAtoms.Count + GentelmanThisRoundUnusedAtoms[playerIndex].Count);
+			int randomIndex = Random.Range(0, ThisRoundUnusedAtoms.Count + GentelmanThisRoundUnusedAtoms[playerIndex].Count);
 
 			Atom atom;
-			if (random1 >= ThisRoundUnusedAtoms.Count)
+			if (randomIndex >= ThisRoundUnusedAtoms.Count)
 			{
-				atom = GentelmanThisRoundUnusedAtoms[playerIndex][random1 - ThisRoundUnusedAtoms.Count];
+				atom = GentelmanThisRoundUnusedAtoms[playerIndex][randomIndex - ThisRoundUnusedAtoms.Count];
 				CurrentPlayerHands[playerIndex].Add(atom);
 				GentelmanThisRoundUnusedAtoms[playerIndex].RemoveAll (x => x == atom);
 			}
 			else
 			{
-				atom = ThisRoundUnusedAtoms[random1];
+				atom = ThisRoundUnusedAtoms[randomIndex];
 				CurrentPlayerHands[playerIndex].Add(atom);
 				ValidateUnusedAtoms(atom, ThisRoundUnusedAtoms);
 			}
