@@ -611,13 +611,13 @@ public class NGAtomManager  : AtomManager
 			randomSequence.Add(chosenInteger);
 		}
 
-		List<Atom> tempList = new List<Atom> ();
+		List<Atom> shuffledAtoms = new List<Atom> ();
 		for(int i = 0; i < totalCount; ++i)
 		{
-			tempList.Add(CurrentCloud[randomSequence[i]]);
+			shuffledAtoms.Add(CurrentCloud[randomSequence[i]]);
 		}
 		CurrentCloud.Clear();
-		CurrentCloud.AddRange(tempList.GetRange(0, tempList.Count));
+		CurrentCloud.AddRange(shuffledAtoms.GetRange(0, shuffledAtoms.Count));
 
 	}
 
