@@ -1403,14 +1403,14 @@ public class NGAtomManager  : AtomManager
 			return 1;
 		}
 
-		int temp = 1;
+		int combo = 1;
 		if(ComboObjects[playerIndex].ContainsKey (objectId))
 		{
-			temp = ComboObjects[playerIndex][objectId] + 1;
+			combo = ComboObjects[playerIndex][objectId] + 1;
 			// Backup for client UI update
-			combos [objectId] = temp;
+			combos [objectId] = combo;
 		}
-		return temp;
+		return combo;
 	}
 
 	private void UpdateCombos(int playerIndex)
