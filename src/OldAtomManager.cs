@@ -62,8 +62,8 @@ public class OldAtomManager : AtomManager
     private void LoadAtomsValue()
     {
         print("LoadAtomsValue: ");
-        TextAsset JText = Resources.Load("JSON/AtomsValueMatrix/AtomsValueMatrix") as TextAsset;
-        JSONObject j = new JSONObject(JText.text, -2, false, false);
+        TextAsset jsonFileText = Resources.Load("JSON/AtomsValueMatrix/AtomsValueMatrix") as TextAsset;
+        JSONObject j = new JSONObject(jsonFileText.text, -2, false, false);
         JSONObject subj = j.GetField("AtomsValueMatrixRow");
         foreach (JSONObject sub in subj.list)
         {
