@@ -63,8 +63,8 @@ public class OldAtomManager : AtomManager
     {
         print("LoadAtomsValue: ");
         TextAsset jsonFileText = Resources.Load("JSON/AtomsValueMatrix/AtomsValueMatrix") as TextAsset;
-        JSONObject j = new JSONObject(jsonFileText.text, -2, false, false);
-        JSONObject subj = j.GetField("AtomsValueMatrixRow");
+        JSONObject node = new JSONObject(jsonFileText.text, -2, false, false);
+        JSONObject subj = node.GetField("AtomsValueMatrixRow");
         foreach (JSONObject sub in subj.list)
         {
             Dictionary<string, int> temp;
