@@ -64,8 +64,8 @@ public class OldAtomManager : AtomManager
         print("LoadAtomsValue: ");
         TextAsset jsonFileText = Resources.Load("JSON/AtomsValueMatrix/AtomsValueMatrix") as TextAsset;
         JSONObject node = new JSONObject(jsonFileText.text, -2, false, false);
-        JSONObject subj = node.GetField("AtomsValueMatrixRow");
-        foreach (JSONObject sub in subj.list)
+        JSONObject rows = node.GetField("AtomsValueMatrixRow");
+        foreach (JSONObject sub in rows.list)
         {
             Dictionary<string, int> temp;
             if (Values.TryGetValue(sub.GetField("ID").str, out temp))
