@@ -65,15 +65,15 @@ public class OldAtomManager : AtomManager
         TextAsset jsonFileText = Resources.Load("JSON/AtomsValueMatrix/AtomsValueMatrix") as TextAsset;
         JSONObject node = new JSONObject(jsonFileText.text, -2, false, false);
         JSONObject rows = node.GetField("AtomsValueMatrixRow");
-        foreach (JSONObject sub in rows.list)
+        foreach (JSONObject row in rows.list)
         {
             Dictionary<string, int> temp;
-            if (Values.TryGetValue(sub.GetField("ID").str, out temp))
+            if (Values.TryGetValue(row.GetField("ID").str, out temp))
             {
-                for (int i = 1; i < sub.keys.Count; ++i)
+                for (int i = 1; i < row.keys.Count; ++i)
                 {
-                    temp.Add(sub.keys[i], (int)sub.list[i].i);
-                    print(sub.GetField("ID").str + " x " + sub.keys[i] + " = " + (int)sub.list[i].i);
+                    temp.Add(row.keys[i], (int)row.list[i].i);
+                    print(row.GetField("ID").str + " x " + row.keys[i] + " = " + (int)row.list[i].i);
                 }
             }
         }
