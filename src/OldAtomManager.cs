@@ -67,12 +67,12 @@ public class OldAtomManager : AtomManager
         JSONObject rows = node.GetField("AtomsValueMatrixRow");
         foreach (JSONObject row in rows.list)
         {
-            Dictionary<string, int> temp;
-            if (Values.TryGetValue(row.GetField("ID").str, out temp))
+            Dictionary<string, int> subjectValues;
+            if (Values.TryGetValue(row.GetField("ID").str, out subjectValues))
             {
                 for (int i = 1; i < row.keys.Count; ++i)
                 {
-                    temp.Add(row.keys[i], (int)row.list[i].i);
+                    subjectValues.Add(row.keys[i], (int)row.list[i].i);
                     print(row.GetField("ID").str + " x " + row.keys[i] + " = " + (int)row.list[i].i);
                 }
             }
