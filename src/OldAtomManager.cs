@@ -366,17 +366,17 @@ public class OldAtomManager : AtomManager
             if (index == 0)
             {
                 int rnd = UnityEngine.Random.Range(0, FailAtoms.Count);
-                Atom tempAtom = FailAtoms[rnd].GetComponent<Atom>();
-                CurrentSentences[playerIndex].Atoms.Add(tempAtom);
-                CurrentSentences[playerIndex].String = tempAtom.Text;
+                Atom failAtom = FailAtoms[rnd].GetComponent<Atom>();
+                CurrentSentences[playerIndex].Atoms.Add(failAtom);
+                CurrentSentences[playerIndex].String = failAtom.Text;
                 CurrentSentences[playerIndex].Plurals.Add(false);
             }
             else if (!CurrentSentences[playerIndex].Atoms[index - 1].IsVerbphrase() && !CurrentSentences[playerIndex].Atoms[index - 1].IsFinisher())
             {
                 int rnd = UnityEngine.Random.Range(0, FailAtoms.Count);
-                Atom tempAtom = FailAtoms[rnd].GetComponent<Atom>();
-                CurrentSentences[playerIndex].Atoms.Add(tempAtom);
-                CurrentSentences[playerIndex].String += "... " + tempAtom.Text;
+                Atom failAtom = FailAtoms[rnd].GetComponent<Atom>();
+                CurrentSentences[playerIndex].Atoms.Add(failAtom);
+                CurrentSentences[playerIndex].String += "... " + failAtom.Text;
                 CurrentSentences[playerIndex].Plurals.Add(false);
             }
             else if (!CurrentSentences[playerIndex].Atoms[index - 1].IsFinisher())
