@@ -418,35 +418,35 @@ public class OldAtomManager : AtomManager
         }
 
         // Handle sentence
-        string temp = string.Empty;
+        string stringToAppend = string.Empty;
         if (chosenAtom.IsFinisher())
         {
-            temp = ", " + chosenAtom.Text;
-            CurrentSentences[playerIndex].String += temp;
+            stringToAppend = ", " + chosenAtom.Text;
+            CurrentSentences[playerIndex].String += stringToAppend;
             CurrentSentences[playerIndex].Plurals.Add(false);
         }
         else if (chosenAtom.IsVerbphrase())
         {
             bool plural = ShouldNextEnderBePlural(playerIndex);
-            temp = " " + ((plural) ? chosenAtom.TextPlural : chosenAtom.Text);
-            CurrentSentences[playerIndex].String += temp;
+            stringToAppend = " " + ((plural) ? chosenAtom.TextPlural : chosenAtom.Text);
+            CurrentSentences[playerIndex].String += stringToAppend;
             CurrentSentences[playerIndex].Plurals.Add(plural);
         }
         else
         {
             if (index == 0)
             {
-                temp = chosenAtom.Text.Substring(0, 1).ToUpper();
-                temp += chosenAtom.Text.Substring(1);
+                stringToAppend = chosenAtom.Text.Substring(0, 1).ToUpper();
+                stringToAppend += chosenAtom.Text.Substring(1);
             }
             else
             {
-                temp += " " + chosenAtom.Text;
+                stringToAppend += " " + chosenAtom.Text;
             }
-            CurrentSentences[playerIndex].String += temp;
+            CurrentSentences[playerIndex].String += stringToAppend;
             CurrentSentences[playerIndex].Plurals.Add(false);
         }
-        GameBaseController.Instance.Players[playerIndex].AddToActiveSentence(temp, new NextTurnTypingListener(chosenAtom.IsConnector()));
+        GameBaseController.Instance.Players[playerIndex].AddToActiveSentence(stringToAppend, new NextTurnTypingListener(chosenAtom.IsConnector()));
 
         CurrentSentences[playerIndex].Atoms.Add(chosenAtom);
     }
