@@ -263,12 +263,12 @@ public class OldAtomManager : AtomManager
         {
             foreach (Atom ender in enders)
             {
-                float temp = Values[starter.ID][ender.ID];
-                tempValues.Add(temp);
+                float singleScore = Values[starter.ID][ender.ID];
+                tempValues.Add(singleScore);
 
-                if (temp > maxValue)
+                if (singleScore > maxValue)
                 {
-                    maxValue = temp;
+                    maxValue = singleScore;
                     maxIndex = tempValues.Count - 1;
                 }
             }
