@@ -257,32 +257,32 @@ public class OldAtomManager : AtomManager
 
         float maxValue = 0f;
         int maxIndex = 0;
-        List<float> tempValues = new List<float>();
+        List<float> scores = new List<float>();
 
         foreach (Atom starter in starters)
         {
             foreach (Atom ender in enders)
             {
                 float singleScore = Values[starter.ID][ender.ID];
-                tempValues.Add(singleScore);
+                scores.Add(singleScore);
 
                 if (singleScore > maxValue)
                 {
                     maxValue = singleScore;
-                    maxIndex = tempValues.Count - 1;
+                    maxIndex = scores.Count - 1;
                 }
             }
         }
 
-        for (int i = 0; i < tempValues.Count; ++i)
+        for (int i = 0; i < scores.Count; ++i)
         {
             if (i == maxIndex)
             {
-                score += tempValues[i];
+                score += scores[i];
             }
             else
             {
-                score += tempValues[i] / 2;
+                score += scores[i] / 2;
             }
         }
 
