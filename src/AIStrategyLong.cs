@@ -13,7 +13,7 @@ public class AIStrategyLong : AIStrategy
 
         Atom.AtomType type = Atom.AtomType.OBJECT;
         int index = NOT_FOUND;
-        int index2 = NOT_FOUND;
+        int connectorIndex = NOT_FOUND;
         AIController.AIChoice.Choice choice = AIController.AIChoice.Choice.PASS;
 
         var AtomsList = AtomManager.Instance.CurrentSentences[gentelmanIndex].Atoms;
@@ -28,8 +28,8 @@ public class AIStrategyLong : AIStrategy
             switch (AtomsList[indexOfLastAtomInSentence].GetAtomType())
             {
                 case Atom.AtomType.OBJECT:
-                    index2 = FindConnector(gentelmanIndex, out choice);
-                    if (index2 == NOT_FOUND)
+                    connectorIndex = FindConnector(gentelmanIndex, out choice);
+                    if (connectorIndex == NOT_FOUND)
                     {
                         type = Atom.AtomType.VERBPHRASE;
                     }
@@ -37,7 +37,7 @@ public class AIStrategyLong : AIStrategy
                     {
                         if (HowManyAtomsOfType(gentelmanIndex, Atom.AtomType.OBJECT) > 0)
                         {
-                            index = index2;
+                            index = connectorIndex;
                         }
                         else
                         {
@@ -48,14 +48,14 @@ public class AIStrategyLong : AIStrategy
                     break;
 
                 case Atom.AtomType.VERBPHRASE:
-                    index2 = FindConnector(gentelmanIndex, out choice);
-                    if (index2 == NOT_FOUND)
+                    connectorIndex = FindConnector(gentelmanIndex, out choice);
+                    if (connectorIndex == NOT_FOUND)
                     {
                         type = Atom.AtomType.FINISHER;
                     }
                     else if (HowManyAtomsOfType(gentelmanIndex, Atom.AtomType.OBJECT) > 0 || HowManyAtomsOfType(gentelmanIndex, Atom.AtomType.VERBPHRASE) > 0)
                     {
-                        index = index2;
+                        index = connectorIndex;
                     }
                     else
                     {
