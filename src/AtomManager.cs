@@ -156,13 +156,13 @@ public abstract class AtomManager : MonoBehaviour {
 	/// </summary>
 	public string GetNextAtomValidAsString( int playerIndex )
 	{
-		string obj = string.Empty;
+		string validTypes = string.Empty;
 		foreach ( Atom.AtomType atomType in ValidNextAtomTypes[playerIndex] )
 		{
-			obj += atomType.ToString() + " ";
+			validTypes += atomType.ToString() + " ";
 		}
 
-		return obj;
+		return validTypes;
 	}
 
 	/// <summary>
