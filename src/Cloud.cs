@@ -17,7 +17,7 @@ public class Cloud : MonoBehaviour
         {
             if (_Instance == null)
             {
-                _Instance = new GameObject { name = "云" }.AddComponent<Cloud>();
+                _Instance = new GameObject { name = "Cloud" }.AddComponent<Cloud>();
                 DontDestroyOnLoad(_Instance);
             }
 
