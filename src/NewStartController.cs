@@ -15,7 +15,7 @@ public class NewStartController : GameController
 
 		Instance = this;
 
-        if (WasSplashScreen && (bool) SplashScreenAnimator)
+        if (WasSplashScreen && SplashScreenAnimator)
         {
             SplashScreenAnimator.gameObject.SetActive(false);
         }
