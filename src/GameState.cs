@@ -67,7 +67,7 @@ public class GameState : MonoBehaviour
 				GameObject gameObject = GameObject.Find("GameState");
 				if (!gameObject)
 				{
-					gameObject = (UnityEngine.Object.Instantiate(Resources.Load("GameState"), Vector3.zero, Quaternion.identity) as GameObject);
+					UnityEngine.Object.Instantiate(Resources.Load("GameState"), Vector3.zero, Quaternion.identity);
 				}
 			}
 			return GameState._Instance;
