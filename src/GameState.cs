@@ -1099,7 +1099,7 @@ public class GameState : MonoBehaviour
 		public bool Merge(GameState.GameData newData)
 		{
 			UnityEngine.Debug.Log("Merge Data");
-			bool flag = true;
+			bool allMerged = true;
 			GameState.GameData.MergeDictionaryString2Int(this.Gentelman2Stage, newData.Gentelman2Stage);
 			GameState.GameData.MergeDictionaryString2List(this.UsedGentelman, newData.UsedGentelman);
 			GameState.GameData.MergeStringList(this.GentelmanFinished, newData.GentelmanFinished);
@@ -1125,7 +1125,7 @@ public class GameState : MonoBehaviour
 						{
 							if (!achievement2.Merge(achievement))
 							{
-								flag = false;
+								allMerged = false;
 							}
 							flag2 = true;
 							break;
@@ -1172,7 +1172,7 @@ public class GameState : MonoBehaviour
 					this.LastGlobalRankingPlace = Mathf.Min(this.LastGlobalRankingPlace, newData.LastGlobalRankingPlace);
 				}
 			}
-			return flag;
+			return allMerged;
 		}
 
 		private static void MergeStringList(StringList target, StringList list)
