@@ -1118,7 +1118,7 @@ public class GameState : MonoBehaviour
 			{
 				foreach (ATAchievements.Achievement achievement in newData.Achievements)
 				{
-					bool flag2 = false;
+					bool found = false;
 					foreach (ATAchievements.Achievement achievement2 in this.Achievements)
 					{
 						if (achievement2.ID.Length > 0 && achievement2.ID == achievement.ID)
@@ -1127,11 +1127,11 @@ public class GameState : MonoBehaviour
 							{
 								allMerged = false;
 							}
-							flag2 = true;
+							found = true;
 							break;
 						}
 					}
-					if (!flag2)
+					if (!found)
 					{
 						this.Achievements.Add(achievement);
 					}
