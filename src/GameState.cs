@@ -1119,11 +1119,11 @@ public class GameState : MonoBehaviour
 				foreach (ATAchievements.Achievement achievement in newData.Achievements)
 				{
 					bool found = false;
-					foreach (ATAchievements.Achievement achievement2 in this.Achievements)
+					foreach (ATAchievements.Achievement existing in this.Achievements)
 					{
-						if (achievement2.ID.Length > 0 && achievement2.ID == achievement.ID)
+						if (existing.ID.Length > 0 && existing.ID == achievement.ID)
 						{
-							if (!achievement2.Merge(achievement))
+							if (!existing.Merge(achievement))
 							{
 								allMerged = false;
 							}
