@@ -305,8 +305,8 @@ public class GameState : MonoBehaviour
 		{
 			return;
 		}
-		ATFakeSarver component = AchieveThat.Get().FakeSarverPrefab.GetComponent<ATFakeSarver>();
-		if (component)
+		ATFakeSarver fakeSarver = AchieveThat.Get().FakeSarverPrefab.GetComponent<ATFakeSarver>();
+		if (fakeSarver)
 		{
 			foreach (ATAchievements.Achievement achievement in this.Data.Achievements)
 			{
@@ -314,7 +314,7 @@ public class GameState : MonoBehaviour
 				{
 					if (achievement.ID.Length > 0)
 					{
-						ATAchievements.Achievement achievement2 = component.GetAchievement(achievement.ID);
+						ATAchievements.Achievement achievement2 = fakeSarver.GetAchievement(achievement.ID);
 						if (achievement2 != null)
 						{
 							if (achievement.Name != achievement2.Name)
