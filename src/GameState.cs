@@ -314,32 +314,32 @@ public class GameState : MonoBehaviour
 				{
 					if (achievement.ID.Length > 0)
 					{
-						ATAchievements.Achievement achievement2 = fakeSarver.GetAchievement(achievement.ID);
-						if (achievement2 != null)
+						ATAchievements.Achievement serverAchievement = fakeSarver.GetAchievement(achievement.ID);
+						if (serverAchievement != null)
 						{
-							if (achievement.Name != achievement2.Name)
+							if (achievement.Name != serverAchievement.Name)
 							{
-								achievement.Name = achievement2.Name;
+								achievement.Name = serverAchievement.Name;
 								UnityEngine.Debug.Log("Fix Name in Achievement: " + achievement.ID);
 							}
-							if (achievement.Description != achievement2.Description)
+							if (achievement.Description != serverAchievement.Description)
 							{
-								achievement.Description = achievement2.Description;
+								achievement.Description = serverAchievement.Description;
 								UnityEngine.Debug.Log("Fix Description in Achievement: " + achievement.ID);
 							}
-							if (achievement.XpValue != achievement2.XpValue)
+							if (achievement.XpValue != serverAchievement.XpValue)
 							{
-								achievement.XpValue = achievement2.XpValue;
+								achievement.XpValue = serverAchievement.XpValue;
 								UnityEngine.Debug.Log("Fix XpValue in Achievement: " + achievement.ID);
 							}
-							if (achievement.TotalSteps != achievement2.TotalSteps)
+							if (achievement.TotalSteps != serverAchievement.TotalSteps)
 							{
-								achievement.TotalSteps = achievement2.TotalSteps;
+								achievement.TotalSteps = serverAchievement.TotalSteps;
 								UnityEngine.Debug.Log("Fix TotalSteps in Achievement: " + achievement.ID);
 							}
-							if (achievement.Type != achievement2.Type)
+							if (achievement.Type != serverAchievement.Type)
 							{
-								achievement.Type = achievement2.Type;
+								achievement.Type = serverAchievement.Type;
 								UnityEngine.Debug.Log("Fix Type in Achievement: " + achievement.ID);
 							}
 						}
