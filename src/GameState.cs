@@ -664,11 +664,11 @@ public class GameState : MonoBehaviour
 		this.TimeToSaveState = -1f;
 		if (this.Data.LastMultiHighScore != this.Data.CurrentMultiHighScore)
 		{
-			bool flag = false;
+			bool scoreSubmitted = false;
 			if (this.SteamEnabled && SteamManager.Initialized)
 			{
 				OSSteamController.UpdateScore(this.Data.CurrentMultiHighScore);
-				flag = true;
+				scoreSubmitted = true;
 			}
 			if (Trollpants.CloudOnce.Cloud.IsSignedIn && (this.WasFirstSuccessfullCloudLoad || this.ForceSaveInCloud))
 			{
@@ -677,9 +677,9 @@ public class GameState : MonoBehaviour
 					UnityEngine.Debug.Log("提交最高分：" + this.Data.CurrentMultiHighScore);
 				}
 				MultiplayerScores.SubmitScore(this.Data.CurrentMultiHighScore, null);
-				flag = true;
+				scoreSubmitted = true;
 			}
-			if (flag && this.Data.LastMultiHighScore != this.Data.CurrentMultiHighScore)
+			if (scoreSubmitted && this.Data.LastMultiHighScore != this.Data.CurrentMultiHighScore)
 			{
 				this.Data.MultiHighScoreDiff = this.Data.CurrentMultiHighScore - this.Data.LastMultiHighScore;
 				this.Data.LastMultiHighScore = this.Data.CurrentMultiHighScore;
