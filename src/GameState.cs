@@ -236,9 +236,9 @@ public class GameState : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("OnNewCloudValues: " + values.Length);
 		}
-		foreach (string a in values)
+		foreach (string key in values)
 		{
-			if (a == "progress" && CloudVariables.progress != string.Empty && CloudVariables.progress != null)
+			if (key == "progress" && CloudVariables.progress != string.Empty && CloudVariables.progress != null)
 			{
 				if (this.ShowCloudDebug)
 				{
