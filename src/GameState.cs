@@ -848,10 +848,10 @@ public class GameState : MonoBehaviour
 		for (int i = 0; i < Google2u.SceneList.Instance.Rows.Count; i++)
 		{
 			Google2u.SceneListRow sceneListRow = Google2u.SceneList.Instance.Rows[i];
-			string text = Google2u.SceneList.Instance.rowNames[i];
-			if (sceneListRow._ToUnlock != 0 && sceneListRow._ToUnlock <= gentelmenFinished && sceneListRow._ToUnlock != -1 && !this.Data.ScenesUnlocked.Contains(text))
+			string sceneId = Google2u.SceneList.Instance.rowNames[i];
+			if (sceneListRow._ToUnlock != 0 && sceneListRow._ToUnlock <= gentelmenFinished && sceneListRow._ToUnlock != -1 && !this.Data.ScenesUnlocked.Contains(sceneId))
 			{
-				this.UnlockScene(text);
+				this.UnlockScene(sceneId);
 			}
 		}
 		for (int j = 0; j < Google2u.GentelmenList.Instance.Rows.Count; j++)
