@@ -857,10 +857,10 @@ public class GameState : MonoBehaviour
 		for (int j = 0; j < Google2u.GentelmenList.Instance.Rows.Count; j++)
 		{
 			Google2u.GentelmenListRow gentelmenListRow = Google2u.GentelmenList.Instance.Rows[j];
-			string text2 = Google2u.GentelmenList.Instance.rowNames[j];
-			if (gentelmenListRow._ToUnlock != 0 && gentelmenListRow._ToUnlock <= gentelmenFinished && gentelmenListRow._ToUnlock != -1 && !this.Data.GentelmanUnlocked.Contains(text2))
+			string gentelmanId = Google2u.GentelmenList.Instance.rowNames[j];
+			if (gentelmenListRow._ToUnlock != 0 && gentelmenListRow._ToUnlock <= gentelmenFinished && gentelmenListRow._ToUnlock != -1 && !this.Data.GentelmanUnlocked.Contains(gentelmanId))
 			{
-				this.UnlockGentelman(text2);
+				this.UnlockGentelman(gentelmanId);
 			}
 		}
 	}
