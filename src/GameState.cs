@@ -880,10 +880,10 @@ public class GameState : MonoBehaviour
 			Google2u.GentelmenListRow gentelmenListRow = Google2u.GentelmenList.Instance.Rows[i];
 			if (gentelmenListRow != null)
 			{
-				string text = Google2u.GentelmenList.Instance.rowNames[i];
-				if (text != string.Empty && !this.Data.GentelmanUnlocked.Contains(text) && gentelmenListRow._MultiUnlock >= 0 && GameState.Instance.Data.SingleFinishedDuelsCount + GameState.Instance.Data.LocalMultiFinishedDuelsCount + GameState.Instance.Data.OnlineMultiFinishedDuelsCount >= gentelmenListRow._MultiUnlock)
+				string gentelmanId = Google2u.GentelmenList.Instance.rowNames[i];
+				if (gentelmanId != string.Empty && !this.Data.GentelmanUnlocked.Contains(gentelmanId) && gentelmenListRow._MultiUnlock >= 0 && GameState.Instance.Data.SingleFinishedDuelsCount + GameState.Instance.Data.LocalMultiFinishedDuelsCount + GameState.Instance.Data.OnlineMultiFinishedDuelsCount >= gentelmenListRow._MultiUnlock)
 				{
-					this.UnlockGentelman(text);
+					this.UnlockGentelman(gentelmanId);
 				}
 			}
 		}
