@@ -965,19 +965,19 @@ public class GameState : MonoBehaviour
 		for (int i = 0; i < 100; i++)
 		{
 			int index = UnityEngine.Random.Range(0, Google2u.GentelmenList.Instance.Rows.Count);
-			string text = Google2u.GentelmenList.Instance.rowNames[index];
-			if (!(text == gentelmanToAvoidId))
+			string gentelmanId = Google2u.GentelmenList.Instance.rowNames[index];
+			if (!(gentelmanId == gentelmanToAvoidId))
 			{
 				if (Google2u.GentelmenList.Instance.Rows[index]._Locked || Google2u.GentelmenList.Instance.Rows[index]._Hidden)
 				{
-					if (this.Data.GentelmanUnlocked.Contains(text))
+					if (this.Data.GentelmanUnlocked.Contains(gentelmanId))
 					{
-						return text;
+						return gentelmanId;
 					}
 				}
 				else
 				{
-					return text;
+					return gentelmanId;
 				}
 			}
 		}
