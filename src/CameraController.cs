@@ -24,7 +24,7 @@ public class CameraController : MonoBehaviour {
 
     void Start() {
         CalculateAndSetResolutionMultiplayer();
-        GameController.GCInstance.OnResolutionMutliplayerCalculated(Multiplier);
+        GameController.GCInstance.OnResolutionMultiplierCalculated(Multiplier);
     }
     void CalculateAndSetResolutionMultiplayer() {
         Debug.Log("CalculateAndSetResolutionMultiplayer:" + Screen.height);

@@ -36,7 +36,7 @@ public abstract class GameController : MonoBehaviour {
     public virtual void OnFadedIn() {
     }
 
-    public virtual void OnResolutionMutliplayerCalculated(float multiplayer) {
+    public virtual void OnResolutionMultiplierCalculated(float multiplier) {
     }
 
     public void Awake() {

@@ -125,7 +125,7 @@ public class SingleModeFinishedController : GameController {
         }
     }
 
-    public override void OnResolutionMutliplayerCalculated(float multiplayer) {
+    public override void OnResolutionMultiplierCalculated(float multiplier) {
         ContentUnlockedHandText.anchoredPosition = new Vector2((Screen.width / (int)CameraController.Multiplier + 200) / 2, 0);
     }
 

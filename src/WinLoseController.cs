@@ -310,7 +310,7 @@ public class WinLoseController : GameController
 		base.Update();
 	}
 
-	public override void OnResolutionMutliplayerCalculated(float multiplayer)
+	public override void OnResolutionMultiplierCalculated(float multiplier)
 	{
 		// The text sits at half of (screen width integer-divided by the multiplier, plus 200); for
 		// example, width 1920 with multiplier 2 gives (960 + 200) / 2 = 580.
