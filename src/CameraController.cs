@@ -23,11 +23,11 @@ public class CameraController : MonoBehaviour {
     }
 
     void Start() {
-        CalculateAndSetResolutionMultiplayer();
+        CalculateAndSetResolutionMultiplier();
         GameController.GCInstance.OnResolutionMultiplierCalculated(Multiplier);
     }
-    void CalculateAndSetResolutionMultiplayer() {
-        Debug.Log("CalculateAndSetResolutionMultiplayer:" + Screen.height);
+    void CalculateAndSetResolutionMultiplier() {
+        Debug.Log("CalculateAndSetResolutionMultiplier:" + Screen.height);
         ScreenHeight = Screen.height;
         ScreenWidth = Screen.width;
         Camera.orthographicSize = Screen.height / 2f / 50f;
@@ -95,7 +95,7 @@ public class CameraController : MonoBehaviour {
 
     void Update() {
         if (ScreenHeight != Screen.height || ScreenWidth != Screen.width) {
-            CalculateAndSetResolutionMultiplayer();
+            CalculateAndSetResolutionMultiplier();
         }
     }
 
