@@ -62,7 +62,7 @@ public class CameraController : MonoBehaviour {
             }
         }
         Camera.orthographicSize /= Multiplier;
-        CanvasController.Instance.SetResolutionMultiplayer(Multiplier);
+        CanvasController.Instance.SetResolutionMultiplier(Multiplier);
     }
 
     void BlackBar(float extendedWidth, float extendedHeight) {

@@ -45,7 +45,7 @@ public class CanvasController : MonoBehaviour
     }
 
 
-    public void SetResolutionMultiplayer(float mutliplayer)
+    public void SetResolutionMultiplier(float multiplier)
     {
         MyCanvas.scaleFactor = CameraController.Instance.Multiplier;
     }
