@@ -32,24 +32,24 @@ public class FullscreenToggler : MonoBehaviour {
 		{
 			this.PreviousScreenWidth = Screen.width;
 			this.PreviousScreenHeight = Screen.height;
-			Resolution[] avaliableRestulitons = Screen.resolutions;
-			if (avaliableRestulitons.Length > 0)
+			Resolution[] availableResolutions = Screen.resolutions;
+			if (availableResolutions.Length > 0)
 			{
-				Screen.SetResolution(avaliableRestulitons[avaliableRestulitons.Length - 1].width, avaliableRestulitons[avaliableRestulitons.Length - 1].height, true);
+				Screen.SetResolution(availableResolutions[availableResolutions.Length - 1].width, availableResolutions[availableResolutions.Length - 1].height, true);
 			}
 			this.IsFullScreen = true;
 			Screen.fullScreen = true;
 		}
 		else
 		{
-			Resolution[] avaliableRestulitons = Screen.resolutions;
+			Resolution[] availableResolutions = Screen.resolutions;
 			if (PreviousScreenWidth != -1)
 			{
 				Screen.SetResolution(PreviousScreenWidth, PreviousScreenHeight, false);
 			}
-			else if (avaliableRestulitons.Length > 1)
+			else if (availableResolutions.Length > 1)
 			{
-				Screen.SetResolution(avaliableRestulitons[(int)(avaliableRestulitons.Length * 0.5f)].width, avaliableRestulitons[(int)(avaliableRestulitons.Length * 0.5f)].height, false);
+				Screen.SetResolution(availableResolutions[(int)(availableResolutions.Length * 0.5f)].width, availableResolutions[(int)(availableResolutions.Length * 0.5f)].height, false);
 			}
 			this.IsFullScreen = false;
 			Screen.fullScreen = false;
