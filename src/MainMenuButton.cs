@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using UnityEngine.UI;
 using I2.Loc;
 using UnityEngine.EventSystems;
@@ -80,13 +79,13 @@ public class MainMenuButton : Button
 	{
 		base.OnSelect(eventData);
 		VerticalButtonPanel.Instance.OnSelect(this.Index, true);
-		LeanTween.value(base.gameObject, new Action<float>(this.ScaleMe), 1f, MainMenuButton.SelectedScale, 0.1f);
+		LeanTween.value(base.gameObject, this.ScaleMe, 1f, MainMenuButton.SelectedScale, 0.1f);
 		SoundManager.Instance.PlayMenuSound("ButtonHighlight");
 	}
 
 	public void OnDeselect()
 	{
-		LeanTween.value(base.gameObject, new Action<float>(this.ScaleMe), MainMenuButton.SelectedScale, 1f, 0.1f);
+		LeanTween.value(base.gameObject, this.ScaleMe, MainMenuButton.SelectedScale, 1f, 0.1f);
 	}
 
 	public override void OnDeselect(BaseEventData eventData)
@@ -117,7 +116,7 @@ public class MainMenuButton : Button
 
 	public void GetUp(float delay)
 	{
-		LeanTween.moveY(this.Rect, this.DefaultY, 0.5f).setDelay(delay).setEase(VerticalButtonPanel.Instance.ButtonsGetUpCurve).setOnComplete(new Action(this.OnGetUp));
+		LeanTween.moveY(this.Rect, this.DefaultY, 0.5f).setDelay(delay).setEase(VerticalButtonPanel.Instance.ButtonsGetUpCurve).setOnComplete(this.OnGetUp);
 	}
 
 	private void OnGetUp()
@@ -127,7 +126,7 @@ public class MainMenuButton : Button
 
 	public void Shrink()
 	{
-		LeanTween.value(base.gameObject, new Action<float>(this.ScaleMe), MainMenuButton.SelectedScale, 1f, 0.2f).setEase(VerticalButtonPanel.Instance.ShrinkingCurve);
+		LeanTween.value(base.gameObject, this.ScaleMe, MainMenuButton.SelectedScale, 1f, 0.2f).setEase(VerticalButtonPanel.Instance.ShrinkingCurve);
 	}
 
 	public void SetText(string text)
