@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -392,12 +391,12 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 					case 1:
 						if(AchieveThat.Get())
 							{
-							LeanTween.delayedCall(Hands.HitDuration, new Action(AchieveThat.Get().Achievements.Display));
+							LeanTween.delayedCall(Hands.HitDuration, AchieveThat.Get().Achievements.Display);
 							}
 						IgnoreOnHit = true;
 						break;
 					case 2:
-						LeanTween.delayedCall(Hands.HitDuration, new Action(ShowLeaderboards));
+						LeanTween.delayedCall(Hands.HitDuration, ShowLeaderboards);
 						IgnoreOnHit = true;
 						break;
 					case 3:
@@ -643,7 +642,7 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 		Buttons[2].GetUp(0.2f);
 		Buttons[3].GetUp(0.3f);
 		HorizontalButtonsPanel.GetUp(0.2f);
-		LeanTween.delayedCall(0.75f, new Action(OnRiseUpFinished));
+		LeanTween.delayedCall(0.75f, OnRiseUpFinished);
 		}
 
 	void OnRiseUpFinished()
@@ -765,7 +764,7 @@ public class MainMenuButtonPanel : VerticalButtonPanel
 			{
 			CreditsPanel.FadeOut();
 			}
-		LeanTween.delayedCall(gameObject, 0.75f, new Action(OnFallDownFinished));
+		LeanTween.delayedCall(gameObject, 0.75f, OnFallDownFinished);
 		}
 
 	public override void OnHitFinished()
