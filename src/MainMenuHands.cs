@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 
 public class MainMenuHands : MonoBehaviour
 {
@@ -44,7 +43,7 @@ public class MainMenuHands : MonoBehaviour
 		this.DesiredWidthLeft = ((!this.LeftToShow) ? this.HiddenWidth : this.DefaultWidth);
 		this.CurrentWidthRight = this.RightHand.rectTransform.sizeDelta.x;
 		this.DesiredWidthRight = ((!this.RightToShow) ? this.HiddenWidth : this.DefaultWidth);
-		LeanTween.value(base.gameObject, new Action<float>(this.OnUpdate), 0f, 1f, this.ShowTime).setOnComplete(delegate()
+		LeanTween.value(base.gameObject, this.OnUpdate, 0f, 1f, this.ShowTime).setOnComplete(delegate()
 		{
 			this.IsShowed = true;
 		});
@@ -55,7 +54,7 @@ public class MainMenuHands : MonoBehaviour
 		this.CurrentWidthLeft = this.LeftHand.rectTransform.sizeDelta.x;
 		this.CurrentWidthRight = this.RightHand.rectTransform.sizeDelta.x;
 		this.DesiredWidthLeft = (this.DesiredWidthRight = this.HiddenWidth);
-		LeanTween.value(base.gameObject, new Action<float>(this.OnUpdate), 0f, 1f, this.ShowTime).setOnComplete(delegate()
+		LeanTween.value(base.gameObject, this.OnUpdate, 0f, 1f, this.ShowTime).setOnComplete(delegate()
 		{
 			this.IsShowed = false;
 		});
@@ -71,8 +70,8 @@ public class MainMenuHands : MonoBehaviour
 	{
 		this.LeftHand.sprite = this.Fist;
 		this.RightHand.sprite = this.Fist;
-		LeanTween.delayedCall(this.OnHitDelay, new Action(this.TryOnHit));
-		LeanTween.value(base.gameObject, new Action<float>(this.OnHitUpdate), 0f, 1f, this.HitDuration).setEase(this.HitCurve).setOnComplete(new Action(this.OnHitFinished));
+		LeanTween.delayedCall(this.OnHitDelay, this.TryOnHit);
+		LeanTween.value(base.gameObject, this.OnHitUpdate, 0f, 1f, this.HitDuration).setEase(this.HitCurve).setOnComplete(this.OnHitFinished);
 		SoundManager.Instance.PlayMenuSound("SelectionFistsHit");
 	}
 
