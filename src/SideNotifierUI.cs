@@ -28,7 +28,7 @@ public class SideNotifierUI : MonoBehaviour
 		Text.text = text;
 		Text.rectTransform.anchoredPosition = DefaultPosition;
 		LeanTween.textAlpha(Text.rectTransform, 1f, 0.25f);
-		LeanTween.delayedCall(2f, new System.Action(FadeOut));
+		LeanTween.delayedCall(2f, FadeOut);
 	}
 	public void UpdateCombo(Atom atom, int value)
 	{
@@ -47,7 +47,7 @@ public class SideNotifierUI : MonoBehaviour
 	}
 	public void FadeOut()
 	{
-		LeanTween.textAlpha(Text.rectTransform, 0f, 0.5f).setOnComplete(new System.Action(Hide));
+		LeanTween.textAlpha(Text.rectTransform, 0f, 0.5f).setOnComplete(Hide);
 	}
 	private void Hide()
 	{
