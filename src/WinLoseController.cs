@@ -637,9 +637,7 @@ public class WinLoseController : GameController
 
 		// Random.Range with int bounds excludes the upper bound, so the index runs from 0 to Count
 		// - 1.
-		string selectedSceneId = AvailableScenes.List[UnityEngine.Random.Range(0, AvailableScenes.List.Count)];
-
-		SceneToLoad = selectedSceneId;
+		SceneToLoad = AvailableScenes.List[UnityEngine.Random.Range(0, AvailableScenes.List.Count)];
 		Debug.Log("ChooseRandomScene:" + SceneToLoad);
 	}
 	
