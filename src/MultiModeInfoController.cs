@@ -72,10 +72,10 @@ public class MultiModeInfoController : GameController
     this.ButtonLeft = this.SelectionBottomButtonLeft.GetComponentInChildren<SelectionBottomButton>();
     this.ButtonRight = this.SelectionBottomButtonRight.GetComponentInChildren<SelectionBottomButton>();
     this.ButtonRight.interactable = false;
-    this.ButtonLeft.OnClickAction = (System.Action) (() => MultiModeInfoController.Instance.OnBack());
-    this.ButtonRight.OnClickAction = (System.Action) (() => MultiModeInfoController.Instance.OnSelect());
-    this.ButtonLeft.OnHitFinishedAction = (System.Action) (() => MultiModeInfoController.Instance.OnHitFinished(true));
-    this.ButtonRight.OnHitFinishedAction = (System.Action) (() => MultiModeInfoController.Instance.OnHitFinished(false));
+    this.ButtonLeft.OnClickAction = () => MultiModeInfoController.Instance.OnBack();
+    this.ButtonRight.OnClickAction = () => MultiModeInfoController.Instance.OnSelect();
+    this.ButtonLeft.OnHitFinishedAction = () => MultiModeInfoController.Instance.OnHitFinished(true);
+    this.ButtonRight.OnHitFinishedAction = () => MultiModeInfoController.Instance.OnHitFinished(false);
     this.WasSentSelections = false;
     this.NetController = GameSettings.Instance.GetNetController();
     this.NetControllerPhotonView = this.NetController.GetComponent<PhotonView>();
@@ -125,7 +125,7 @@ public class MultiModeInfoController : GameController
         else
           component.Frame.sprite = component.BlueFrameSprite;
       }
-      LeanTween.value(((Component) component).gameObject, (System.Action<float>) (factor => component.CanvasRectTransform.sizeDelta = new Vector2(component.CanvasRectTransform.sizeDelta.x, factor)), 155f, component.CanvasRectTransform.sizeDelta.y, 0.4f);
+      LeanTween.value(((Component) component).gameObject, factor => component.CanvasRectTransform.sizeDelta = new Vector2(component.CanvasRectTransform.sizeDelta.x, factor), 155f, component.CanvasRectTransform.sizeDelta.y, 0.4f);
       this.SelectionElements.Add(component);
     }
     SoundManager.Instance.PlayMenuSound("FallDownBig");
@@ -180,13 +180,13 @@ public class MultiModeInfoController : GameController
           this.CounterToStartIsStarted = true;
           this.CounterLabelText.gameObject.SetActive(true);
           LeanTween.moveY(this.CounterLabelText.rectTransform, 0.0f, 0.35f);
-          LeanTween.value(((Component) this.CounterLabelText).gameObject, (System.Action<float>) (factor => this.CounterLabelText.text = Mathf.RoundToInt(factor).ToString()), 4.49f, 0.0f, 4.49f).setOnComplete((System.Action) (() =>
+          LeanTween.value(((Component) this.CounterLabelText).gameObject, factor => this.CounterLabelText.text = Mathf.RoundToInt(factor).ToString(), 4.49f, 0.0f, 4.49f).setOnComplete(() =>
           {
             if (this.Back || this.Disconnected || this.OpponentAbandoned)
               return;
             LeanTween.moveY((RectTransform) ((Component) this.CounterLabelText).transform, -100f, 0.25f);
             this.CounterToStartIsFinished = true;
-          }));
+          });
         }
         if (this.CounterToStartIsFinished)
         {
@@ -205,7 +205,7 @@ public class MultiModeInfoController : GameController
             this.WasBeginStart = true;
             this.HitScenes();
             this.ConnectionInfoText.gameObject.SetActive(false);
-            LeanTween.delayedCall(1f, (System.Action) (() => this.FallDown()));
+            LeanTween.delayedCall(1f, () => this.FallDown());
           }
         }
       }
@@ -350,11 +350,11 @@ public class MultiModeInfoController : GameController
     {
       SelectionElement se = this.SelectionElements[index];
       float scaleX = index == 0 ? -1f : 1f;
-      LeanTween.moveX(se.CanvasRectTransform, scaleX * se.CanvasRectTransform.sizeDelta.x * 0.5f, 0.15f).setOnComplete((System.Action) (() =>
+      LeanTween.moveX(se.CanvasRectTransform, scaleX * se.CanvasRectTransform.sizeDelta.x * 0.5f, 0.15f).setOnComplete(() =>
       {
         SoundManager.Instance.PlayMenuSound("SelectionFistsHit");
-        LeanTween.moveX(se.CanvasRectTransform, scaleX * this.OffsetX, 0.2f).setOnComplete((System.Action) (() => SoundManager.Instance.PlayMenuSound("SlideInMed")));
-      }));
+        LeanTween.moveX(se.CanvasRectTransform, scaleX * this.OffsetX, 0.2f).setOnComplete(() => SoundManager.Instance.PlayMenuSound("SlideInMed"));
+      });
     }
   }
 
@@ -380,7 +380,7 @@ public class MultiModeInfoController : GameController
           LeanTween.moveX(se.CanvasRectTransform, 0.0f, 0.25f).setDelay(0.5f);
       }
     }
-    LeanTween.delayedCall(fromRemote ? 0.1f : 1f, (System.Action) (() => this.RemoteSceneReady = true));
+    LeanTween.delayedCall(fromRemote ? 0.1f : 1f, () => this.RemoteSceneReady = true);
     this.AreDifferentScenes = false;
   }
 
@@ -439,7 +439,7 @@ public class MultiModeInfoController : GameController
       if ((bool) (Object) selectionElement)
         LeanTween.moveY(selectionElement.CanvasRectTransform, -this.OffsetY, 0.25f).setDelay(0.5f);
     }
-    LeanTween.delayedCall(0.75f, new System.Action(this.OnFallDownFinished));
+    LeanTween.delayedCall(0.75f, this.OnFallDownFinished);
   }
 
   public void OnFallDownFinished()
@@ -483,7 +483,7 @@ public class MultiModeInfoController : GameController
       }
     }
     if (!this.WasFirstSetupScenes)
-      LeanTween.delayedCall(0.5f, new System.Action(this.OnRiseUpFinished));
+      LeanTween.delayedCall(0.5f, this.OnRiseUpFinished);
     this.WasFirstSetupScenes = true;
   }
 
