@@ -239,7 +239,7 @@ public class MultiModeInfoController : GameController
   private void NetSentReadyToStart()
   {
     Debug.Log("NetSentReadyToStart");
-    this.NetControllerPhotonView.RPC("OnReadyToStart", PhotonTargets.Others, (object) GameSettings.Instance.TwitchEnabled);
+    this.NetControllerPhotonView.RPC("OnReadyToStart", PhotonTargets.Others, GameSettings.Instance.TwitchEnabled);
     LeanTween.moveY(this.SelectionBottomButtonLeft, -100f, 0.25f);
     this.canBack = false;
     LeanTween.moveY(this.SelectionBottomButtonRight, -100f, 0.35f);
@@ -250,25 +250,25 @@ public class MultiModeInfoController : GameController
   {
     if (this.Abandoned)
       return;
-    this.NetControllerPhotonView.RPC("OnAbandoned", PhotonTargets.Others, (object) false);
+    this.NetControllerPhotonView.RPC("OnAbandoned", PhotonTargets.Others, false);
     base.OnAbandoned(false);
   }
 
   private void NetSentSelectionApprove(string gentelmanID)
   {
     Debug.Log("NetSentSelectionApprove " + gentelmanID);
-    this.NetControllerPhotonView.RPC("OnSelectionApprove", PhotonTargets.Others, (object) gentelmanID);
+    this.NetControllerPhotonView.RPC("OnSelectionApprove", PhotonTargets.Others, gentelmanID);
   }
 
   private void NetSentSceneSelectionApprove(string sceneID)
   {
     Debug.Log("NetSentSceneSelectionApprove " + sceneID);
-    this.NetControllerPhotonView.RPC("OnSceneSelectionApprove", PhotonTargets.Others, (object) sceneID);
+    this.NetControllerPhotonView.RPC("OnSceneSelectionApprove", PhotonTargets.Others, sceneID);
   }
 
   private void NetSentCommonScene(string sceneID)
   {
-    this.NetControllerPhotonView.RPC("OnCommonScene", PhotonTargets.Others, (object) sceneID);
+    this.NetControllerPhotonView.RPC("OnCommonScene", PhotonTargets.Others, sceneID);
     this.SetCommonScene(sceneID, false);
   }
 
@@ -323,7 +323,7 @@ public class MultiModeInfoController : GameController
       {
         if (PhotonNetwork.isMasterClient)
         {
-          Debug.LogError((object) "NetOpponentSceneId != NetMySceneId!");
+          Debug.LogError("NetOpponentSceneId != NetMySceneId!");
           this.AreDifferentScenes = true;
         }
       }
@@ -331,7 +331,7 @@ public class MultiModeInfoController : GameController
         this.RemoteSceneReady = true;
     }
     else
-      Debug.LogError((object) "GameSettings.Instance.NetOpponentSceneId == empty!");
+      Debug.LogError("GameSettings.Instance.NetOpponentSceneId == empty!");
   }
 
   public void OnRemoteCommonScene(string sceneID)
@@ -386,7 +386,7 @@ public class MultiModeInfoController : GameController
 
   private void LoadMultiplayerSelectedScene()
   {
-    Debug.Log((object) ("LoadMultiplayerSelectedScene SceneId: " + GameSettings.Instance.SceneId + " AreDifferentScenes:" + (object) this.AreDifferentScenes));
+    Debug.Log("LoadMultiplayerSelectedScene SceneId: " + GameSettings.Instance.SceneId + " AreDifferentScenes:" + this.AreDifferentScenes);
     MustacheController.Get().Destroy();
     MainMenuMusic.Get().Destroy();
     SceneManager.LoadScene(SceneList.Instance.GetRow(GameSettings.Instance.SceneId)._UnitySceneName);
@@ -444,7 +444,7 @@ public class MultiModeInfoController : GameController
 
   public void OnFallDownFinished()
   {
-    Debug.Log((object) ("OnFallDownFinished Back:" + (object) this.Back));
+    Debug.Log("OnFallDownFinished Back:" + this.Back);
     if (this.Back)
       this.OnFadedOut();
     else if (this.DisconnectedWhileStarting)
@@ -462,7 +462,7 @@ public class MultiModeInfoController : GameController
   private void SetupScenes()
   {
     if (this.WasFirstSetupScenes)
-      Debug.Log((object) "First SetupScenes");
+      Debug.Log("First SetupScenes");
     for (int index = 0; index < this.SelectionElements.Count; ++index)
     {
       SelectionElement se = this.SelectionElements[index];
@@ -489,7 +489,7 @@ public class MultiModeInfoController : GameController
 
   public void OnRiseUp()
   {
-    Debug.Log((object) ("OnRiseUp sceneId: " + GameSettings.Instance.SceneId));
+    Debug.Log("OnRiseUp sceneId: " + GameSettings.Instance.SceneId);
     this.SetupScenes();
   }
 
@@ -499,10 +499,10 @@ public class MultiModeInfoController : GameController
 
   public void SetPortraitAndName(Image portraitSlot, Text nameSlot, string gentelmanId)
   {
-    Debug.Log((object) ("SetPortraitAndName: " + portraitSlot + " gentelmanId: " + (object) gentelmanId));
+    Debug.Log("SetPortraitAndName: " + portraitSlot + " gentelmanId: " + gentelmanId);
     if (gentelmanId.Length <= 0)
     {
-      Debug.LogError((object) "gentelmanId.Length <= 0");
+      Debug.LogError("gentelmanId.Length <= 0");
     }
     else
     {
@@ -543,7 +543,7 @@ public class MultiModeInfoController : GameController
     }
     else
     {
-      Debug.Log((object) ("RemoteSceneReady : " + (object) this.RemoteSceneReady));
+      Debug.Log("RemoteSceneReady : " + this.RemoteSceneReady);
       if (this.DisconnectedWhileStarting)
       {
         GameState.Instance.Save();
@@ -559,7 +559,7 @@ public class MultiModeInfoController : GameController
   public override void OnAbandoned(bool inGame)
   {
     inGame = false;
-    Debug.Log((object) ("MultiModeInfoController OnAbandoned: " + (object) this.Abandoned + " inGame: " + (object) inGame));
+    Debug.Log("MultiModeInfoController OnAbandoned: " + this.Abandoned + " inGame: " + inGame);
     if (this.Abandoned)
       return;
     base.OnAbandoned(inGame);
@@ -568,7 +568,7 @@ public class MultiModeInfoController : GameController
   public override void OnOpponentAbandoned(bool inGame)
   {
     inGame = false;
-    Debug.Log((object) ("MultiModeInfoController OnOpponentAbandoned: " + (object) this.OpponentAbandoned + " inGame: " + (object) inGame));
+    Debug.Log("MultiModeInfoController OnOpponentAbandoned: " + this.OpponentAbandoned + " inGame: " + inGame);
     if (this.OpponentAbandoned)
       return;
     base.OnOpponentAbandoned(inGame);
@@ -577,7 +577,7 @@ public class MultiModeInfoController : GameController
 
   public override void OnDisconnected()
   {
-    Debug.Log((object) ("MultiModeInfoController OnDisconnected: " + (object) this.Disconnected));
+    Debug.Log("MultiModeInfoController OnDisconnected: " + this.Disconnected);
     if (this.Disconnected)
       return;
     base.OnDisconnected();
