@@ -95,7 +95,7 @@ public class MultiModeInfoController : GameController
 
   private void Start()
   {
-    if ((bool) (Object) CanvasController.Instance)
+    if (CanvasController.Instance)
       this.OffsetX = (((RectTransform) CanvasController.Instance.transform).sizeDelta.x * 0.5f) - this.SelectionElement.CanvasRectTransform.sizeDelta.x * 0.5f - 5f;
     this.SelectionElements.Clear();
     for (int index = 0; index < 2; ++index)
@@ -118,7 +118,7 @@ public class MultiModeInfoController : GameController
         component.CanvasRectTransform.anchoredPosition = new Vector2(-this.OutOffsetX, 0.0f);
       else
         component.CanvasRectTransform.anchoredPosition = new Vector2(this.OutOffsetX, 0.0f);
-      if ((bool) (Object) component.Frame)
+      if (component.Frame)
       {
         if (index == 0)
           component.Frame.sprite = component.GreenFrameSprite;
@@ -160,7 +160,7 @@ public class MultiModeInfoController : GameController
         this.TimeToDisconnect += Time.unscaledDeltaTime;
         if ((double) this.TimeToDisconnect > 8.0)
         {
-          if ((bool) (Object) GameController.GCInstance)
+          if (GameController.GCInstance)
           {
             GameController.GCInstance.OnDisconnected();
             SceneManager.LoadScene("winlose");
@@ -436,7 +436,7 @@ public class MultiModeInfoController : GameController
     for (int index = 0; index < this.SelectionElements.Count; ++index)
     {
       SelectionElement selectionElement = this.SelectionElements[index];
-      if ((bool) (Object) selectionElement)
+      if (selectionElement)
         LeanTween.moveY(selectionElement.CanvasRectTransform, -this.OffsetY, 0.25f).setDelay(0.5f);
     }
     LeanTween.delayedCall(0.75f, this.OnFallDownFinished);
@@ -466,7 +466,7 @@ public class MultiModeInfoController : GameController
     for (int index = 0; index < this.SelectionElements.Count; ++index)
     {
       SelectionElement se = this.SelectionElements[index];
-      if ((bool) (Object) se)
+      if (se)
       {
         string sceneID = GameSettings.Instance.SceneId;
         if (index == GameSettings.Instance.NetGentelmanIndex)
@@ -513,7 +513,7 @@ public class MultiModeInfoController : GameController
         GameSettings.Instance.GentelmanOneName = row._Name;
       else if (portraitSlot == this.RightPortraitPanel.PortraitImage)
         GameSettings.Instance.GentelmanTwoName = row._Name;
-      if (!(bool) (Object) nameSlot)
+      if (!nameSlot)
         return;
       nameSlot.text = row._Name;
     }
