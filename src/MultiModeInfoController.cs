@@ -103,8 +103,8 @@ public class MultiModeInfoController : GameController
       GameObject gameObject = Object.Instantiate<GameObject>(this.SelectionElement.gameObject);
       gameObject.transform.SetParent(this.SelectionElement.transform.parent, false);
       SelectionElement component = gameObject.GetComponent<SelectionElement>();
-      ((Component) component).transform.rotation = this.SelectionElement.transform.rotation;
-      ((Component) component).transform.localScale = this.SelectionElement.transform.localScale;
+      component.transform.rotation = this.SelectionElement.transform.rotation;
+      component.transform.localScale = this.SelectionElement.transform.localScale;
       component.DisableButton();
       if (index == GameSettings.Instance.NetGentelmanIndex)
       {
@@ -125,11 +125,11 @@ public class MultiModeInfoController : GameController
         else
           component.Frame.sprite = component.BlueFrameSprite;
       }
-      LeanTween.value(((Component) component).gameObject, factor => component.CanvasRectTransform.sizeDelta = new Vector2(component.CanvasRectTransform.sizeDelta.x, factor), 155f, component.CanvasRectTransform.sizeDelta.y, 0.4f);
+      LeanTween.value(component.gameObject, factor => component.CanvasRectTransform.sizeDelta = new Vector2(component.CanvasRectTransform.sizeDelta.x, factor), 155f, component.CanvasRectTransform.sizeDelta.y, 0.4f);
       this.SelectionElements.Add(component);
     }
     SoundManager.Instance.PlayMenuSound("FallDownBig");
-    ((Component) this.SelectionElement).gameObject.SetActive(false);
+    this.SelectionElement.gameObject.SetActive(false);
     this.SetPortraitAndName(this.LeftPortraitPanel.PortraitImage, (Text) null, GameSettings.Instance.GentelmanOneId);
     this.SetPortraitAndName(this.RightPortraitPanel.PortraitImage, (Text) null, GameSettings.Instance.GentelmanTwoId);
     this.NetSentReadyToReceiving();
@@ -180,11 +180,11 @@ public class MultiModeInfoController : GameController
           this.CounterToStartIsStarted = true;
           this.CounterLabelText.gameObject.SetActive(true);
           LeanTween.moveY(this.CounterLabelText.rectTransform, 0.0f, 0.35f);
-          LeanTween.value(((Component) this.CounterLabelText).gameObject, factor => this.CounterLabelText.text = Mathf.RoundToInt(factor).ToString(), 4.49f, 0.0f, 4.49f).setOnComplete(() =>
+          LeanTween.value(this.CounterLabelText.gameObject, factor => this.CounterLabelText.text = Mathf.RoundToInt(factor).ToString(), 4.49f, 0.0f, 4.49f).setOnComplete(() =>
           {
             if (this.Back || this.Disconnected || this.OpponentAbandoned)
               return;
-            LeanTween.moveY((RectTransform) ((Component) this.CounterLabelText).transform, -100f, 0.25f);
+            LeanTween.moveY((RectTransform) this.CounterLabelText.transform, -100f, 0.25f);
             this.CounterToStartIsFinished = true;
           });
         }
@@ -211,7 +211,7 @@ public class MultiModeInfoController : GameController
       }
       if (Input.GetKeyDown(KeyCode.Escape))
       {
-        if (!this.canBack || GameSettings.TryCloseConfirmBox() || (!this.ButtonLeft.CanOnClick || !((Selectable) this.ButtonLeft).interactable) || !((Component) this.ButtonLeft).gameObject.GetActive())
+        if (!this.canBack || GameSettings.TryCloseConfirmBox() || (!this.ButtonLeft.CanOnClick || !this.ButtonLeft.interactable) || !this.ButtonLeft.gameObject.GetActive())
           return;
         this.ButtonLeft.ShowHandIfCan();
         this.ButtonLeft.onClick.Invoke();
@@ -432,7 +432,7 @@ public class MultiModeInfoController : GameController
     LeanTween.moveY(this.Label.rectTransform, 100f, 0.25f).setDelay(0.25f);
     LeanTween.moveX(this.LeftPortrait, -GameSettings.Instance.PortraitsOffset, GameSettings.Instance.PortraitsOffsetSpeed).setDelay(0.25f);
     LeanTween.moveX(this.RightPortrait, GameSettings.Instance.PortraitsOffset, GameSettings.Instance.PortraitsOffsetSpeed).setDelay(0.25f);
-    LeanTween.moveY((RectTransform) ((Component) this.CounterLabelText).transform, -100f, 0.25f);
+    LeanTween.moveY((RectTransform) this.CounterLabelText.transform, -100f, 0.25f);
     for (int index = 0; index < this.SelectionElements.Count; ++index)
     {
       SelectionElement selectionElement = this.SelectionElements[index];
