@@ -130,8 +130,8 @@ public class MultiModeInfoController : GameController
     }
     SoundManager.Instance.PlayMenuSound("FallDownBig");
     this.SelectionElement.gameObject.SetActive(false);
-    this.SetPortraitAndName(this.LeftPortraitPanel.PortraitImage, (Text) null, GameSettings.Instance.GentelmanOneId);
-    this.SetPortraitAndName(this.RightPortraitPanel.PortraitImage, (Text) null, GameSettings.Instance.GentelmanTwoId);
+    this.SetPortraitAndName(this.LeftPortraitPanel.PortraitImage, null, GameSettings.Instance.GentelmanOneId);
+    this.SetPortraitAndName(this.RightPortraitPanel.PortraitImage, null, GameSettings.Instance.GentelmanTwoId);
     this.NetSentReadyToReceiving();
     this.LeftPortraitPanel.PortraitMultiStat.SetActive(true);
     this.RightPortraitPanel.PortraitMultiStat.SetActive(true);
@@ -301,8 +301,8 @@ public class MultiModeInfoController : GameController
       GameSettings.Instance.GentelmanOneId = GameSettings.Instance.NetOpponentGentelmanId;
       GameSettings.Instance.GentelmanTwoId = GameSettings.Instance.NetMyGentelmanId;
     }
-    this.SetPortraitAndName(this.LeftPortraitPanel.PortraitImage, (Text) null, GameSettings.Instance.GentelmanOneId);
-    this.SetPortraitAndName(this.RightPortraitPanel.PortraitImage, (Text) null, GameSettings.Instance.GentelmanTwoId);
+    this.SetPortraitAndName(this.LeftPortraitPanel.PortraitImage, null, GameSettings.Instance.GentelmanOneId);
+    this.SetPortraitAndName(this.RightPortraitPanel.PortraitImage, null, GameSettings.Instance.GentelmanTwoId);
   }
 
   public void OnRemoteSceneSelectionApprove(string sceneID)
