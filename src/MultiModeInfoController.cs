@@ -155,10 +155,10 @@ public class MultiModeInfoController : GameController
     }
     else
     {
-      if (this.WasFadeOut && !this.RemoteSceneReady && (double) this.TimeToDisconnect >= 0.0)
+      if (this.WasFadeOut && !this.RemoteSceneReady && this.TimeToDisconnect >= 0.0)
       {
         this.TimeToDisconnect += Time.unscaledDeltaTime;
-        if ((double) this.TimeToDisconnect > 8.0)
+        if (this.TimeToDisconnect > 8.0)
         {
           if (GameController.GCInstance)
           {
@@ -194,7 +194,7 @@ public class MultiModeInfoController : GameController
           {
             if (!this.WasSetCommonScene && PhotonNetwork.isMasterClient)
             {
-              if ((double) Random.value < 0.5)
+              if (Random.value < 0.5)
                 this.NetSentCommonScene(GameSettings.Instance.NetMySceneId);
               else
                 this.NetSentCommonScene(GameSettings.Instance.NetOpponentSceneId);
