@@ -29,7 +29,7 @@ public class OSSteamController : MonoBehaviour {
 	/// Handle filled in by the find callback and passed to every upload and download.
 	/// </summary>
 	private static SteamLeaderboard_t s_currentLeaderboard;
-	private static System.Threading.Timer timer1;
+	private static System.Threading.Timer s_callbackTimer;
 	private static volatile bool s_callbacksDue = false;
 	private static CallResult<LeaderboardFindResult_t> m_findResult = new CallResult<LeaderboardFindResult_t>();
 	private static CallResult<LeaderboardScoreUploaded_t> m_uploadResult = new CallResult<LeaderboardScoreUploaded_t>();
@@ -202,9 +202,9 @@ public class OSSteamController : MonoBehaviour {
 	{
 		// A due time of 0 and a period of 1000 ms make the first tick fire at once and then once
 		// per second, on a thread-pool thread; a timer from an earlier Init is disposed first.
-		if (timer1 != null)
-			timer1.Dispose();
-		timer1 = new System.Threading.Timer(timer1_Tick, null, 0, 1000);
+		if (s_callbackTimer != null)
+			s_callbackTimer.Dispose();
+		s_callbackTimer = new System.Threading.Timer(timer1_Tick, null, 0, 1000);
 	}
 	private static void timer1_Tick(object state)
 	{
