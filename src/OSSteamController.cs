@@ -204,9 +204,9 @@ public class OSSteamController : MonoBehaviour {
 		// per second, on a thread-pool thread; a timer from an earlier Init is disposed first.
 		if (s_callbackTimer != null)
 			s_callbackTimer.Dispose();
-		s_callbackTimer = new System.Threading.Timer(timer1_Tick, null, 0, 1000);
+		s_callbackTimer = new System.Threading.Timer(OnCallbackTimer, null, 0, 1000);
 	}
-	private static void timer1_Tick(object state)
+	private static void OnCallbackTimer(object state)
 	{
 		// Marks the pending Steam results due; Update hands them to the CallResult handlers
 		// registered above on the main thread.
