@@ -380,8 +380,8 @@ public class OSNetController: MonoBehaviour {
 		Debug.Log("OnJoinedLobby with CurrentMode: " + CurrentMode);
 		switch (CurrentMode) {
 		case NETMODE.CREATE_PUBLIC_ROOM:
-			RoomOptions publicRoomInfos = PrepareRoomOptions();
-			PhotonNetwork.CreateRoom(null, publicRoomInfos, null);
+			RoomOptions publicRoomOptions = PrepareRoomOptions();
+			PhotonNetwork.CreateRoom(null, publicRoomOptions, null);
 			break;
 		case NETMODE.JOIN_OR_CREATE_CUSTOM_PUBLIC_ROOM:
 			if (TimeSinceLastJoinRandomOrCustomRoom == -1) {
