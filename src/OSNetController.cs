@@ -390,8 +390,8 @@ public class OSNetController: MonoBehaviour {
 			}
 			break;
 		case NETMODE.CREATE_PRIVATE_ROOM:
-			RoomOptions privateRoomInfos = PrepareRoomOptions(false);
-			PhotonNetwork.CreateRoom(PrivatePassword, privateRoomInfos, null);
+			RoomOptions privateRoomOptions = PrepareRoomOptions(false);
+			PhotonNetwork.CreateRoom(PrivatePassword, privateRoomOptions, null);
 			break;
 		case NETMODE.JOIN_OR_CREATE_PRIVATE_ROOM:
 			if (IsRoomList) {
