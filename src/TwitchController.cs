@@ -21,17 +21,17 @@ public class TwitchController : MonoBehaviour
         {
             if (_Instance == null)
             {
-                GameObject TwitchController = GameObject.Find("TwitchController");
-                if (!TwitchController)
+                GameObject TwitchControllerGO = GameObject.Find("TwitchController");
+                if (!TwitchControllerGO)
                 {
-                    TwitchController = Instantiate(Resources.Load("TwitchController"), Vector3.zero,
+                    TwitchControllerGO = Instantiate(Resources.Load("TwitchController"), Vector3.zero,
                         Quaternion.identity) as GameObject;
-                    TwitchController.name = "TwitchController";
-                    DontDestroyOnLoad(TwitchController);
+                    TwitchControllerGO.name = "TwitchController";
+                    DontDestroyOnLoad(TwitchControllerGO);
                 }
-                if (TwitchController)
+                if (TwitchControllerGO)
                 {
-                    _Instance = TwitchController.GetComponent<TwitchController>();
+                    _Instance = TwitchControllerGO.GetComponent<TwitchController>();
                 }
                 DontDestroyOnLoad(_Instance);
             }
