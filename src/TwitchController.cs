@@ -105,16 +105,16 @@ public class TwitchController : MonoBehaviour
 
         for (int i = 0; i < words.Length; i++)
         {
-            int currentPlayerIndex = 0;
+            int votedPlayerIndex = 0;
             if (words[i].Length > 0 &&
                 words[i][0] == '#' &&
                 !CurrentVotings.ContainsKey(msg.userName) &&
-                int.TryParse(words[i].Substring(1), out currentPlayerIndex))
+                int.TryParse(words[i].Substring(1), out votedPlayerIndex))
             {
-                if (currentPlayerIndex == 1 ||
-                    currentPlayerIndex == 2)
+                if (votedPlayerIndex == 1 ||
+                    votedPlayerIndex == 2)
                 {
-                    OnTwitchLocalVote(msg.userName, currentPlayerIndex);
+                    OnTwitchLocalVote(msg.userName, votedPlayerIndex);
                 }
             }
         }
