@@ -21,8 +21,7 @@ public class TwitchInput : InputField
 		this.Rect = this.GetComponent<RectTransform>();
 		this.Text = this.GetComponentInChildren<Text>();
 		this.DefaultY = this.transform.localPosition.y;
-		Vector2 pos = this.Rect.anchoredPosition;
-		this.DefaultY = pos.y;
+		this.DefaultY = this.Rect.anchoredPosition.y;
 		this.onEndEdit.AddListener(this.OnEndEdit);
 		this.onValueChanged.AddListener(this.OnValueChange);
 		this.MyImage = this.GetComponent<Image>();
