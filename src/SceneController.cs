@@ -89,16 +89,16 @@ public class SceneController : MonoBehaviour
                 LoadScene();
                 if (GameSettings.Instance.IsTutorial())
                 {
-                    GameController = Instantiate(TutorialGameControllerPrefab, Vector3.zero, Quaternion.identity) as GameBaseController;  
+                    GameController = Instantiate(TutorialGameControllerPrefab, Vector3.zero, Quaternion.identity);  
                 }
                 else
                 {
-                    GameController = Instantiate(SinglePlayerGameControllerPrefab, Vector3.zero, Quaternion.identity) as GameBaseController;  
+                    GameController = Instantiate(SinglePlayerGameControllerPrefab, Vector3.zero, Quaternion.identity);  
                 }
                 break;
             case GameSettings.EGameType.LOCAL_MULTIPLAYER:
                 LoadScene();
-                GameController = Instantiate(MultiLocalGameControllerPrefab, Vector3.zero, Quaternion.identity) as GameBaseController;  
+                GameController = Instantiate(MultiLocalGameControllerPrefab, Vector3.zero, Quaternion.identity);  
                 break;
             case GameSettings.EGameType.MULTIPLAYER:
                 NetController = GameSettings.Instance.GetNetController();
@@ -112,12 +112,12 @@ public class SceneController : MonoBehaviour
                 }
                 else
                 {
-                    GameController = Instantiate(MutliSlaveGameControllerPrefab, Vector3.zero, Quaternion.identity) as GameBaseController;  
+                    GameController = Instantiate(MutliSlaveGameControllerPrefab, Vector3.zero, Quaternion.identity);  
                     NetSendHandshake();
                 }
                 break;
             default:
-                GameController = Instantiate(SinglePlayerGameControllerPrefab, Vector3.zero, Quaternion.identity) as GameBaseController;  
+                GameController = Instantiate(SinglePlayerGameControllerPrefab, Vector3.zero, Quaternion.identity);  
                 break;
         }
         GameController.Players = Players;
@@ -331,7 +331,7 @@ public class SceneController : MonoBehaviour
         {
             if (WaitingForHandshake)
             {
-                MultiMasterGameController GameController = Instantiate(MultiMasterGameControllerPrefab, Vector3.zero, Quaternion.identity) as MultiMasterGameController;  
+                MultiMasterGameController GameController = Instantiate(MultiMasterGameControllerPrefab, Vector3.zero, Quaternion.identity);  
                 
                 GameController.Players           = Players;
                 GameController.CameraController  = MainCamera.GetComponent<CameraController>();
