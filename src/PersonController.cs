@@ -972,7 +972,7 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 
     public void RefreshAtomButtons(Boolean show, List<Atom> atoms)
     {
-        Boolean imPlura = !GameBaseController.Instance.Players[(Index + 1) % 2].Male;
+        Boolean useAlternative = !GameBaseController.Instance.Players[(Index + 1) % 2].Male;
         for (int i = 0; i < Hand.Length; i++)
         {
             HandButton atomButton = Hand[i];;
@@ -980,7 +980,7 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
             atomButton.gameObject.SetActive(show);
             if (show)
             {
-                atomButton.SetAtom(atoms[i], LocalPlayer, false, imPlura);
+                atomButton.SetAtom(atoms[i], LocalPlayer, false, useAlternative);
             }
         }
     }
@@ -988,13 +988,13 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
     public void RefreshHand()
     {
         Boolean isPlural = AtomManager.Instance.ShouldNextEnderBePlural(Index, -1);
-        Boolean imPlura = !GameBaseController.Instance.Players[(Index + 1) % 2].Male;
+        Boolean useAlternative = !GameBaseController.Instance.Players[(Index + 1) % 2].Male;
         for (int i = 0; i < Hand.Length; i++)
         {
             Atom atom = AtomManager.Instance.CurrentPlayerHands[Index][i];
             Boolean plural = (isPlural && atom.IsVerbphrase());
             Hand[i].gameObject.SetActive(true);
-            Hand[i].SetAtom(atom, LocalPlayer, plural, imPlura);
+            Hand[i].SetAtom(atom, LocalPlayer, plural, useAlternative);
         }
     }
 
