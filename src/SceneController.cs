@@ -360,38 +360,38 @@ public class SceneController : MonoBehaviour
 
     public void SetupGentelman(PersonController gentelman, bool onLeft)
     {
-        string Camera = onLeft ? "Left" : "Right";
+        string Side = onLeft ? "Left" : "Right";
 
-        HandButton HandButton               = GameObject.Find("/InGameUI/" + Camera + "Cards/HandAndTea/Hand/Button").GetComponent<HandButton>();
+        HandButton HandButton               = GameObject.Find("/InGameUI/" + Side + "Cards/HandAndTea/Hand/Button").GetComponent<HandButton>();
         HandButton.onClick.AddListener(delegate{ gentelman.OnHandButton(0); } );
         gentelman.Hand[0] = HandButton;
 
-        HandButton                          = GameObject.Find("/InGameUI/" + Camera + "Cards/HandAndTea/Hand/Button2").GetComponent<HandButton>();
+        HandButton                          = GameObject.Find("/InGameUI/" + Side + "Cards/HandAndTea/Hand/Button2").GetComponent<HandButton>();
         HandButton.onClick.AddListener(delegate{ gentelman.OnHandButton(1); } );
         gentelman.Hand[1] = HandButton;
 
-        print("/InGameUI/" + Camera + "Cards/Pass");
-        GentelmanButton PassButton          = GameObject.Find("/InGameUI/" + Camera + "Cards/Pass").GetComponent<GentelmanButton>();
+        print("/InGameUI/" + Side + "Cards/Pass");
+        GentelmanButton PassButton          = GameObject.Find("/InGameUI/" + Side + "Cards/Pass").GetComponent<GentelmanButton>();
         PassButton.onClick.AddListener(delegate{ gentelman.OnPassed(true); } );
         PassButton.onClick.AddListener(delegate{ PassButton.OnUsed(); } );
         gentelman.Pass = PassButton;
 
-        GentelmanButton TeaButton           = GameObject.Find("/InGameUI/" + Camera + "Cards/HandAndTea/Tea").GetComponent<GentelmanButton>();
+        GentelmanButton TeaButton           = GameObject.Find("/InGameUI/" + Side + "Cards/HandAndTea/Tea").GetComponent<GentelmanButton>();
         TeaButton.onClick.AddListener(delegate{ gentelman.OnDrinkTea(); } );
         TeaButton.onClick.AddListener(delegate{ TeaButton.OnUsed(); } );
         gentelman.CupButton = TeaButton;
 
-        gentelman.CardsUI                   = GameObject.Find("/InGameUI/" + Camera + "Cards").GetComponent<CardsUI>();
-        gentelman.Cup                       = GameObject.Find("tea" + Camera + "GFX");
-        gentelman.HPBar                     = GameObject.Find("/InGameUI/HPBar" + Camera + "/HPBar").GetComponent<RectTransform>();
-        gentelman.HPBarBonus                = GameObject.Find("/InGameUI/HPBar" + Camera + "/HPBarBonus").GetComponent<RectTransform>();
+        gentelman.CardsUI                   = GameObject.Find("/InGameUI/" + Side + "Cards").GetComponent<CardsUI>();
+        gentelman.Cup                       = GameObject.Find("tea" + Side + "GFX");
+        gentelman.HPBar                     = GameObject.Find("/InGameUI/HPBar" + Side + "/HPBar").GetComponent<RectTransform>();
+        gentelman.HPBarBonus                = GameObject.Find("/InGameUI/HPBar" + Side + "/HPBarBonus").GetComponent<RectTransform>();
         gentelman.HPDestMarker              = GameObject.Find("/InGameUI/HPBar" + (onLeft ? "Right" : "Left") + "/Marker");
-        gentelman.GentelmanNameUI           = GameObject.Find("/InGameUI/HPBar" + Camera + "/Name").GetComponent<UnityEngine.UI.Text>();
-        gentelman.SentenceUI                = GameObject.Find("/InGameUI/SpeechBubbles/" + Camera).GetComponent<SentenceUI>();
+        gentelman.GentelmanNameUI           = GameObject.Find("/InGameUI/HPBar" + Side + "/Name").GetComponent<UnityEngine.UI.Text>();
+        gentelman.SentenceUI                = GameObject.Find("/InGameUI/SpeechBubbles/" + Side).GetComponent<SentenceUI>();
         gentelman.PointsSpawn               = GameObject.Find("/InGameUI/SpeechBubbles/" + (onLeft ? "Right" : "Left") + "/Notifier");
-        gentelman.SideNotifierUI            = GameObject.Find("/InGameUI/" + Camera + "SideNotifiers").GetComponent<SideNotifierUIController>();
+        gentelman.SideNotifierUI            = GameObject.Find("/InGameUI/" + Side + "SideNotifiers").GetComponent<SideNotifierUIController>();
         gentelman.Index                     = onLeft ? 0 : 1;
-        gentelman.transform.position              = GameObject.Find(Camera + "GentelmanPosition").transform.position;
+        gentelman.transform.position              = GameObject.Find(Side + "GentelmanPosition").transform.position;
 
     }
 }
