@@ -141,7 +141,7 @@ public class MustacheController : MonoBehaviour
         XBaseOffset = XOffset;
         YBaseOffset = 0;
         // Runs from 0 to 1 over 4 seconds, moving the grid from offset (1, 0) to (0, -1).
-        LeanTween.value(gameObject, OnUpdateBis, 0, 1, 4).setOnComplete(Up);
+        LeanTween.value(gameObject, OnUpdateGlide, 0, 1, 4).setOnComplete(Up);
     }
 
     void DownRight()
@@ -153,7 +153,7 @@ public class MustacheController : MonoBehaviour
         YTargetOffset = YOffset;
         XBaseOffset = 0;
         YBaseOffset = 0;
-        LeanTween.value(gameObject, OnUpdateBis, 0, 1, 4).setOnComplete(Up);
+        LeanTween.value(gameObject, OnUpdateGlide, 0, 1, 4).setOnComplete(Up);
     }
 
     /// <summary>
@@ -175,7 +175,7 @@ public class MustacheController : MonoBehaviour
         });
     }
 
-    void OnUpdateBis(float factor)
+    void OnUpdateGlide(float factor)
     {
         for (int i = 0; i < Mustaches.Length; ++i)
         {
