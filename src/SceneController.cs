@@ -241,8 +241,8 @@ public class SceneController : MonoBehaviour
         Debug.Log("LoadIntro");
         print("LoadIntro: ");
 
-        TextAsset TwoDchartText = Resources.Load("JSON/Scenes/" + SceneName + "/Intro/Intro") as TextAsset;
-        JSONObject Node = new JSONObject(TwoDchartText.text, -2, false, false);
+        TextAsset IntroText = Resources.Load("JSON/Scenes/" + SceneName + "/Intro/Intro") as TextAsset;
+        JSONObject Node = new JSONObject(IntroText.text, -2, false, false);
 
         JSONObject Row = Node.GetField("IntroRow");
         foreach (JSONObject El in Row.list)
