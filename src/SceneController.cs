@@ -258,8 +258,8 @@ public class SceneController : MonoBehaviour
 
         print("LoadOutro: ");
 
-        TextAsset TwoDchartText = Resources.Load("JSON/Scenes/" + SceneName + "/Outro" + index + "/Outro" + index) as TextAsset;
-        JSONObject Node = new JSONObject(TwoDchartText.text, -2, false, false);
+        TextAsset OutroText = Resources.Load("JSON/Scenes/" + SceneName + "/Outro" + index + "/Outro" + index) as TextAsset;
+        JSONObject Node = new JSONObject(OutroText.text, -2, false, false);
 
         JSONObject Row = Node.GetField("Outro"+ index + "Row");
         foreach (JSONObject El in Row.list)
