@@ -372,16 +372,16 @@ public class OSAnimationManager : MonoBehaviour
     {
       return;
     }
-    LinkedListNode<OSAnimator> first = AllSpriteAnimators.Last;
-    LinkedListNode<OSAnimator> iter = first;
+    LinkedListNode<OSAnimator> current = AllSpriteAnimators.Last;
+    LinkedListNode<OSAnimator> iter = current;
     while(iter != null)
     {
-      first = iter;
+      current = iter;
       iter = iter.Previous;
-      OSAnimator animator = first.Value;
+      OSAnimator animator = current.Value;
       if (animator == null)
       {
-        AllSpriteAnimators.Remove(first);
+        AllSpriteAnimators.Remove(current);
         continue;
       }
       animator.UpdateAnimation();
