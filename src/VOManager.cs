@@ -300,108 +300,108 @@ public class VOManager : MonoBehaviour
 
     public AudioClip GetPredicateClip(string gentelmanId, string voId, bool plural)
     {
-        AudioClip ok = null;
+        AudioClip clip = null;
 
         if (!GameSettings.Instance.EnableVO)
-            return ok;
+            return clip;
 
         if (plural)
         {
-            if (!VO4Gentelmen[gentelmanId].PredicatesPlural.TryGetValue(voId, out ok))
-                VO4Gentelmen[gentelmanId].PredicatesSingle.TryGetValue(voId, out ok);
+            if (!VO4Gentelmen[gentelmanId].PredicatesPlural.TryGetValue(voId, out clip))
+                VO4Gentelmen[gentelmanId].PredicatesSingle.TryGetValue(voId, out clip);
         }
         else
-            VO4Gentelmen[gentelmanId].PredicatesSingle.TryGetValue(voId, out ok);
+            VO4Gentelmen[gentelmanId].PredicatesSingle.TryGetValue(voId, out clip);
 
-        return ok;
+        return clip;
     }
 
     public AudioClip GetVerbphraseClip(string gentelmanId, string voId, bool plural, bool alternative)
     {
-        AudioClip ok = null;
+        AudioClip clip = null;
 
         if (!GameSettings.Instance.EnableVO)
-            return ok;
+            return clip;
 
         if (plural)
         {
             if (alternative)
             {
-                if (!VO4Gentelmen[gentelmanId].VerbphrasesPluralAlternative.TryGetValue(voId, out ok))
-                    VO4Gentelmen[gentelmanId].VerbphrasesPlural.TryGetValue(voId, out ok);
+                if (!VO4Gentelmen[gentelmanId].VerbphrasesPluralAlternative.TryGetValue(voId, out clip))
+                    VO4Gentelmen[gentelmanId].VerbphrasesPlural.TryGetValue(voId, out clip);
             }
             else
             {
-                if (!VO4Gentelmen[gentelmanId].VerbphrasesPlural.TryGetValue(voId, out ok))
-                    VO4Gentelmen[gentelmanId].VerbphrasesSingle.TryGetValue(voId, out ok);
+                if (!VO4Gentelmen[gentelmanId].VerbphrasesPlural.TryGetValue(voId, out clip))
+                    VO4Gentelmen[gentelmanId].VerbphrasesSingle.TryGetValue(voId, out clip);
             }
         }
         else
         {
             if (alternative)
             {
-                if (!VO4Gentelmen[gentelmanId].VerbphrasesSingleAlternative.TryGetValue(voId, out ok))
-                    VO4Gentelmen[gentelmanId].VerbphrasesSingle.TryGetValue(voId, out ok);
+                if (!VO4Gentelmen[gentelmanId].VerbphrasesSingleAlternative.TryGetValue(voId, out clip))
+                    VO4Gentelmen[gentelmanId].VerbphrasesSingle.TryGetValue(voId, out clip);
             }
             else
-                VO4Gentelmen[gentelmanId].VerbphrasesSingle.TryGetValue(voId, out ok);
+                VO4Gentelmen[gentelmanId].VerbphrasesSingle.TryGetValue(voId, out clip);
         }
 
-        return ok;
+        return clip;
     }
 
     public AudioClip GetObjectClip(string gentelmanId, string voId, bool subject)
     {
-        AudioClip ok = null;
+        AudioClip clip = null;
 
         if (!GameSettings.Instance.EnableVO)
-            return ok;
+            return clip;
 
         if (subject)
         {
-            if (!VO4Gentelmen[gentelmanId].Subjects.TryGetValue(voId, out ok))
-                VO4Gentelmen[gentelmanId].Objects.TryGetValue(voId, out ok);
+            if (!VO4Gentelmen[gentelmanId].Subjects.TryGetValue(voId, out clip))
+                VO4Gentelmen[gentelmanId].Objects.TryGetValue(voId, out clip);
         }
         else
-            VO4Gentelmen[gentelmanId].Objects.TryGetValue(voId, out ok);
+            VO4Gentelmen[gentelmanId].Objects.TryGetValue(voId, out clip);
 
-        return ok;
+        return clip;
     }
 
     public AudioClip GetFinisherClip(string gentelmanId, string voId, bool alternative)
     {
-        AudioClip ok = null;
+        AudioClip clip = null;
 
         if (!GameSettings.Instance.EnableVO)
-            return ok;
+            return clip;
 
         if (alternative)
         {
-            if (!VO4Gentelmen[gentelmanId].FinishersAlternative.TryGetValue(voId, out ok))
-                VO4Gentelmen[gentelmanId].Finishers.TryGetValue(voId, out ok);
+            if (!VO4Gentelmen[gentelmanId].FinishersAlternative.TryGetValue(voId, out clip))
+                VO4Gentelmen[gentelmanId].Finishers.TryGetValue(voId, out clip);
         }
         else
-            VO4Gentelmen[gentelmanId].Finishers.TryGetValue(voId, out ok);
+            VO4Gentelmen[gentelmanId].Finishers.TryGetValue(voId, out clip);
 
-        return ok;
+        return clip;
     }
 
     public AudioClip GetConnectorClip(string gentelmanId, string voId, bool alternative)
     {
-        AudioClip ok = null;
+        AudioClip clip = null;
 
         if (!GameSettings.Instance.EnableVO)
-            return ok;
+            return clip;
 
         if (alternative)
         {
-            if (!VO4Gentelmen[gentelmanId].ConjuctionsAlternative.TryGetValue(voId, out ok))
-                VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out ok);
+            if (!VO4Gentelmen[gentelmanId].ConjuctionsAlternative.TryGetValue(voId, out clip))
+                VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out clip);
         }
         else
-            VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out ok);
+            VO4Gentelmen[gentelmanId].Conjuctions.TryGetValue(voId, out clip);
 
-        return ok;
+        return clip;
     }
 
     public AudioClip GetSpecialClip(string gentelmanId, string name)
