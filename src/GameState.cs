@@ -816,22 +816,22 @@ public class GameState : MonoBehaviour
 		string folderName = (Application.platform != RuntimePlatform.IPhonePlayer) ? "OhSir" : "Documents";
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			string text = Application.persistentDataPath;
-			UnityEngine.Debug.LogError("Before GetSaveDir path = " + text);
-			if (text == string.Empty)
+			string path = Application.persistentDataPath;
+			UnityEngine.Debug.LogError("Before GetSaveDir path = " + path);
+			if (path == string.Empty)
 			{
 				UnityEngine.Debug.LogError("GetSaveDir return NO_PATH !");
 				return string.Empty;
 			}
-			text = text.Replace("\\", "/");
-			UnityEngine.Debug.LogError("After GetSaveDir path = " + text);
-			int num = text.LastIndexOf('/');
+			path = path.Replace("\\", "/");
+			UnityEngine.Debug.LogError("After GetSaveDir path = " + path);
+			int num = path.LastIndexOf('/');
 			if (num >= 0)
 			{
-				text = text.Substring(0, text.LastIndexOf('/'));
+				path = path.Substring(0, path.LastIndexOf('/'));
 			}
-			UnityEngine.Debug.LogError("Final GetSaveDir path = " + System.IO.Path.Combine(text, folderName));
-			return System.IO.Path.Combine(text, folderName);
+			UnityEngine.Debug.LogError("Final GetSaveDir path = " + System.IO.Path.Combine(path, folderName));
+			return System.IO.Path.Combine(path, folderName);
 		}
 		else
 		{
