@@ -825,8 +825,8 @@ public class GameState : MonoBehaviour
 			}
 			path = path.Replace("\\", "/");
 			UnityEngine.Debug.LogError("After GetSaveDir path = " + path);
-			int num = path.LastIndexOf('/');
-			if (num >= 0)
+			int lastSlash = path.LastIndexOf('/');
+			if (lastSlash >= 0)
 			{
 				path = path.Substring(0, path.LastIndexOf('/'));
 			}
