@@ -102,31 +102,31 @@ public class MultiModeInfoController : GameController
     {
       GameObject gameObject = Object.Instantiate<GameObject>(this.SelectionElement.gameObject);
       gameObject.transform.SetParent(this.SelectionElement.transform.parent, false);
-      SelectionElement component = gameObject.GetComponent<SelectionElement>();
-      component.transform.rotation = this.SelectionElement.transform.rotation;
-      component.transform.localScale = this.SelectionElement.transform.localScale;
-      component.DisableButton();
+      SelectionElement selectionElement = gameObject.GetComponent<SelectionElement>();
+      selectionElement.transform.rotation = this.SelectionElement.transform.rotation;
+      selectionElement.transform.localScale = this.SelectionElement.transform.localScale;
+      selectionElement.DisableButton();
       if (index == GameSettings.Instance.NetGentelmanIndex)
       {
-        component.CanvasRectTransform.anchoredPosition = new Vector2(0.0f, 65f);
+        selectionElement.CanvasRectTransform.anchoredPosition = new Vector2(0.0f, 65f);
         Google2u.SceneListRow row = SceneList.Instance.GetRow(GameSettings.Instance.NetMySceneId);
-        component.SetupScene(GameSettings.Instance.NetMySceneId, row, GameSettings.Instance.ScenePortraits[row._PortraitIndex]);
-        LeanTween.moveX(component.CanvasRectTransform, (index == 0 ? -1f : 1f) * this.OffsetX, 0.25f);
-        LeanTween.moveY(component.CanvasRectTransform, 0.0f, 0.25f);
+        selectionElement.SetupScene(GameSettings.Instance.NetMySceneId, row, GameSettings.Instance.ScenePortraits[row._PortraitIndex]);
+        LeanTween.moveX(selectionElement.CanvasRectTransform, (index == 0 ? -1f : 1f) * this.OffsetX, 0.25f);
+        LeanTween.moveY(selectionElement.CanvasRectTransform, 0.0f, 0.25f);
       }
       else if (index == 0)
-        component.CanvasRectTransform.anchoredPosition = new Vector2(-this.OutOffsetX, 0.0f);
+        selectionElement.CanvasRectTransform.anchoredPosition = new Vector2(-this.OutOffsetX, 0.0f);
       else
-        component.CanvasRectTransform.anchoredPosition = new Vector2(this.OutOffsetX, 0.0f);
-      if (component.Frame)
+        selectionElement.CanvasRectTransform.anchoredPosition = new Vector2(this.OutOffsetX, 0.0f);
+      if (selectionElement.Frame)
       {
         if (index == 0)
-          component.Frame.sprite = component.GreenFrameSprite;
+          selectionElement.Frame.sprite = selectionElement.GreenFrameSprite;
         else
-          component.Frame.sprite = component.BlueFrameSprite;
+          selectionElement.Frame.sprite = selectionElement.BlueFrameSprite;
       }
-      LeanTween.value(component.gameObject, factor => component.CanvasRectTransform.sizeDelta = new Vector2(component.CanvasRectTransform.sizeDelta.x, factor), 155f, component.CanvasRectTransform.sizeDelta.y, 0.4f);
-      this.SelectionElements.Add(component);
+      LeanTween.value(selectionElement.gameObject, factor => selectionElement.CanvasRectTransform.sizeDelta = new Vector2(selectionElement.CanvasRectTransform.sizeDelta.x, factor), 155f, selectionElement.CanvasRectTransform.sizeDelta.y, 0.4f);
+      this.SelectionElements.Add(selectionElement);
     }
     SoundManager.Instance.PlayMenuSound("FallDownBig");
     this.SelectionElement.gameObject.SetActive(false);
