@@ -100,9 +100,9 @@ public class MultiModeInfoController : GameController
     this.SelectionElements.Clear();
     for (int index = 0; index < 2; ++index)
     {
-      GameObject gameObject = Object.Instantiate<GameObject>(this.SelectionElement.gameObject);
-      gameObject.transform.SetParent(this.SelectionElement.transform.parent, false);
-      SelectionElement selectionElement = gameObject.GetComponent<SelectionElement>();
+      GameObject clone = Object.Instantiate<GameObject>(this.SelectionElement.gameObject);
+      clone.transform.SetParent(this.SelectionElement.transform.parent, false);
+      SelectionElement selectionElement = clone.GetComponent<SelectionElement>();
       selectionElement.transform.rotation = this.SelectionElement.transform.rotation;
       selectionElement.transform.localScale = this.SelectionElement.transform.localScale;
       selectionElement.DisableButton();
