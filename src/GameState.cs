@@ -703,13 +703,13 @@ public class GameState : MonoBehaviour
 			if (platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android)
 			{
 				UnityEngine.Debug.Log("=== 保存至云端 ===");
-				string text = JsonUtility.ToJson(this.Data);
-				text = text.Replace("|", "\\u007c").Replace('"', '|');
+				string progress = JsonUtility.ToJson(this.Data);
+				progress = progress.Replace("|", "\\u007c").Replace('"', '|');
 				if (this.ShowCloudDebug)
 				{
-					UnityEngine.Debug.Log("SERIALIZE: " + text.Length);
+					UnityEngine.Debug.Log("SERIALIZE: " + progress.Length);
 				}
-				CloudVariables.progress = text;
+				CloudVariables.progress = progress;
 				Trollpants.CloudOnce.Cloud.Storage.Save();
 				if (this.ShowCloudDebug)
 				{
