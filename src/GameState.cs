@@ -779,14 +779,14 @@ public class GameState : MonoBehaviour
 			{
 				progressString = progressString.Replace(" ", "+");
 				byte[] bytes = Convert.FromBase64String(progressString);
-				string text = Encoding.UTF8.GetString(bytes);
+				string jsonFromByteString = Encoding.UTF8.GetString(bytes);
 				if (this.StateLoadAndSaveLog)
 				{
-					UnityEngine.Debug.Log("jsonFromByteString.Length: " + text.Length);
+					UnityEngine.Debug.Log("jsonFromByteString.Length: " + jsonFromByteString.Length);
 				}
-				if (text.Contains("keys") && text.Contains("Gentelman2Stage"))
+				if (jsonFromByteString.Contains("keys") && jsonFromByteString.Contains("Gentelman2Stage"))
 				{
-					gameData = JsonUtility.FromJson<GameState.GameData>(text);
+					gameData = JsonUtility.FromJson<GameState.GameData>(jsonFromByteString);
 				}
 				else
 				{
