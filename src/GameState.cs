@@ -1185,11 +1185,11 @@ public class GameState : MonoBehaviour
 			{
 				if (!target.Equals(list))
 				{
-					foreach (string text in list.List)
+					foreach (string item in list.List)
 					{
-						if (!target.Contains(text))
+						if (!target.Contains(item))
 						{
-							target.Add(text);
+							target.Add(item);
 						}
 					}
 				}
@@ -1264,11 +1264,11 @@ public class GameState : MonoBehaviour
 						}
 						else
 						{
-							foreach (string text in string2List[key].List)
+							foreach (string item in string2List[key].List)
 							{
-								if (!target[key].Contains(text))
+								if (!target[key].Contains(item))
 								{
-									target[key].Add(text);
+									target[key].Add(item);
 								}
 							}
 						}
