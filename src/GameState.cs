@@ -64,8 +64,8 @@ public class GameState : MonoBehaviour
 		{
 			if (GameState._Instance == null)
 			{
-				GameObject gameObject = GameObject.Find("GameState");
-				if (!gameObject)
+				GameObject gameStateObject = GameObject.Find("GameState");
+				if (!gameStateObject)
 				{
 					UnityEngine.Object.Instantiate(Resources.Load("GameState"), Vector3.zero, Quaternion.identity);
 				}
