@@ -383,11 +383,11 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
         }
     }
 
-    public void OnLooseHit(OSGentelmanAnimator.SentenceForce talkType)
+    public void OnLooseHit(OSGentelmanAnimator.SentenceForce hitType)
     {
         if (PersonAnimator != null)
         {
-            PersonAnimator.OnLooseHit(talkType);
+            PersonAnimator.OnLooseHit(hitType);
         }
     }
     
