@@ -143,11 +143,11 @@ public class OSAnimationManager : MonoBehaviour
     AnimationSetDesc desc = new AnimationSetDesc();
     desc.Name = json.GetField("name").str;
     JSONObject start = json.GetField("start");
-    desc.StartXCoord = (int)start.GetField("x").i;
-    desc.StartYCoord = (int)start.GetField("y").i;
+    desc.StartXCoord = start.GetField("x").i;
+    desc.StartYCoord = start.GetField("y").i;
     JSONObject framesize = json.GetField("framesize");
-    desc.FramesizeWidth = (int)framesize.GetField("width").i;
-    desc.FramesizeHeight = (int)framesize.GetField("height").i;
+    desc.FramesizeWidth = framesize.GetField("width").i;
+    desc.FramesizeHeight = framesize.GetField("height").i;
 
     JSONObject framegrid = json.GetField("framegrid");
     desc.FrameGridX = (int)framegrid.GetField("x").i;
@@ -178,7 +178,7 @@ public class OSAnimationManager : MonoBehaviour
       clipDesc.Name = animation.GetField("name").str;
       if (animation.HasField("framerate"))
       {
-        clipDesc.FrameRate = (int)animation.GetField("framerate").i;
+        clipDesc.FrameRate = animation.GetField("framerate").i;
       }
       else
       {
