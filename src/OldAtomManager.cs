@@ -308,7 +308,7 @@ public class OldAtomManager : AtomManager
                 List<Atom> starters = new List<Atom>();
                 List<Atom> enders = new List<Atom>();
                 bool needToSum = false;
-                bool isPredicate = false;
+                bool finished = false;
 
                 for (int j = 0; j < CurrentSentences[playerIndex].Atoms.Count; ++j)
                 {
@@ -342,12 +342,12 @@ public class OldAtomManager : AtomManager
                             }
                             starters.Clear();
                             enders.Clear();
-                            isPredicate = true;
+                            finished = true;
                             break;
                     }
                 }
 
-                if (!isPredicate && starters.Count > 0 && enders.Count > 0)
+                if (!finished && starters.Count > 0 && enders.Count > 0)
                 {
                     score += ComputeScoreForAtoms(starters, enders);
                 }
