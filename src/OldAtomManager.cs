@@ -297,13 +297,13 @@ public class OldAtomManager : AtomManager
         CurrentSentences[playerIndex].CheatSubjects();
         if (atomCount > 0)
         {
-            Atom.AtomType lastAtom = CurrentSentences[playerIndex].Atoms[atomCount - 1].GetAtomType();
+            Atom.AtomType lastAtomType = CurrentSentences[playerIndex].Atoms[atomCount - 1].GetAtomType();
 
-            if (lastAtom == Atom.AtomType.FINISHER && CurrentSentences[playerIndex].Atoms[atomCount - 1].FinisherScore == 0)
+            if (lastAtomType == Atom.AtomType.FINISHER && CurrentSentences[playerIndex].Atoms[atomCount - 1].FinisherScore == 0)
             {
                 score = 0;
             }
-            else if (lastAtom == Atom.AtomType.VERBPHRASE || lastAtom == Atom.AtomType.FINISHER)
+            else if (lastAtomType == Atom.AtomType.VERBPHRASE || lastAtomType == Atom.AtomType.FINISHER)
             {
                 List<Atom> starters = new List<Atom>();
                 List<Atom> enders = new List<Atom>();
