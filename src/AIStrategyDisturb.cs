@@ -12,7 +12,7 @@ public class AIStrategyDisturb : AIStrategy
     {
         Debug.Log("AIStrategyDisturb::MakeChoice");
 
-        Atom.AtomType type1 = Atom.AtomType.OBJECT;
+        Atom.AtomType type = Atom.AtomType.OBJECT;
         int atomIndex = NOT_FOUND;
         AIController.AIChoice.Choice atomPlace;
 
@@ -21,7 +21,7 @@ public class AIStrategyDisturb : AIStrategy
 
         if (myAtoms.Count == 0)
         {
-            type1 = Atom.AtomType.OBJECT;
+            type = Atom.AtomType.OBJECT;
         }
         else
         {
@@ -36,7 +36,7 @@ public class AIStrategyDisturb : AIStrategy
             {
                 case Atom.AtomType.OBJECT:
                     if (HowManyAtomsOfTypeOnCloud(Atom.AtomType.VERBPHRASE) == 1)
-                        type1 = Atom.AtomType.VERBPHRASE;
+                        type = Atom.AtomType.VERBPHRASE;
                     else
                         return AIController.Instance.Strategies["long"].MakeChoice(gentelmanIndex);
 
@@ -49,14 +49,14 @@ public class AIStrategyDisturb : AIStrategy
                     if (hisAtoms[lastHisIndex - 1].IsObject())
                     {
                         if (HowManyAtomsOfTypeOnCloud(Atom.AtomType.OBJECT) == 1)
-                            type1 = Atom.AtomType.OBJECT;
+                            type = Atom.AtomType.OBJECT;
                         else
                             return AIController.Instance.Strategies["long"].MakeChoice(gentelmanIndex);
                     }
                     else if (hisAtoms[lastHisIndex - 1].IsVerbphrase())
                     {
                         if (HowManyAtomsOfTypeOnCloud(Atom.AtomType.VERBPHRASE) == 1)
-                            type1 = Atom.AtomType.VERBPHRASE;
+                            type = Atom.AtomType.VERBPHRASE;
                         else
                             return AIController.Instance.Strategies["long"].MakeChoice(gentelmanIndex);
                     }
@@ -69,7 +69,7 @@ public class AIStrategyDisturb : AIStrategy
         }
 
         atomPlace = AIController.AIChoice.Choice.CLOUD;
-        atomIndex = ChooseFromCloud(type1);
+        atomIndex = ChooseFromCloud(type);
 
         if (atomIndex == NOT_FOUND)
         {
