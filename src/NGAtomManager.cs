@@ -109,7 +109,7 @@ public class NGAtomManager  : AtomManager
 		}
 
 		// Configure Object2Predicate2SubjectValue, it is a matrix that contains predefined score
-		foreach (string og in objectGroups) 
+		foreach (string objectGroup in objectGroups) 
 		{
 			Dictionary<string, Dictionary<string, int>> predicateValues = new Dictionary<string, Dictionary<string, int>>();
 
@@ -118,8 +118,8 @@ public class NGAtomManager  : AtomManager
 				predicateValues.Add(p.ID, new Dictionary<string, int>());
 			}
 
-			Object2Predicate2SubjectValue.Add(og, predicateValues);
-			Values.Add(og, new Dictionary<string, int>());
+			Object2Predicate2SubjectValue.Add(objectGroup, predicateValues);
+			Values.Add(objectGroup, new Dictionary<string, int>());
 		}
 
 		objectGroups.Clear();
