@@ -534,7 +534,7 @@ public class OSNetController: MonoBehaviour {
 			if (!GameBaseController.Instance.IsOpponentAbandoned()) {
 				GameBaseController.Instance.OnAbandoned(true);
 			}
-		} else if (MultiJoiningButtonPanel.Get() && !MultiJoiningButtonPanel.Get().IsBack() && MultiJoiningButtonPanel.Get().GetState() != MultiJoiningButtonPanel.MenuState.MULTIPRIVATE && MultiJoiningButtonPanel.Get().GetState() != 0 && TimeToRepeatLastOperation <= 0 && TimeSinceLastJoinRandomOrCustomRoom != -2 && CurrentMode != NETMODE.NONE) {
+		} else if (MultiJoiningButtonPanel.Get() && !MultiJoiningButtonPanel.Get().IsBack() && MultiJoiningButtonPanel.Get().GetState() != MultiJoiningButtonPanel.MenuState.MULTIPRIVATE && MultiJoiningButtonPanel.Get().GetState() != MultiJoiningButtonPanel.MenuState.JOININGSTARTED && TimeToRepeatLastOperation <= 0 && TimeSinceLastJoinRandomOrCustomRoom != -2 && CurrentMode != NETMODE.NONE) {
 			MultiJoiningButtonPanel.Get().Label.SetText(I2.Loc.ScriptLocalization.Get("OnlineMulti/DISCONNECTED"));
 		}
 	}
