@@ -454,9 +454,9 @@ public class OldAtomManager : AtomManager
     public override bool ShouldNextEnderBePlural(int playerIndex, int phraseIndex = -1)
     {
         int count = 0;
-        int foundAtomIndex = CurrentSentences[playerIndex].Atoms.Count - 1;
+        int lastAtomIndex = CurrentSentences[playerIndex].Atoms.Count - 1;
 
-        for (int i = foundAtomIndex; i >= 0; --i)
+        for (int i = lastAtomIndex; i >= 0; --i)
         {
             switch (CurrentSentences[playerIndex].Atoms[i].GetAtomType())
             {
