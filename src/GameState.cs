@@ -7,7 +7,6 @@ using Trollpants.CloudOnce;
 using static Trollpants.CloudOnce.Leaderboards;
 using Trollpants.CloudOnce.QuickStart;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;
 
 public class GameState : MonoBehaviour
@@ -93,12 +92,12 @@ public class GameState : MonoBehaviour
 			InitializeCloudOnce initializeCloudOnce = GameState.Instance.GetComponent<InitializeCloudOnce>();
 			if (initializeCloudOnce && initializeCloudOnce.enabled)
 			{
-				Trollpants.CloudOnce.Cloud.OnNewCloudValues -= new UnityAction<string[]>(this.OnNewCloudValues);
-				Trollpants.CloudOnce.Cloud.OnNewCloudValues += new UnityAction<string[]>(this.OnNewCloudValues);
-				Trollpants.CloudOnce.Cloud.OnCloudLoadComplete -= new UnityAction<bool>(this.OnCloudLoadComplete);
-				Trollpants.CloudOnce.Cloud.OnCloudLoadComplete += new UnityAction<bool>(this.OnCloudLoadComplete);
-				Trollpants.CloudOnce.Cloud.OnSignedInChanged -= new UnityAction<bool>(this.OnSignedInChanged);
-				Trollpants.CloudOnce.Cloud.OnSignedInChanged += new UnityAction<bool>(this.OnSignedInChanged);
+				Trollpants.CloudOnce.Cloud.OnNewCloudValues -= this.OnNewCloudValues;
+				Trollpants.CloudOnce.Cloud.OnNewCloudValues += this.OnNewCloudValues;
+				Trollpants.CloudOnce.Cloud.OnCloudLoadComplete -= this.OnCloudLoadComplete;
+				Trollpants.CloudOnce.Cloud.OnCloudLoadComplete += this.OnCloudLoadComplete;
+				Trollpants.CloudOnce.Cloud.OnSignedInChanged -= this.OnSignedInChanged;
+				Trollpants.CloudOnce.Cloud.OnSignedInChanged += this.OnSignedInChanged;
 				Trollpants.CloudOnce.Cloud.OnSignInFailed += delegate()
 				{
 					UnityEngine.Debug.LogError("!!! Trollpants.CloudOnce.Cloud.OnSignInFailed");
