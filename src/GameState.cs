@@ -273,12 +273,12 @@ public class GameState : MonoBehaviour
 		}
 		if (result && CloudVariables.progress != string.Empty && CloudVariables.progress != null)
 		{
-			string str = CloudVariables.progress.Replace('|', '"');
+			string progressString = CloudVariables.progress.Replace('|', '"');
 			if (this.ShowCloudDebug)
 			{
-				UnityEngine.Debug.Log("CloudVariables.progress:" + str.Length);
+				UnityEngine.Debug.Log("CloudVariables.progress:" + progressString.Length);
 			}
-			GameState.GameData gameDataFromString = this.GetGameDataFromString(str);
+			GameState.GameData gameDataFromString = this.GetGameDataFromString(progressString);
 			if (gameDataFromString != null)
 			{
 				bool value = this.Data.Merge(gameDataFromString);
