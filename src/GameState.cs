@@ -247,10 +247,10 @@ public class GameState : MonoBehaviour
 				GameState.GameData gameDataFromString = this.GetGameDataFromString(progressString);
 				if (gameDataFromString != null)
 				{
-					bool value = this.Data.Merge(gameDataFromString);
+					bool merged = this.Data.Merge(gameDataFromString);
 					if (this.ShowCloudDebug)
 					{
-						UnityEngine.Debug.Log("Save merging success: " + value);
+						UnityEngine.Debug.Log("Save merging success: " + merged);
 						UnityEngine.Debug.Log("Set WasFirstSuccessfullCloudLoad to true from " + this.WasFirstSuccessfullCloudLoad);
 					}
 					this.WasFirstSuccessfullCloudLoad = true;
@@ -281,10 +281,10 @@ public class GameState : MonoBehaviour
 			GameState.GameData gameDataFromString = this.GetGameDataFromString(progressString);
 			if (gameDataFromString != null)
 			{
-				bool value = this.Data.Merge(gameDataFromString);
+				bool merged = this.Data.Merge(gameDataFromString);
 				if (this.ShowCloudDebug)
 				{
-					UnityEngine.Debug.Log("Save merging success: " + value);
+					UnityEngine.Debug.Log("Save merging success: " + merged);
 					UnityEngine.Debug.Log("Set WasFirstSuccessfullCloudLoad to true from " + this.WasFirstSuccessfullCloudLoad);
 				}
 				this.WasFirstSuccessfullCloudLoad = true;
