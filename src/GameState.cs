@@ -508,17 +508,17 @@ public class GameState : MonoBehaviour
 			this.Data.UsedGentelman.Add(GameSettings.Instance.GentelmanOneId, new StringList());
 		}
 		StringList usedGentelman = this.Data.UsedGentelman[GameSettings.Instance.GentelmanOneId];
-		List<string> list = new List<string>(singleModeRow._Gentelmen);
-		list.Remove(GameSettings.Instance.GentelmanOneId);
-		list.RemoveAll((string id) => usedGentelman.Contains(id));
+		List<string> opponentIds = new List<string>(singleModeRow._Gentelmen);
+		opponentIds.Remove(GameSettings.Instance.GentelmanOneId);
+		opponentIds.RemoveAll((string id) => usedGentelman.Contains(id));
 		string gentelmanTwoId;
-		if (list.Count == 0)
+		if (opponentIds.Count == 0)
 		{
 			gentelmanTwoId = singleModeRow._Gentelmen[UnityEngine.Random.Range(0, singleModeRow._Gentelmen.Count)];
 		}
 		else
 		{
-			gentelmanTwoId = list[UnityEngine.Random.Range(0, list.Count)];
+			gentelmanTwoId = opponentIds[UnityEngine.Random.Range(0, opponentIds.Count)];
 		}
 		GameSettings.Instance.GentelmanTwoId = gentelmanTwoId;
 		GameSettings.Instance.SingleStoryModeRole = singleModeRow._PlayerRole;
