@@ -604,12 +604,12 @@ public class GameState : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("SaveGameStateToEncodedString()");
 		}
-		string value = JsonUtility.ToJson(this.Data);
+		string json = JsonUtility.ToJson(this.Data);
 		if (this.StateLoadAndSaveLog)
 		{
 			UnityEngine.Debug.Log("End SaveGameStateToEncodedString()");
 		}
-		return this.EncodeSaveString(value);
+		return this.EncodeSaveString(json);
 	}
 
 	private string EncodeSaveString(string sourceString)
