@@ -280,17 +280,17 @@ public class SelectionWheeler : MonoBehaviour {
 			Elements[IndexToElement[i - MiddleIndex]].CanvasRectTransform.anchoredPosition = new Vector2(Positions[i], -300);
 		}
 
-		float delay = 0.4f;
+		float timing = 0.4f;
 
-		LeanTween.moveY(Elements[IndexToElement[-3]].CanvasRectTransform, 0, delay).setDelay(0.25f * 1f).setEase(RiseUpCurve);
-		LeanTween.moveY(Elements[IndexToElement[-2]].CanvasRectTransform, 0, delay).setDelay(0.25f * 1.2f).setEase(RiseUpCurve);
-		LeanTween.moveY(Elements[IndexToElement[-1]].CanvasRectTransform, 0, delay).setDelay(0.25f * 1.4f).setEase(RiseUpCurve);
-		LeanTween.moveY(Elements[IndexToElement[ 0]].CanvasRectTransform, 0, delay).setDelay(0.25f * 1.6f).setEase(RiseUpCurve);
-		LeanTween.moveY(Elements[IndexToElement[ 1]].CanvasRectTransform, 0, delay).setDelay(0.25f * 1.8f).setEase(RiseUpCurve);
-		LeanTween.moveY(Elements[IndexToElement[ 2]].CanvasRectTransform, 0, delay).setDelay(0.25f * 2f).setEase(RiseUpCurve);
-		LeanTween.moveY(Elements[IndexToElement[ 3]].CanvasRectTransform, 0, delay).setDelay(0.25f * 2.2f).setOnComplete(OnRiseUpFinished).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[-3]].CanvasRectTransform, 0, timing).setDelay(0.25f * 1f).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[-2]].CanvasRectTransform, 0, timing).setDelay(0.25f * 1.2f).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[-1]].CanvasRectTransform, 0, timing).setDelay(0.25f * 1.4f).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[ 0]].CanvasRectTransform, 0, timing).setDelay(0.25f * 1.6f).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[ 1]].CanvasRectTransform, 0, timing).setDelay(0.25f * 1.8f).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[ 2]].CanvasRectTransform, 0, timing).setDelay(0.25f * 2f).setEase(RiseUpCurve);
+		LeanTween.moveY(Elements[IndexToElement[ 3]].CanvasRectTransform, 0, timing).setDelay(0.25f * 2.2f).setOnComplete(OnRiseUpFinished).setEase(RiseUpCurve);
 
-		LeanTween.moveY(Frame.rectTransform, 0, delay).setDelay(0.25f * 1.6f).setEase(RiseUpCurve).setOnComplete(delegate () {
+		LeanTween.moveY(Frame.rectTransform, 0, timing).setDelay(0.25f * 1.6f).setEase(RiseUpCurve).setOnComplete(delegate () {
 			SelectionFrame.Instance.ShowHands();
 		});
 	}
