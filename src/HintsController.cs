@@ -153,11 +153,11 @@ public class HintsController : MonoBehaviour
         {
             Canvas.ForceUpdateCanvases();
 
-            float tot = MyText.fontSize * MyText.lineSpacing;
+            float lineHeight = MyText.fontSize * MyText.lineSpacing;
 
-            if (MyText.rectTransform.rect.height > 0 && tot > 0)
+            if (MyText.rectTransform.rect.height > 0 && lineHeight > 0)
             {
-                float linesNumber = MyText.rectTransform.rect.height / tot;
+                float linesNumber = MyText.rectTransform.rect.height / lineHeight;
 
                 float roundedLinesNumber = Mathf.Ceil(linesNumber - 0.25f);
 
