@@ -53,9 +53,9 @@ public class CameraController : MonoBehaviour {
         if (Multiplier == 1 && Screen.height > extendedHeight) {
             Multiplier = (float)Screen.height / (float)extendedHeight;
             if (Screen.width > extendedWidth * Multiplier) {
-                float diff = (float)Screen.width / (float)extendedWidth;
-                if (Screen.height / diff > minHeight) {
-                    Multiplier = diff;
+                float widthMultiplier = (float)Screen.width / (float)extendedWidth;
+                if (Screen.height / widthMultiplier > minHeight) {
+                    Multiplier = widthMultiplier;
                 } else {
                     BlackBar(extendedWidth * Multiplier, extendedHeight * Multiplier);
                 }
