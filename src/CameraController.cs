@@ -66,8 +66,6 @@ public class CameraController : MonoBehaviour {
     }
 
     void BlackBar(float extendedWidth, float extendedHeight) {
-        float screenAspect = (float)Screen.width / (float)Screen.height;
-        float targetAspect = extendedWidth / extendedHeight;
         float tempHeight = 1;
         if (extendedHeight < Screen.height) {
             tempHeight = extendedHeight / Screen.height;
