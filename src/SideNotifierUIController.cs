@@ -58,9 +58,9 @@ public class SideNotifierUIController : MonoBehaviour
     {
         if (Notifiers.Count > 0)
         {
-            SideNotifierUI Notifier = Notifiers[0];
+            SideNotifierUI notifier = Notifiers[0];
             Notifiers.RemoveAt(0);
-            Notifier.Notify(text);
+            notifier.Notify(text);
         }
         else
         {
@@ -77,10 +77,10 @@ public class SideNotifierUIController : MonoBehaviour
     {
         if (Notifiers.Count > 0)
         {
-            SideNotifierUI Notifier = Notifiers[0];
+            SideNotifierUI notifier = Notifiers[0];
             Notifiers.RemoveAt(0);
-            Notifier.NotifyPermanent(atom, value);
-            return Notifier;
+            notifier.NotifyPermanent(atom, value);
+            return notifier;
         }
         else
         {
