@@ -123,13 +123,13 @@ public class SelectionWheeler : MonoBehaviour {
 
 			Debug.Log("SetupGentelman setting " + id + " at index " + (Elements.Length + i - Offset) % Elements.Length);
 
-			GentelmanSpritesheet sprite = new GentelmanSpritesheet(row._Spritesheet,
+			GentelmanSpritesheet gentelmanSpritesheet = new GentelmanSpritesheet(row._Spritesheet,
 																   row._SpritesheetOffsetX,
 																   row._SpritesheetOffsetY);
 			Elements[(Elements.Length + i + Offset) % Elements.Length].SetupGentelman(id,
 																					  row._Name,
 																					  row._AnimationScheme,
-																					  sprite,
+																					  gentelmanSpritesheet,
 																					  row,
 																					  false);
 		}
